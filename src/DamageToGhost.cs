@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DamageToGhost : MonoBehaviour {
+
+	void OnTriggerEnter2D (Collider2D coll) {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ItemEquip.
+/// </summary>
+public class ItemRing : ItemEquip 
+{
+}

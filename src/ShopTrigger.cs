@@ -1,0 +1,33 @@
+using UnityEngine;
+
+
+public class ShopTrigger : MonoBehaviour {
+
+	public GameObject ShopButton;
+	
+	void FixedUpdate () {
+	}
+	
+	/// <summary>
+	/// While the player stays inside, the button is shown and the parent controller turns toward
+	/// the player every physics step.
+	/// </summary>
+	public void OnTriggerStay2D (Collider2D coll) {
+		if (coll.tag == "Player") {
+			ShopButton.SetActive(true);
+            GetComponentInParent<Controller>().Rotate(coll.transform.position - transform.parent.position, false);
+			if(Input.GetKeyDown(KeyCode.JoystickButton3))
+				FindObjectOfType<GameManager>().DisplaySell();
+		}
+	}
+
+	/// <summary>
+	/// Hides the shop button only when the Player-tagged collider leaves.
+	/// </summary>
+	public void OnTriggerExit2D (Collider2D coll) {
+		if (coll.tag == "Player") {
+			ShopButton.SetActive(false);
+		}
+	}
+
+}
