@@ -393,7 +393,7 @@ public class AIController : Controller {
             && target.GetComponent<Character>()
             && target.GetComponent<Character>().HP_cur -5 < target.GetComponent<Character>().HP_max * notPlayerKiller_HP * .01){
 
-			_creature.faction = c.Factions.Human;
+			_creature.faction = C.Factions.Human;
             if (_creature is NPC)
             {
                 ((NPC)_creature).atFight = false;
@@ -954,7 +954,7 @@ public class AIController : Controller {
         StartCoroutine(controlTime(particle, time, wizard));
 	}
 	
-	c.Factions oldFaction;
+	C.Factions oldFaction;
 	
 	public void ControllOff(){
 		if(friendly){

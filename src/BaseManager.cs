@@ -1219,7 +1219,7 @@ public class BaseManager : MonoBehaviour
         iconImage.sprite = temp.icon;
         if (temp.lvl == 0)
         {
-            if (temp.updType == Building.UpdTypes.calc)
+            if (temp.updType == Building.UpdTypes.auto)
             {
                 // calc buildings gain 3 per level. The first purchase shows +3, and at lvl 2 the
                 // next upgrade shows +9.
@@ -1269,7 +1269,7 @@ public class BaseManager : MonoBehaviour
         else if (temp.lvl < temp.levels.Length)
         {
 
-            if (temp.updType == Building.UpdTypes.calc)
+            if (temp.updType == Building.UpdTypes.auto)
             {
                 updText.text = LanguageManager.Instance.GetTextValue("ui_nextUpd") + ":  +" + ((temp.lvl + 1) * 3) + LanguageManager.Instance.GetTextValue("bld_dsc_" + temp.nameID + "_value");
             }
@@ -1303,7 +1303,7 @@ public class BaseManager : MonoBehaviour
 
             butBuyText.transform.parent.gameObject.SetActive(false);
 
-            if (temp.updType == Building.UpdTypes.calc)
+            if (temp.updType == Building.UpdTypes.auto)
             {
                 updText.text = "+" + (temp.lvl * 3) + LanguageManager.Instance.GetTextValue("bld_dsc_" + temp.nameID + "_value");
             }

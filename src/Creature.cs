@@ -46,7 +46,7 @@ public class Creature : MonoBehaviour
     public virtual float Damage { get { return attackDamage * (1f + damageMod); } }
     
     public float ST_reg = 3;  // regeneration of stamina speed in seconds
-    public BehaviorController.Factions faction; // Faction of creature
+    public C.Factions faction; // Faction of creature
 
     public float HP_reg = 0f;   // Regeneration of health speed in seconds
     public bool FullHP = true;    // Creature has full Hp at the start

@@ -70,7 +70,7 @@ public class DungeonSaving : MonoBehaviour
         // The saved integers are cast straight back to the enums, so reordering Locations or
         // c.MapTypes would remap old saves.
         GM.location = (Locations)dung.location;
-        Gen.mapType = (c.MapTypes)dung.locationGen;
+        Gen.mapType = (C.MapTypes)dung.locationGen;
 	}
 
     /// <summary>

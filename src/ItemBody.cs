@@ -1,5 +1,6 @@
 using UnityEngine;
 
+[System.Serializable]
 public class ItemBody : ItemEquip
 {
     [SerializeField]
@@ -7,6 +8,9 @@ public class ItemBody : ItemEquip
 
     [SerializeField]
     float _speed;
+
+    [SerializeField]
+    float _slowDown;
 
     
     public int Armor
@@ -20,6 +24,8 @@ public class ItemBody : ItemEquip
         get { return _speed; }
         set { _speed = value; }
     }
+
+    public float SlowDown {get{return _slowDown;}set{_slowDown = value;}}
 
     public string Stats
     {

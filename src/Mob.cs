@@ -305,6 +305,7 @@ public class Mob : Creature
 
     public enum MobPriority
     {
+        trash,
         normal,
         elite,
         miniBoss,

@@ -14,7 +14,7 @@ class Node
     public float G;
     public float H;
 
-    public Node(Vector2 position, float G, float H, Node parent)
+    public Node(Vector2 position, float G, float H, Node parent = null)
     {
         this.position = position;
 

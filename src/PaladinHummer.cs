@@ -11,7 +11,7 @@ public class PaladinHummer : MonoBehaviour
     public Transform hummer;
     public Transform parent;
 
-    public Factions targetFaction;
+    public C.Factions targetFaction;
 
     public float timeToActive;
     public bool follow;

@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class ParticleTrigger : MonoBehaviour {
 
-	private c.Factions parent;
+	private C.Factions parent;
 	private float damage;
 
-	public void Init(c.Factions parent, float damage){
+	public void Init(C.Factions parent, float damage){
 		this.parent = parent;
 		this.damage = damage;
 	}

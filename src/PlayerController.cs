@@ -79,7 +79,7 @@ public class PlayerController : Controller {
 		direction.x = Input.GetAxis("Horizontal");
 		direction.y = Input.GetAxis("Vertical");
 
-		if (GM.inputType == GameManager.InputTypes.ANALOG) {
+		if (GM.inputType == GameManager.InputTypes.STICK) {
 			direction += new Vector2 (CnInputManager.GetAxis ("Horizontal"), CnInputManager.GetAxis ("Vertical"));
 		}
 		else if (GM.inputType == GameManager.InputTypes.ARROWS) {

@@ -337,7 +337,7 @@ public class PlayerInputManager : MonoBehaviour
 
         // Gamepad buttons map as 0 to normal attack, 2 to strength attack and 1 to the class
         // special. Down and up are both forwarded so hold-type actions can end.
-        if (Time.time > 0 && GM.screenState == GameManager.ScreenStates.NONE)
+        if (Time.time > 0 && GM.screenState == GameManager.ScreenStates.GAME)
         {
             if (Input.GetKeyDown(KeyCode.Joystick1Button0))
             {

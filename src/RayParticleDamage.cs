@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class RayParticleDamage : MonoBehaviour {
-	public c.Factions targets;
+	public C.Factions targets;
 	public float damage;
 	
 	void OnParticleCollision(GameObject other)

@@ -25,12 +25,12 @@ public class RightPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         // Key or gamepad press starts running unless the use button shows; in joystick mode with
         // stick running, SJ.run drives the state every frame.
         if (((Input.GetKeyDown(KeyCode.JoystickButton3) == true
-            || Input.GetKeyDown(KeyCode.LeftShift) == true) && GM.UseButton.IsActive() == false) || (GM.inputType == GameManager.InputTypes.JOYSTICK && SJ.stickRun == true && SJ.run == true))
+            || Input.GetKeyDown(KeyCode.LeftShift) == true) && GM.UseButton.IsActive() == false) || (GM.inputType == GameManager.InputTypes.STICK && SJ.stickRun == true && SJ.run == true))
         {
             panelPress = true;
         }
         else if (((Input.GetKeyUp(KeyCode.JoystickButton3) == true
-            || Input.GetKeyUp(KeyCode.LeftShift) == true) && GM.UseButton.IsActive() == false) ||  (GM.inputType == GameManager.InputTypes.JOYSTICK && SJ.stickRun == true && SJ.run == false))
+            || Input.GetKeyUp(KeyCode.LeftShift) == true) && GM.UseButton.IsActive() == false) ||  (GM.inputType == GameManager.InputTypes.STICK && SJ.stickRun == true && SJ.run == false))
         {
             panelPress = false;
         }
@@ -40,7 +40,7 @@ public class RightPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         // && binds before ||: panel touches count in ARROWS mode, or in JOYSTICK mode without
         // stick running.
-        if (GM.inputType == GameManager.InputTypes.JOYSTICK && SJ.stickRun == false || GM.inputType == GameManager.InputTypes.ARROWS)
+        if (GM.inputType == GameManager.InputTypes.STICK && SJ.stickRun == false || GM.inputType == GameManager.InputTypes.ARROWS)
         {
             panelPress = true;
             oldPos = eventData.pressPosition;
@@ -49,7 +49,7 @@ public class RightPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (GM.inputType == GameManager.InputTypes.JOYSTICK && SJ.stickRun == false || GM.inputType == GameManager.InputTypes.ARROWS)
+        if (GM.inputType == GameManager.InputTypes.STICK && SJ.stickRun == false || GM.inputType == GameManager.InputTypes.ARROWS)
         {
             panelPress = false;
         }

@@ -94,7 +94,7 @@ public class UI_RightTopBar : MonoBehaviour
     {
         MapFullscreen.SetActive(show);
         // Closing the full map always returns the game to the gameplay state.
-        GM.ChangeState(show ? GameManager.ScreenStates.fullmap : GameManager.ScreenStates.gameplay);
+        GM.ChangeState(show ? GameManager.ScreenStates.OTHER : GameManager.ScreenStates.GAME);
     }
 
 	public void MinimapZoom(bool zoomIn)    //Handle minimap zoom buttons

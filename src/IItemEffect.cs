@@ -1,0 +1,6 @@
+public interface IItemEffect
+{
+    int Value { get; set; }
+
+    void UseEffect();
+}
