@@ -53,7 +53,7 @@ public static partial class Scenes
     public static Button Button(string name, GameObject parent, string key = null, string text = "")
     {
         var b = Add<Button>(name, parent);
-        Label("Text", b.gameObject, key, text);
+        Label(name + "Label", b.gameObject, key, text);
         return b;
     }
 

@@ -978,7 +978,7 @@ public class AIController : Controller {
 		
 		// The search is a circle of 8 units centred one unit ahead. callToFind makes nearby AIs
 		// rescan once, passing false, so the calls do not bounce back and forth.
-		Collider2D[] f = Physics2D.OverlapCircleAll((Vector2)transform.position +myTransform.right, 8);
+		Collider2D[] f = Physics2D.OverlapCircleAll((Vector2)transform.position +(Vector2)myTransform.right, 8);
 		foreach(Collider2D c in f)
 		if(c.GetComponent<Creature>() && c.GetComponent<Creature>().faction != _creature.faction){
 			trigger.targetsList.Add(c.transform);

@@ -169,4 +169,61 @@ public class PlayerController : Controller {
             nextRotate = Time.time + 0.5f;
         }
     }
+
+    public Creature playerTarget;
+    public GameObject healParticles;
+
+    /// <summary>
+    /// locked: face playerTarget. Otherwise pick the nearest visible enemy within 5 units, or
+    /// none.
+    /// </summary>
+    public void RotateToTarget(bool locked)
+    {
+        if (locked)
+            Rotate(playerTarget.transform.position - transform.position, false);
+        else
+            playerTarget = Nearest(5);
+    }
+
+    /// <summary>
+    /// On press, for three attacks' stamina and a 4 s cooldown: mark the target (HunterSign),
+    /// slow the foes within 3 units, or poison them.
+    /// </summary>
+    public void HunterSpecial(bool press)
+    {
+        float st = _creature.attackSTPrice * 3;
+        if (!press || _creature.ST_cur < st || Time.time < nextSpecial)
+            return;
+        if (hunterSkill_Special == HunterSkillsSpecial.hunterSign)
+        {
+            if (!playerTarget)
+                return;
+            playerTarget.AddEffect(NewDebuff(DebuffTypes.HunterSign, 10, 0.3f));
+        }
+        else
+            foreach (Creature c in Foes(transform.position, 3))
+                c.AddEffect(hunterSkill_Special == HunterSkillsSpecial.hunterNet ?
+                    NewDebuff(DebuffTypes.Slowly, 4, 0.4f) : NewDebuff(DebuffTypes.Poison, 5, _creature.Damage * 0.3f));
+        _creature.ST_cur -= st;
+        nextSpecial = Time.time + 4;
+    }
+
+    /// <summary>
+    /// On press: 15 s of Rage, BattleMad or RaptureOfBattle (the special's order), every 30 s.
+    /// </summary>
+    public void BersSpecFunction(bool press)
+    {
+        if (!press || Time.time < nextSpecial)
+            return;
+        Buff b = ScriptableObject.CreateInstance<Buff>();
+        b.buffType = BuffTypes.Rage + (int)bersSkill_Special;
+        b.time = 15;
+        _creature.AddEffect(b);
+        nextSpecial = Time.time + 30;
+    }
+
+    public void BersRotateAttackLoop(bool press)
+    {
+        rotateAttack = press;
+    }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
         string state;
         float stateUntil;
         public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
 
         public void AddEvent(string triggerOrState, string method, float delay = 0) => events.Add((triggerOrState, method, delay));
 
@@ -67,8 +66,6 @@ namespace UnityEngine
         public void AddClip(AnimationClip c, string newName) { c.name = newName; clips.Add(c); }
         public AnimationClip GetClip(string name) => clips.FirstOrDefault(c => c.name == name);
         public bool Play() { isPlaying = clip != null || clips.Count > 0; return isPlaying; }
-        public bool Play(string animation) { var c = GetClip(animation); if (c != null) clip = c; return isPlaying = c != null; }
-        public bool IsPlaying(string name) => isPlaying && clip != null && clip.name == name;
         public void Stop() => isPlaying = false;
     }
 }

@@ -33,25 +33,12 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) => until = Time.realtimeSinceStartup + time;
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitUntil(Func<bool> predicate) => p = predicate;
-        public override bool keepWaiting => !p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitWhile(Func<bool> predicate) => p = predicate;
-        public override bool keepWaiting => p();
-    }
     public class AsyncOperation : YieldInstruction
     {
         internal string scene;
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1 : 0.9f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public class ScriptableObject : Object

@@ -117,7 +117,6 @@ namespace UnityEngine
             var survivors = Live().ToArray();
             Build(() => SceneBuilder?.Invoke(scene));
             foreach (var g in survivors) if (g && g.activeInHierarchy) SendMessage(g, "OnLevelWasLoaded", sm.buildIndex);
-            SceneManagement.SceneManager.RaiseLoaded(sm);
         }
 
         // ---- messages ----
@@ -148,7 +147,6 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) if (c is MonoBehaviour mb && mb) found |= Call(mb, method, arg);
             return found;
         }
-        internal static bool SendMessage(Component c, string method, object arg) => SendMessage(c.gameObject, method, arg);
 
         // ---- lifecycle ----
         internal static void FillSerialized(object o, int depth = 0)
@@ -161,7 +159,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(o, "");
                 else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
-                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute)) && t.GetConstructor(Type.EmptyTypes) != null)
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && (t.IsDefined(typeof(SerializableAttribute)) || t.Assembly == typeof(Engine).Assembly) && t.GetConstructor(Type.EmptyTypes) != null)
                 { var v = Activator.CreateInstance(t); FillSerialized(v, depth + 1); f.SetValue(o, v); }
             }
         }

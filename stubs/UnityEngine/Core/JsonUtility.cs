@@ -28,11 +28,6 @@ namespace UnityEngine
             using var doc = JsonDocument.Parse(json);
             return Fill(o, doc.RootElement);
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using var doc = JsonDocument.Parse(json);
-            Fill(objectToOverwrite, doc.RootElement);
-        }
 
         static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) is ConstructorInfo c ? c.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
         static IEnumerable<FieldInfo> Fields(Type t)

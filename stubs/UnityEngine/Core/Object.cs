@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static int NewId() => ++nextId;
         internal bool destroyed;
         string _name = "";
-        public HideFlags hideFlags;
 
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => _name;
@@ -45,7 +44,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (obj) Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -57,6 +55,4 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type).ToArray();
     }
-
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

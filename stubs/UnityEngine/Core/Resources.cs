@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -43,14 +42,5 @@ namespace UnityEngine
         }
         public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static Object Load(string path, Type systemTypeInstance) => Load(path) is Object o && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var prefix = path == "" ? "" : path.TrimEnd('/') + "/";
-            var dir = Path.Combine(Folder, path);
-            if (Directory.Exists(dir))
-                foreach (var f in Directory.GetFiles(dir).Where(f => textExt.Contains(Path.GetExtension(f)))) Load(prefix + Path.GetFileNameWithoutExtension(f));
-            return assets.Where(kv => kv.Key.StartsWith(prefix) && !kv.Key.Substring(prefix.Length).Contains('/')).Select(kv => kv.Value).OfType<T>().ToArray();
-        }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
     }
 }

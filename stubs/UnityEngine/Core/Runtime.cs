@@ -8,12 +8,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float time, deltaTime, unscaledTime, unscaledDeltaTime, timeSinceLevelLoad;
-        public static float fixedDeltaTime = 0.02f, timeScale = 1, maximumDeltaTime = 0.3333333f;
+        public static float fixedDeltaTime = 0.02f, timeScale = 1;
         public static int frameCount;
         internal static float fixedAccum;
         public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = timeSinceLevelLoad = fixedAccum = 0; fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0; }
     }
 
@@ -26,8 +24,6 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static int targetFrameRate = -1;
         public static bool runInBackground;
-        public static bool isMobilePlatform => false;
-        public static string version = "1.0";
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
         public static void Quit()
         {
@@ -40,7 +36,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1280, height = 800;
-        public static float dpi = 160;
         public static bool fullScreen;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
@@ -61,33 +56,22 @@ namespace UnityEngine
         internal static void EndFrame() { prevKeys.Clear(); prevKeys.UnionWith(keys); prevButtons.Clear(); prevButtons.UnionWith(buttons); mouse.CopyTo(prevMouse, 0); }
         internal static void Clear() { keys.Clear(); prevKeys.Clear(); buttons.Clear(); prevButtons.Clear(); axes.Clear(); Array.Clear(mouse); Array.Clear(prevMouse); mousePosition = default; }
 
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !prevKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && prevKeys.Contains(key);
-        public static bool GetButton(string name) => buttons.Contains(name);
         public static bool GetButtonDown(string name) => buttons.Contains(name) && !prevButtons.Contains(name);
-        public static bool GetButtonUp(string name) => !buttons.Contains(name) && prevButtons.Contains(name);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool GetMouseButton(int b) => mouse[b];
         public static bool GetMouseButtonDown(int b) => mouse[b] && !prevMouse[b];
         public static bool GetMouseButtonUp(int b) => !mouse[b] && prevMouse[b];
-        public static bool anyKey => keys.Count > 0 || buttons.Count > 0;
-        public static bool anyKeyDown => !prevKeys.IsSupersetOf(keys) || !prevButtons.IsSupersetOf(buttons);
     }
 
     public static class Debug
     {
         // Where log lines go (null: nowhere).
         public static TextWriter Writer = Console.Error;
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Writer?.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Log("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Log("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Log("Exception: " + e);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }

@@ -1,5 +1,6 @@
 // Stands in for UnityEngine's 2D physics components: Collider2D, BoxCollider2D, CircleCollider2D, Rigidbody2D, Collision2D, RaycastHit2D; and the 3D Collider type.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,6 +10,8 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
+        internal static readonly List<Collider2D> all = new List<Collider2D>();
+        protected Collider2D() { all.Add(this); }
         public bool isTrigger;
         public Vector2 offset;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();

@@ -13,8 +13,8 @@ namespace UnityEngine
         const float Skin = 0.01f;
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
-        static bool Live(Collider2D c) => c && c.enabled && c.gameObject.activeInHierarchy;
-        static List<Collider2D> Colliders() => Object.FindObjectsOfType<Collider2D>().Where(Live).ToList();
+        static bool Live(Collider2D c) => c && c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.IsAsset;
+        static List<Collider2D> Colliders() { Collider2D.all.RemoveAll(c => !c); return Collider2D.all.Where(Live).ToList(); }
         static IEnumerable<Collider2D> Query(int mask, Func<Shape2D, bool> hit) =>
             Colliders().Where(c => ((1 << c.gameObject.layer) & mask) != 0 && (queriesHitTriggers || !c.isTrigger) && hit(c.Shape));
 

@@ -1,0 +1,28 @@
+// What every test starts from: a clean prefs folder, then a scene built by the host's table.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Game
+{
+    static readonly string Dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+    static Game() => Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Dir);
+
+    protected Host host;
+
+    // Fresh prefs and saves; prefs is set before the scene starts, as a player's earlier runs would have left it.
+    protected Host Start(string scene, params (string key, int value)[] prefs)
+    {
+        PlayerPrefs.DeleteAll();
+        if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
+        foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
+        host = new Host(scene);
+        return host;
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+}
