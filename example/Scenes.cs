@@ -13,6 +13,13 @@ public static partial class Scenes
     {
         ["mainMenu"] = MainMenu,
         ["_loadingScreen"] = LoadingScreen,
+        ["base"] = Base,
+        ["characters"] = Characters,
+        ["world"] = World,
+        ["_tutorial_light"] = Tutorial,
+        ["_shop"] = Shop,
+        ["_ambush"] = Ambush,
+        ["_treasury1"] = Treasury,
     };
 
     // Unity's "Save" asset and the other assets Resources.Load finds.
@@ -20,7 +27,17 @@ public static partial class Scenes
 
     public static void Build(string name)
     {
+        // A scene opened straight from a test holds what the main menu leaves to every later scene.
+        if (name != "mainMenu" && !UnityEngine.Object.FindObjectOfType<MusicController>())
+        {
+            UnityEngine.Object.Instantiate(CameraPrefab());
+            UnityEngine.Object.Instantiate(Prefab("AD_MANAGER", typeof(AdManager)));
+        }
         if (Table.TryGetValue(name, out var build)) build();
+        else if (name.StartsWith("floor_") && Enum.TryParse<Locations>(name.Substring(6), out var loc))
+        {
+            if (loc.ToString().EndsWith("Boss")) Arena(loc); else Floor(loc);
+        }
         else Console.WriteLine("(the host has no scene " + name + ")");
         foreach (var go in Engine.AllObjects) Blank.Fill(go);
     }
@@ -38,7 +55,8 @@ public static partial class Scenes
     // A prefab: an asset hierarchy, out of the scene until Instantiate clones it.
     public static GameObject Prefab(string name, params Type[] components)
     {
-        var go = Engine.Asset(new GameObject(name, components));
+        var go = Engine.Asset(new GameObject(name));
+        foreach (var t in components) go.AddComponent(t);
         return go;
     }
 
@@ -67,7 +85,7 @@ public static partial class Scenes
     }
 
     // Every scene has a Fading (Fading.LoadScene goes through its Instance) and an EventSystem.
-    static GameObject Canvas()
+    public static GameObject Canvas()
     {
         Add<EventSystem>("EventSystem");
         var canvas = Obj("Canvas", null, typeof(Canvas));
@@ -78,7 +96,7 @@ public static partial class Scenes
     }
 
     // The persistent camera MainMenuManager instantiates: camera, music and sound.
-    static GameObject CameraPrefab()
+    public static GameObject CameraPrefab()
     {
         var cam = Prefab("CAMERA", typeof(Camera), typeof(CameraController));
         cam.tag = "MainCamera";
@@ -88,36 +106,5 @@ public static partial class Scenes
             list.Add(Blank.Clip("music"));
         Obj("SFX", cam, typeof(AudioSource), typeof(SFXController));
         return cam;
-    }
-
-    // ---- the scenes ----
-    static void MainMenu()
-    {
-        var canvas = Canvas();
-        var mm = Add<MainMenuManager>("MainMenuManager");
-        mm.ULTIMATE = false;
-        mm.CAMERA = CameraPrefab();
-        mm.AD_MANAGER = Prefab("AD_MANAGER", typeof(AdManager));
-        var lang = Obj("LangChange", canvas, typeof(Animator));
-        mm.LangChange = lang.GetComponent<Animator>();
-        Button("English", lang, null, "English");
-        Button("Russian", lang, null, "Русский");
-        mm.LoadAsk = Panel("LoadAsk", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadWarning = Panel("LoadWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadAskFail = Panel("LoadAskFail", canvas, "cloudSave_LoadNotFound", Button("NewGame", null, "ui_newGame"));
-        mm.LoadDungWarn = Panel("LoadDungWarn", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadTutorial = Panel("LoadTutorial", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.gems = Label("Gems", canvas);
-    }
-
-    static void LoadingScreen()
-    {
-        var canvas = Canvas();
-        var lm = Add<LoadingManager>("LoadingManager", canvas);
-        lm.ProgressBar = Add<Image>("ProgressBar", canvas);
-        lm.loadingText = Label("LoadingText", canvas);
-        lm.loadingTextProgress = Label("LoadingProgress", canvas);
-        lm.TipsArrayText = Label("Tip", canvas);
-        lm.TipsArrayString = new[] { "tip_1", "tip_2", "tip_3", "tip_4", "tip_5", "tip_6" };
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
         static readonly string[] names = new string[32];
         static LayerMask()
         {
-            string[] n = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Enemy", "Obstacles", "NotMovementZone", "Items", "Projectiles" };
+            string[] n = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Enemy", "Obstacles", "NotMovementZone" };
             n.CopyTo(names, 0);
         }
         public static implicit operator int(LayerMask m) => m.value;

@@ -95,36 +95,45 @@ namespace UnityEngine
             }
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>()) if (rb.simulated) Integrate(rb, dt);
 
+            int count = cols.Count;
             var sh = cols.Select(c => c.Shape).ToArray();
-            for (int it = 0; it < 2; it++)
-                for (int i = 0; i < cols.Count; i++)
+            var ord = Enumerable.Range(0, count).OrderBy(k => sh[k].c.x).ToArray();
+            var xs = ord.Select(k => sh[k].c.x).ToArray();
+            float wide = count > 0 ? sh.Max(x => x.h.x) + 1 : 0;
+            var pairs = new List<(int i, int j)>();
+            for (int i = 0; i < count; i++)
+            {
+                if (!rbs[i]) continue;
+                float lo = sh[i].c.x - sh[i].h.x - wide, hi = sh[i].c.x + sh[i].h.x + wide;
+                int k = Array.BinarySearch(xs, lo); if (k < 0) k = ~k;
+                while (k > 0 && xs[k - 1] >= lo) k--;
+                for (; k < count && xs[k] <= hi; k++)
                 {
-                    if (cols[i].isTrigger || !Dynamic(rbs[i])) continue;
-                    for (int j = 0; j < cols.Count; j++)
-                    {
-                        if (j == i || cols[j].isTrigger || rbs[j] == rbs[i] || !sh[i].MayTouch(sh[j], 0)) continue;
-                        float s = sh[i].Separation(sh[j], out Vector2 n);
-                        if (s >= 0) continue;
-                        float share = Dynamic(rbs[j]) ? rbs[j].mass / (rbs[i].mass + rbs[j].mass) : 1;
-                        sh[i].c += Push(rbs[i], n * (-s * share));
-                    }
+                    int j = ord[k];
+                    if (j != i && rbs[j] != rbs[i] && !(rbs[j] && cols[j].GetInstanceID() < cols[i].GetInstanceID()) && sh[i].MayTouch(sh[j], 1)) pairs.Add((i, j));
+                }
+            }
+
+            for (int it = 0; it < 2; it++)
+                foreach (var (i, j) in pairs)
+                {
+                    bool di = Dynamic(rbs[i]), dj = Dynamic(rbs[j]);
+                    if (cols[i].isTrigger || cols[j].isTrigger || !di && !dj) continue;
+                    float s = sh[i].Separation(sh[j], out Vector2 n);
+                    if (s >= 0) continue;
+                    float share = !dj ? 1 : !di ? 0 : rbs[j].mass / (rbs[i].mass + rbs[j].mass);
+                    if (share > 0) sh[i].c += Push(rbs[i], n * (-s * share));
+                    if (share < 1) sh[j].c += Push(rbs[j], n * (s * (1 - share)));
                 }
 
             sh = cols.Select(c => c.Shape).ToArray();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
-            for (int i = 0; i < cols.Count; i++)
+            foreach (var (i, j) in pairs)
             {
-                if (!rbs[i]) continue;
-                for (int j = 0; j < cols.Count; j++)
-                {
-                    if (j == i || rbs[j] == rbs[i] || rbs[j] && cols[j].GetInstanceID() < cols[i].GetInstanceID()) continue;
-                    bool trig = cols[i].isTrigger || cols[j].isTrigger;
-                    if (!trig && !Dynamic(rbs[i]) && !Dynamic(rbs[j])) continue;
-                    float skin = trig ? 0 : Skin;
-                    if (!sh[i].MayTouch(sh[j], skin)) continue;
-                    float s = sh[i].Separation(sh[j], out _);
-                    if (trig ? s < 0 : s <= skin) now[(cols[i], cols[j])] = trig;
-                }
+                bool trig = cols[i].isTrigger || cols[j].isTrigger;
+                if (!trig && !Dynamic(rbs[i]) && !Dynamic(rbs[j])) continue;
+                float skin = trig ? 0 : Skin, s = sh[i].Separation(sh[j], out _);
+                if (trig ? s < 0 : s <= skin) now[(cols[i], cols[j])] = trig;
             }
 
             var prev = contacts; contacts = now;

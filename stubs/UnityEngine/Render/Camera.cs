@@ -1,8 +1,12 @@
 // Stands in for UnityEngine.Camera: an orthographic view over Screen; Camera.main is the active camera tagged MainCamera.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
+        static readonly List<Camera> all = new List<Camera>();
+        public Camera() { all.Add(this); }
         public bool orthographic = true;
         public float orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000;
         public Color backgroundColor = Color.black;
@@ -10,7 +14,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
+                all.RemoveAll(c => !c);
+                foreach (var c in all) if (c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.IsAsset && c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }

@@ -1,0 +1,12 @@
+// The host's scene table, part: the hero screen (characters). See Scenes.cs.
+using System;
+using System.Collections.Generic;
+using SmartLocalization.Editor;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void Characters() { }
+}

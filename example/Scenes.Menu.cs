@@ -1,0 +1,41 @@
+// The host's scene table, part: the main menu and the loading screen. See Scenes.cs.
+using System;
+using System.Collections.Generic;
+using SmartLocalization.Editor;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // ---- the scenes ----
+    static void MainMenu()
+    {
+        var canvas = Canvas();
+        var mm = Add<MainMenuManager>("MainMenuManager");
+        mm.ULTIMATE = false;
+        mm.CAMERA = CameraPrefab();
+        mm.AD_MANAGER = Prefab("AD_MANAGER", typeof(AdManager));
+        var lang = Obj("LangChange", canvas, typeof(Animator));
+        mm.LangChange = lang.GetComponent<Animator>();
+        Button("English", lang, null, "English");
+        Button("Russian", lang, null, "Русский");
+        mm.LoadAsk = Panel("LoadAsk", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.LoadWarning = Panel("LoadWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.LoadAskFail = Panel("LoadAskFail", canvas, "cloudSave_LoadNotFound", Button("NewGame", null, "ui_newGame"));
+        mm.LoadDungWarn = Panel("LoadDungWarn", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.LoadTutorial = Panel("LoadTutorial", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.gems = Label("Gems", canvas);
+    }
+
+    static void LoadingScreen()
+    {
+        var canvas = Canvas();
+        var lm = Add<LoadingManager>("LoadingManager", canvas);
+        lm.ProgressBar = Add<Image>("ProgressBar", canvas);
+        lm.loadingText = Label("LoadingText", canvas);
+        lm.loadingTextProgress = Label("LoadingProgress", canvas);
+        lm.TipsArrayText = Label("Tip", canvas);
+        lm.TipsArrayString = new[] { "tip_1", "tip_2", "tip_3", "tip_4", "tip_5", "tip_6" };
+    }
+}
