@@ -24,7 +24,8 @@ public static partial class Scenes
         mm.LoadWarning = Panel("LoadWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
         mm.LoadAskFail = Panel("LoadAskFail", canvas, "cloudSave_LoadNotFound", Button("NewGame", null, "ui_newGame"));
         mm.LoadDungWarn = Panel("LoadDungWarn", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadTutorial = Panel("LoadTutorial", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.LoadTutorial = Panel("LoadTutorial", canvas, "ui_tutorialAsk", Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        mm.LoadTutorial.SetActive(false);
         mm.gems = Label("Gems", canvas);
     }
 

@@ -8,5 +8,52 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static void World() { }
+    // A button with an Image (the world map's buttons and tabs are drawn ones).
+    static Button ImageButton(string name, GameObject parent, string key)
+    {
+        var b = Button(name, parent, key);
+        b.gameObject.AddComponent<Image>();
+        return b;
+    }
+
+    // A location on the map: its button's Image, an icon and its name.
+    static LocationsClass Location(GameObject map, Locations location, bool endless, int pricePercents)
+    {
+        var l = ImageButton("Location_" + location + (endless ? "Endless" : ""), map, "locations_" + location).gameObject.AddComponent<LocationsClass>();
+        (l.location, l.Endless, l.pricePercents) = (location, endless, pricePercents);
+        l.iconImage = Add<Image>("Icon", l.gameObject);
+        return l;
+    }
+
+    static void World()
+    {
+        var canvas = Canvas();
+        Add<QuestManager>("QuestManager");
+        Add<QuestList>("QuestList");
+        var map = Obj("Map", canvas);
+        var wm = Add<WorldManager>("WorldManager", canvas);
+        wm.locationsList = new[] { Location(map, Locations.catacombs, false, 10), Location(map, Locations.crypt, true, 0), Location(map, Locations.prison, false, 20) };
+        wm.worldButtons = Array.ConvertAll(wm.locationsList, l => l.GetComponent<Image>());
+
+        var details = Obj("LocationScreen", canvas);
+        wm.Icon = Add<Image>("LocationIcon", details);
+        wm.locationTitle = Label("LocationTitle", details);
+        wm.locationDesc = Label("LocationDesc", details);
+        Label("Price", details, "ui_price");
+        wm.locationPrice = Label("LocationPrice", details);
+        var quests = Obj("QuestsScreen", canvas, typeof(QuestManagerUI));
+        quests.GetComponent<QuestManagerUI>().questsText = Label("Quests", quests);
+        var tabs = Add<WorldMap_Tabs>("Tabs", canvas);
+        (tabs.LocationScreen, tabs.QuestsScreen) = (details, quests);
+        tabs.buttons = new[] { ImageButton("TabLocations", tabs.gameObject, "ui_locations"), ImageButton("TabQuests", tabs.gameObject, "questEverydayQuests") };
+
+        wm.maxCoins = Label("Coins", canvas);
+        wm.maxGems = Label("Gems", canvas);
+        wm.locationsCounter = Label("LocationsCounter", canvas);
+        ImageButton("ButtonBack", canvas, "ui_back");
+        ImageButton("ButtonNext", canvas, "ui_next");
+        wm.TutButton = ImageButton("TutButton", canvas, "locations_tutorial").gameObject;
+        wm.WarningGo = Panel("Warning", canvas, null, Button("ButtonContinue", null, "ui_yes"), Button("ButtonCancel", null, "ui_no"));
+        wm.TutorialWarning = Panel("TutorialWarning", canvas, "ui_tutorialAsk", Button("ButtonStartTutorial", null, "ui_yes"), Button("ButtonSkipTutorial", null, "ui_no"));
+    }
 }

@@ -22,11 +22,10 @@ public static partial class Scenes
         ["_treasury1"] = Treasury,
     };
 
-    // Unity's "Save" asset and the other assets Resources.Load finds.
-    static Scenes() => Resources.Register("Save", ScriptableObject.CreateInstance<SavingData>());
-
     public static void Build(string name)
     {
+        // Unity's "Save" asset, which Resources.Load finds.
+        if (!Resources.Load("Save")) Resources.Register("Save", ScriptableObject.CreateInstance<SavingData>());
         // A scene opened straight from a test holds what the main menu leaves to every later scene.
         if (name != "mainMenu" && !UnityEngine.Object.FindObjectOfType<MusicController>())
         {

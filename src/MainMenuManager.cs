@@ -91,11 +91,11 @@ public class MainMenuManager : MonoBehaviour {
 
         if (PlayerPrefs.HasKey("bld_war"))
         {
-            if (PlayerPrefs.GetInt("tutorial") == 0 && PlayerPrefs.GetInt("tutorialCheck") == 0)
+            if (PlayerPrefs.GetInt("tutorialComplete") == 0 && PlayerPrefs.GetInt("tutorialCheck") == 0)
             {
                 // A player who has already cleared one of these stages gets asked about the
                 // tutorial instead of being sent straight into it.
-                if (PlayerPrefs.GetInt("catacombsBoss") == 1 || PlayerPrefs.GetInt("cryptEndless") == 1)
+                if (PlayerPrefs.GetInt("catacombsBoss") == 1 || PlayerPrefs.GetInt("cryptEndless") != 0)
                 {
                     LoadTutorial.SetActive(true);
                 }
@@ -118,7 +118,7 @@ public class MainMenuManager : MonoBehaviour {
 
     public void LoadDungCancel()
     {
-        LoadDungWarn.SetActive(true);
+        LoadDungWarn.SetActive(false);
         LoadNormal();
     }
 
@@ -143,7 +143,7 @@ public class MainMenuManager : MonoBehaviour {
 
         foreach (Button b in LoadAsk.GetComponentsInChildren<Button>())
             b.interactable = false;
-        LoadAsk.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_SaveProcess");
+        LoadAsk.GetComponentInChildren<Text>(true).text = LanguageManager.Instance.GetTextValue("cloudSave_SaveProcess");
 
         StartCoroutine(LoadCompleteCoroutine());
     }
@@ -209,10 +209,8 @@ public class MainMenuManager : MonoBehaviour {
 
         LoadAsk.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_SaveProcess");
 
-        // StopCoroutine is given a new enumerator here, so it does not stop a coroutine that is
-        // already running.
-        StopCoroutine(TryLoadCoroutine());
-        StartCoroutine(TryLoadCoroutine());
+        StopCoroutine("TryLoadCoroutine");
+        StartCoroutine("TryLoadCoroutine");
     }
 
     IEnumerator TryLoadCoroutine()

@@ -1,0 +1,96 @@
+using UnityEngine;
+using Xunit;
+
+// The world map: catacombs (10% fee), the crypt's endless entry, and the prison (20%).
+public class WorldTests : Game
+{
+    [Fact]
+    public void OpenLocationsShowTheirNameDescriptionAndFeeAndAClosedOneIsHidden()
+    {
+        Start("world", ("catacombs", 1), ("cryptEndless", 12), ("money", 3000));
+        var screen = host.Do("screen");
+        Assert.Contains("LocationTitle: Catacombs", screen);
+        Assert.Contains("LocationDesc: Old burial tunnels full of the restless dead.", screen);
+        Assert.Contains("LocationPrice: 300", screen);
+        Assert.Contains("LocationsCounter: Locations open: 2 of 2", screen);
+        var found = host.Do("find LocationsClass");
+        Assert.Contains("Location_cryptEndless", found);
+        Assert.DoesNotContain("Location_prison", found);
+        host.Do("press WorldManager.ButtonLocation 1");
+        screen = host.Do("screen");
+        Assert.Contains("LocationTitle: Crypt", screen);
+        Assert.Contains("LocationPrice: 0", screen);
+    }
+
+    [Fact]
+    public void AFeeOf500OrMoreAsksFirstThenContinueChargesItAndLoadsTheFloor()
+    {
+        Start("world", ("catacombs", 1), ("money", 6000), ("Endless", 1));
+        host.Do("press WorldManager.ButStartGame");
+        Assert.Contains("WarningText: Entering will cost 600 coins. Continue?", host.Do("screen"));
+        Assert.Equal(6000, PlayerPrefs.GetInt("money"));
+        host.Do("press WorldManager.ButContinue");
+        Assert.Equal(5400, PlayerPrefs.GetInt("money"));
+        Assert.Equal(0, PlayerPrefs.GetInt("CurLocation"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Endless"));
+        host.Do("wait 3");
+        Assert.Contains("scene: floor_catacombs", host.Do("screen"));
+    }
+
+    [Fact]
+    public void ASmallFeeEntersAtOnce()
+    {
+        Start("world", ("catacombs", 1), ("money", 4990));
+        host.Do("press WorldManager.ButStartGame");
+        Assert.False(Find<WorldManager>().WarningGo.activeSelf);
+        Assert.Equal(4491, PlayerPrefs.GetInt("money"));
+    }
+
+    [Fact]
+    public void AnEndlessEntryIsFreeAndMarksTheRunEndless()
+    {
+        Start("world", ("catacombs", 1), ("cryptEndless", 12), ("money", 9000));
+        host.Do("press WorldManager.ButtonLocation 1");
+        host.Do("press WorldManager.ButStartGame");
+        Assert.Equal(9000, PlayerPrefs.GetInt("money"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Endless"));
+        Assert.Equal(1, PlayerPrefs.GetInt("CurLocation"));
+        host.Do("wait 3");
+        Assert.Contains("scene: floor_crypt", host.Do("screen"));
+    }
+
+    [Fact]
+    public void BackGoesToTheCharacters()
+    {
+        Start("world", ("catacombs", 1));
+        host.Do("press WorldManager.ButBack");
+        host.Do("wait 2.2");
+        Assert.Contains("scene: characters", host.Do("screen"));
+    }
+
+    [Fact]
+    public void TheTutorialButtonShowsUntilItIsCompleteAndStartsIt()
+    {
+        Start("world", ("catacombs", 1), ("tutorialComplete", 1));
+        Assert.DoesNotContain("TutButtonLabel", host.Do("screen"));
+        Start("world", ("catacombs", 1));
+        host.Do("press WorldManager.ButtonShowTutWarning");
+        Assert.Contains("TutorialWarningText: Play the tutorial first?", host.Do("screen"));
+        host.Do("press WorldManager.ButtonStartTutorial");
+        host.Do("wait 3");
+        Assert.Contains("scene: _tutorial_light", host.Do("screen"));
+    }
+
+    [Fact]
+    public void TheQuestsTabListsTodaysQuests()
+    {
+        Start("world", ("catacombs", 1), ("2~catacombs", 5), ("2~catacombs_value", 2), ("1~undead", 3), ("1~undead_value", 3));
+        PlayerPrefs.SetString("radiantToday", "2~catacombs*1~undead");
+        host = new Host("world");
+        Assert.DoesNotContain("Descent", host.Do("screen"));
+        host.Do("press WorldMap_Tabs.SelectTab 1");
+        var screen = host.Do("screen");
+        Assert.Contains("Quests: Descent: Catacombs (2/5) / <color=green>Extermination: Undead (3/3)</color>", screen);
+        Assert.DoesNotContain("LocationTitle", screen);
+    }
+}
