@@ -71,7 +71,13 @@ public class Host
         var target = type == null ? null : Object.FindObjectOfType(type);
         if (!target) { o.AppendLine("no active " + w[1].Substring(0, dot)); return; }
         var at = w.FirstOrDefault(a => a.StartsWith("@"));
-        if (at != null) EventSystem.current.SetSelectedGameObject(GameObject.Find(at.Substring(1)));
+        if (at != null)
+        {
+            // A player can't press a hidden or greyed-out button.
+            var pressed = GameObject.Find(at.Substring(1));
+            if (!pressed || pressed.GetComponent<Selectable>() is Selectable b && !b.interactable) { o.AppendLine(at.Substring(1) + " can't be pressed"); return; }
+            EventSystem.current.SetSelectedGameObject(pressed);
+        }
         var args = w.Skip(2).Where(a => !a.StartsWith("@")).ToArray();
         var m = type.GetMethods().FirstOrDefault(x => x.Name == w[1].Substring(dot + 1) && x.GetParameters().Length == args.Length);
         if (m == null) { o.AppendLine("no handler " + w[1]); return; }

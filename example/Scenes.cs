@@ -2,6 +2,7 @@
 // reference), as Unity's scene files would. Only what a job needs to be particular is set; Blank fills the rest.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -25,7 +26,12 @@ public static partial class Scenes
     public static void Build(string name)
     {
         // Unity's "Save" asset, which Resources.Load finds.
-        if (!Resources.Load("Save")) Resources.Register("Save", ScriptableObject.CreateInstance<SavingData>());
+        if (!Resources.Load("Save"))
+        {
+            var save = ScriptableObject.CreateInstance<SavingData>();
+            save.skillIDs = SkillIds.SelectMany(c => c).ToArray();
+            Resources.Register("Save", save);
+        }
         // A scene opened straight from a test holds what the main menu leaves to every later scene.
         if (name != "mainMenu" && !UnityEngine.Object.FindObjectOfType<MusicController>())
         {

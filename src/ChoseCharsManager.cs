@@ -459,7 +459,7 @@ public class ChoseCharsManager : MonoBehaviour
 			title.text = skillsDB[classIndex][skillIndex].Name;
 			description.text = skillsDB[classIndex][skillIndex].Description;
 			upgrade.text = String.Empty;
-			SelectButton.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("ui_slctBut");
+			SelectButton.GetComponentInChildren<Text>(true).text = LanguageManager.Instance.GetTextValue("ui_slctBut");
 			
 			//активируем кнопки
 			BuyButton.gameObject.SetActive(true);

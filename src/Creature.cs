@@ -144,7 +144,7 @@ public class Creature : MonoBehaviour
         {
             warSpec1 = PlayerPrefs.GetInt("skill_block");
             warSpec2 = PlayerPrefs.GetInt("skill_blockIron");
-            warSpec3 = PlayerPrefs.GetInt("blockWalkable");
+            warSpec3 = PlayerPrefs.GetInt("skill_blockWalkable");
             wizSpec3 = PlayerPrefs.GetInt("skill_wizShield");
             PIM = Object.FindObjectOfType<PlayerInputManager>();
         }

@@ -33,7 +33,7 @@ public class ItemShield : ItemEquip {
 
 	public void Init(ItemWeapon item){
 		Name = item.Name;
-		Price = item.Price;
+		Price = item.PriceNormal;
 		Icon = item.Icon;
 		Quality = item.Quality;
 		characterClass = item.characterClass;
