@@ -68,16 +68,20 @@ public class Host
     {
         var dot = w[1].LastIndexOf('.');
         var type = Find(w[1].Substring(0, dot));
-        var target = type == null ? null : Object.FindObjectOfType(type);
-        if (!target) { o.AppendLine("no active " + w[1].Substring(0, dot)); return; }
         var at = w.FirstOrDefault(a => a.StartsWith("@"));
+        GameObject pressed = null;
         if (at != null)
         {
             // A player can't press a hidden or greyed-out button.
-            var pressed = GameObject.Find(at.Substring(1));
+            pressed = GameObject.Find(at.Substring(1));
             if (!pressed || pressed.GetComponent<Selectable>() is Selectable b && !b.interactable) { o.AppendLine(at.Substring(1) + " can't be pressed"); return; }
             EventSystem.current.SetSelectedGameObject(pressed);
         }
+        // The handler's object: the pressed one's own (a row's button under its row), else the first active one.
+        Object target = null;
+        for (var t = pressed ? pressed.transform : null; type != null && t && !target; t = t.parent) target = t.GetComponent(type);
+        if (type != null && !target) target = Object.FindObjectOfType(type);
+        if (!target) { o.AppendLine("no active " + w[1].Substring(0, dot)); return; }
         var args = w.Skip(2).Where(a => !a.StartsWith("@")).ToArray();
         var m = type.GetMethods().FirstOrDefault(x => x.Name == w[1].Substring(dot + 1) && x.GetParameters().Length == args.Length);
         if (m == null) { o.AppendLine("no handler " + w[1]); return; }

@@ -43,7 +43,7 @@ public class BaseChangelog : MonoBehaviour {
 
         // Moves controller focus to the quest accept button or the next-screen button once the
         // popup closes.
-        if (FindObjectOfType<BaseManager>().QuestsListObject.gameObject)
+        if (FindObjectOfType<BaseManager>().QuestsListObject.gameObject.activeInHierarchy)
             FindObjectOfType<UnityEngine.EventSystems.EventSystem>().SetSelectedGameObject(FindObjectOfType<BaseManager>().Button_AcceptQuests);
         else
             FindObjectOfType<UnityEngine.EventSystems.EventSystem>().SetSelectedGameObject(FindObjectOfType<BaseManager>().Button_NextScreen);

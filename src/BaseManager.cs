@@ -183,7 +183,7 @@ public class BaseManager : MonoBehaviour
         // raids, and ShowUltimateInvite sets CheckUltimate so it is not shown again.
         if (!InviteWindow.activeInHierarchy&&
             !InviteRateWindow.activeInHierarchy&&
-            !FindObjectOfType<BaseChangelog>().gameObject.activeInHierarchy&&
+            !FindObjectOfType<BaseChangelog>().ChangelogOBJ.activeInHierarchy&&
             PlayerPrefs.GetInt("Ultimate") == 0 &&
             PlayerPrefs.GetInt("CheckUltimate") == 0&&PlayerPrefs.GetInt("maxRaids")>=15)
             ShowUltimateInvite();
@@ -246,7 +246,7 @@ public class BaseManager : MonoBehaviour
                 {
                     // Gamepad button 0 advances only when no quest list, settings or changelog is
                     // on top.
-                    if (!QuestsListObject.gameObject.activeInHierarchy && !SettingsGO.activeInHierarchy && !FindObjectOfType<BaseChangelog>())
+                    if (!QuestsListObject.gameObject.activeInHierarchy && !SettingsGO.activeInHierarchy && !FindObjectOfType<BaseChangelog>().ChangelogOBJ.activeInHierarchy)
                         ButNext();
                 }
                 if (Input.GetKeyDown(KeyCode.Joystick1Button3) && btnGold.interactable)
@@ -646,8 +646,8 @@ public class BaseManager : MonoBehaviour
         {
             LockScreen.SetActive(false);
             LoadGameWarning.SetActive(false);
-            LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
             LoadGameNotFoundWarning.SetActive(true);
+            LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
             Debug.LogException(e);
         }
     }
@@ -678,8 +678,8 @@ public class BaseManager : MonoBehaviour
                 {
                     LockScreen.SetActive(false);
                     LoadGameWarning.SetActive(false);
-                    LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
                     LoadGameNotFoundWarning.SetActive(true);
+                    LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
                     haveInternet = false;
                 }
             });
@@ -695,8 +695,8 @@ public class BaseManager : MonoBehaviour
             {
                 LockScreen.SetActive(false);
                 LoadGameWarning.SetActive(false);
-                LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
                 LoadGameNotFoundWarning.SetActive(true);
+                LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadFail");
                 yield break;
             }
         }
@@ -715,8 +715,8 @@ public class BaseManager : MonoBehaviour
                 {
                     LockScreen.SetActive(false);
                     LoadGameWarning.SetActive(false);
-                    LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadNotFound");
                     LoadGameNotFoundWarning.SetActive(true);
+                    LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadNotFound");
                 }
                 else
                 {
@@ -786,8 +786,8 @@ public class BaseManager : MonoBehaviour
         {
             LockScreen.SetActive(false);
             LoadGameWarning.SetActive(false);
-            LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadNotFound");
             LoadGameNotFoundWarning.SetActive(true);
+            LoadGameNotFoundWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadNotFound");
             Debug.LogException(e);
         }
     }
@@ -803,15 +803,14 @@ public class BaseManager : MonoBehaviour
         LockScreen.SetActive(true);
         LoadGameWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadProcess");
         int counter = 0;
-        // The 150-gem grant is guarded by CheckUltimate. That is the same key set when the upgrade
-        // offer is shown, so anyone who saw the offer does not get the grant.
-        if(PlayerPrefs.GetInt("CheckUltimate")==0)
+        // The same one-time 150-gem grant as in LoadComplete, for Ultimate players only.
+        if(PlayerPrefs.GetInt("Ultimate")==1&&PlayerPrefs.GetInt("CheckUltimateBonus")==0)
         {
             if (PlayerPrefs.GetInt("bld_bers") > 0)
             {
                 PlayerPrefs.SetInt("gems", PlayerPrefs.GetInt("gems") + 150);
             }
-            PlayerPrefs.SetInt("CheckUltimate", 1);
+            PlayerPrefs.SetInt("CheckUltimateBonus", 1);
         }
         while (!SD.isCloudDataLoaded)
         {

@@ -93,11 +93,11 @@ public class QuestManager : MonoBehaviour {
                     quest.conditionString = mobClasses[indexInList].ToString();
                 }
 
-                // This indexes mobsNames even for class quests, where indexInList came from
-                // mobClasses, so tiering then follows whichever mob sits at that index.
-                if (mobsNames[indexInList].mobPriority == Mob.MobPriority.elite)
+                // A named mob's rank and level set the tier; any mob of a class counts, so class
+                // quests take tier 1.
+                if (quest.QType == QuestTypes.KILLING_MONSTERS && mobsNames[indexInList].mobPriority == Mob.MobPriority.elite)
                     quest.conditionValue = (countsEnumKills3[UnityEngine.Random.Range(0, countsEnumKills3.Length)]);
-                else if (mobsNames[indexInList].normalLvl >= 10)
+                else if (quest.QType == QuestTypes.KILLING_MONSTERS && mobsNames[indexInList].normalLvl >= 10)
                     quest.conditionValue = (countsEnumKills2[UnityEngine.Random.Range(0, countsEnumKills2.Length)]);
                 else
                     quest.conditionValue = (countsEnumKills1[UnityEngine.Random.Range(0, countsEnumKills1.Length)]);
