@@ -44,6 +44,7 @@ public static partial class Scenes
         if (!Resources.Load<SavingData>("Save")) Resources.Register("Save", ScriptableObject.CreateInstance<SavingData>());
         Resources.Load<SavingData>("Save").skillIDs = SkillIds.SelectMany(s => s).ToArray();
         var canvas = Canvas();
+        HelpWindow(canvas);
         var shop = Add<ShopManager>("ShopManager", canvas);
         (shop.moneyText, shop.gemsText) = (Label("Money", canvas), Label("Gems", canvas));
 

@@ -35,6 +35,7 @@ public static partial class Scenes
     {
         UnityEngine.Object.Instantiate(ItemsDatabase());
         var canvas = Canvas();
+        HelpWindow(canvas);
         var sm = Add<ItemsShopManager>("ItemsShopManager", canvas);
         var cm = Add<ChoseCharsManager>("ChoseCharsManager", canvas);
         cm.CoinsText = Label("Coins", canvas);

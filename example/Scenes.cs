@@ -103,7 +103,7 @@ public static partial class Scenes
     // The persistent camera MainMenuManager instantiates: camera, music and sound.
     public static GameObject CameraPrefab()
     {
-        var cam = Prefab("CAMERA", typeof(Camera), typeof(CameraController));
+        var cam = Prefab("CAMERA", typeof(Camera), typeof(CameraController), typeof(UnityStandardAssets.ImageEffects.ContrastStretch));
         cam.tag = "MainCamera";
         cam.GetComponent<Camera>().orthographic = true;
         var music = Obj("Music", cam, typeof(AudioSource), typeof(MusicController)).GetComponent<MusicController>();

@@ -399,10 +399,8 @@ public class Character : Creature{
 			"+" + value.ToString() + "XP", Color.yellow, 2f);
 		// XP is queued and then added gradually by the coroutine instead of all at once.
 		xp_mod += value;
-		// StopCoroutine gets a new enumerator here, which does not match the running one, so an
-		// earlier coroutine can keep running alongside the new one.
-		StopCoroutine (XPCoroutine ());
-		StartCoroutine (XPCoroutine ());
+		StopCoroutine ("XPCoroutine");
+		StartCoroutine ("XPCoroutine");
 	}
 
 	private int XP_Bonus(int i){

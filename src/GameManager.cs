@@ -1167,7 +1167,7 @@ public class GameManager : MonoBehaviour {
                     }
                 }
                 // Spawned loot stays inactive until LootCoroutine positions it at the drop point.
-                loot[loot.Count - 1].SetActive(false);
+                if (loot.Count > 0) loot[loot.Count - 1].SetActive(false);
             }
         }
         // Base gem modifier is three times the mob priority's underlying value. For non-trash mobs
@@ -1565,8 +1565,8 @@ public class GameManager : MonoBehaviour {
     }
     #region CHEATS
     public void KillThemAll() {
-        StopCoroutine(KillThemAllCoroutine(this));
-        StartCoroutine(KillThemAllCoroutine(this));
+        StopCoroutine("KillThemAllCoroutine");
+        StartCoroutine("KillThemAllCoroutine", this);
     }
     IEnumerator KillThemAllCoroutine(GameManager myTarget) {
         int counter = 0;

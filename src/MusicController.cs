@@ -47,32 +47,30 @@ public class MusicController : MonoBehaviour
     IEnumerator SmoothVolume()
     {
         AS.volume = 0;
-        // StopCoroutine with a fresh iterator call does not stop the running instance of that
-        // coroutine; only StopAllCoroutines does.
-        StopCoroutine(MusicNormalize());
-        StopCoroutine(MusicEnd());
-        StopCoroutine(MusicPause());
+        StopCoroutine("MusicNormalize");
+        StopCoroutine("MusicEnd");
+        StopCoroutine("MusicPause");
         AS.Stop();
         yield return new WaitForSeconds(1f);
         NextSample();
         AS.Stop();
-        StartCoroutine(MusicNormalize());
+        StartCoroutine("MusicNormalize");
     }
 
     IEnumerator MusicPause()
     {
         AS.Stop();
-        StopCoroutine(MusicNormalize());
-        StopCoroutine(MusicEnd());
+        StopCoroutine("MusicNormalize");
+        StopCoroutine("MusicEnd");
         yield return new WaitForSecondsRealtime(0.3f);
-        StartCoroutine(MusicNormalize());
+        StartCoroutine("MusicNormalize");
     }
 
     IEnumerator MusicNormalize()
     {
         musicVolume = PlayerPrefs.GetFloat("music", 0.75f);
-        StopCoroutine(MusicEnd());
-        StopCoroutine(MusicPause());
+        StopCoroutine("MusicEnd");
+        StopCoroutine("MusicPause");
         if (musicVolume == 0)
             yield break;
         // The fade-in starts at most at 0.2 and rises about 0.67 per second until it reaches the
@@ -89,8 +87,8 @@ public class MusicController : MonoBehaviour
 
     IEnumerator MusicEnd()
     {
-        StopCoroutine(MusicNormalize());
-        StopCoroutine(MusicPause());
+        StopCoroutine("MusicNormalize");
+        StopCoroutine("MusicPause");
         while (AS.volume > 0)
         {
             AS.volume -= Time.deltaTime * 2;
@@ -108,11 +106,12 @@ public class MusicController : MonoBehaviour
             {
                 NextSample();
                 StopAllCoroutines();
-                StartCoroutine(MusicPause());
+                StartCoroutine("MusicPause");
             }
             else if (nextClip - Time.time < 1.2f && !musicEnd)
             {
-                StartCoroutine(MusicEnd());
+                musicEnd = true;
+                StartCoroutine("MusicEnd");
             }
         }
     }
@@ -127,7 +126,7 @@ public class MusicController : MonoBehaviour
         if (curClip != -1)
         {
             curClip = -1;
-            StartCoroutine(MusicEnd());
+            StartCoroutine("MusicEnd");
             Invoke("NextSample", 1f);
         }
         else
@@ -140,6 +139,7 @@ public class MusicController : MonoBehaviour
     {
         AS.volume = value;
         musicVolume = AS.volume;
+        PlayerPrefs.SetFloat("music", value);
     }
 
     public void Stop()
@@ -180,7 +180,7 @@ public class MusicController : MonoBehaviour
                 ChangeSampleFuction(musicList_CAMP);
                 break;
         }
-        StartCoroutine(MusicPause());
+        StartCoroutine("MusicPause");
         // AS.clip must already be set; with an empty list the previous clip's length is reused.
         nextClip = Time.time + AS.clip.length;
         musicEnd = false;

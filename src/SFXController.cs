@@ -15,6 +15,7 @@ public class SFXController : MonoBehaviour
     public void ChangeVolumeSound(float value)
     {
         AS.volume = value;
+        PlayerPrefs.SetFloat("sound", value);
     }
 
     public void PlaySFX(AudioClip clip)

@@ -61,9 +61,8 @@ public class Spawner : MonoBehaviour {
             }
             while (Physics2D.OverlapCircle((Vector2)transform.position + temp, 0.5f, obstacles));
 
-            // The mob spawns at the spawner itself, not at the free spot found above, and gets 70%
-            // of its max HP.
-            GameObject obj = Instantiate(mobs[Random.Range(0, mobs.Length)], transform.position, Quaternion.identity);
+            // The mob spawns at the free spot found above and gets 70% of its max HP.
+            GameObject obj = Instantiate(mobs[Random.Range(0, mobs.Length)], (Vector2)transform.position + temp, Quaternion.identity);
             obj.GetComponent<Mob>().HP_max *= 0.7f;
 
             mobsList.Add(obj);

@@ -59,8 +59,7 @@ public class UsableObject : MonoBehaviour
         // The IUO decides whether this creature may use the object.
         if (collision.tag == "Player" && _IUO.Condition(collision.GetComponent<Creature>()))
         {
-            // Plays the trigger-enter clip, but only when a use clip is also assigned.
-            if (SFX && SFX_OnUse)
+            if (SFX && SFX_OnTriggerEnter)
             {
                 SFX.PlaySFX(SFX_OnTriggerEnter, SFX.transform.position);
             }

@@ -16,7 +16,8 @@ namespace UnityEngine
         public void Stop() { playing = paused = false; }
         public void Pause() { if (!paused) pausedAt = elapsed; paused = true; }
         public void UnPause() { if (paused) started = Time.unscaledTime - pausedAt; paused = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public AudioClip lastOneShot;
+        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
     }
 }
