@@ -20,23 +20,6 @@ public static partial class Scenes
         return b;
     }
 
-    // A toggle or slider wired to its handler, starting at the value the scene file holds.
-    static Toggle Tog(string name, GameObject parent, bool on, UnityAction changed)
-    {
-        var t = Add<Toggle>(name, parent);
-        t.isOn = on;
-        t.onValueChanged.AddListener(v => changed());
-        return t;
-    }
-
-    static Slider Sld(string name, GameObject parent, float min, float max, float value, UnityAction changed)
-    {
-        var s = Add<Slider>(name, parent);
-        (s.minValue, s.maxValue, s.value) = (min, max, value);
-        s.onValueChanged.AddListener(v => changed());
-        return s;
-    }
-
     static void Base()
     {
         var db = ItemsDatabase().GetComponent<ItemsDataBase>();
@@ -150,28 +133,28 @@ public static partial class Scenes
         bm.settinsScreens = tabs.Select(t => Obj(t + "Screen", set)).ToArray();
         GameObject main = bm.settinsScreens[0], input = bm.settinsScreens[1], sound = bm.settinsScreens[2];
         (bm.ButENGLISH, bm.ButRUSSIAN) = (Add<Image>("English", main), Add<Image>("Russian", main));
-        bm.togVibr = Tog("Vibration", main, true, bm.OnChangeVibration);
-        bm.toggleShowFPS = Tog("ShowFPS", main, false, bm.ChangeFPS);
-        bm.toggleImEffects = Tog("ImageEffects", main, true, bm.ChangeImEffects);
-        bm.togglePopups = Tog("Popups", main, true, bm.ChangePopups);
-        bm.togglePushes = Tog("Pushes", main, true, bm.ChangePushes);
-        bm.toggleLoadAds = Tog("LoadAds", main, true, bm.ChangeLoadAds);
+        bm.togVibr = SetToggle("Vibration", main, true, bm.OnChangeVibration);
+        bm.toggleShowFPS = SetToggle("ShowFPS", main, false, bm.ChangeFPS);
+        bm.toggleImEffects = SetToggle("ImageEffects", main, true, bm.ChangeImEffects);
+        bm.togglePopups = SetToggle("Popups", main, true, bm.ChangePopups);
+        bm.togglePushes = SetToggle("Pushes", main, true, bm.ChangePushes);
+        bm.toggleLoadAds = SetToggle("LoadAds", main, true, bm.ChangeLoadAds);
         bm.loadAdsWarning = Panel("LoadAdsWarning", canvas, "base_loadAdsOff", Yes(), No());
-        bm.togAutosave = Tog("Autosave", main, true, bm.OnChangeAutosave);
+        bm.togAutosave = SetToggle("Autosave", main, true, bm.OnChangeAutosave);
         string[] inputs = { "Stick", "Arrows", "Gamepad" };
         bm.inputTypesButtons = inputs.Select(i => { var b = Add<Image>("Input" + i, input); Label(i + "Label", b.gameObject); return b; }).ToArray();
         bm.inputTypesScreens = inputs.Select(i => Obj(i + "Screen", input)).ToArray();
-        bm.togStick = Tog("StickFloating", bm.inputTypesScreens[0], true, bm.OnChangeMoveVJ);
-        bm.togStickRun = Tog("StickRun", bm.inputTypesScreens[0], false, bm.OnChangeStickRun);
-        bm.sliderSensivity = Sld("Sensitivity", bm.inputTypesScreens[0], 10, 100, 70, bm.ChangeSensivity);
-        bm.sliderArrowsSize = Sld("ArrowsSize", bm.inputTypesScreens[1], 0.5f, 1.5f, 1, bm.ChangeArrowsSize);
-        bm.toggleHideUI = Tog("HideUI", bm.inputTypesScreens[2], false, bm.GamepadUI_hide);
-        bm.toggleMinUI = Tog("MinimizeUI", bm.inputTypesScreens[2], false, bm.GamepadUI_min);
-        bm.toggleDirArrow = Tog("DirectionArrow", input, true, bm.ChangeDirArrow);
-        bm.toggleMobsCounter = Tog("MobsCounter", input, false, bm.ChangeMobsCounter);
-        bm.toggleCamOffset = Tog("SmartCamera", sound, true, bm.ChangeSmartCamera);
-        bm.sliderCamSmooth = Sld("CameraSmooth", sound, 0, 0.2f, 0.085f, bm.ChangeSmooth);
-        bm.toggleFPS_limit = Tog("FPSLimit", sound, true, bm.ChangeFPS_limit);
+        bm.togStick = SetToggle("StickFloating", bm.inputTypesScreens[0], true, bm.OnChangeMoveVJ);
+        bm.togStickRun = SetToggle("StickRun", bm.inputTypesScreens[0], false, bm.OnChangeStickRun);
+        bm.sliderSensivity = SetSlider("Sensitivity", bm.inputTypesScreens[0], 10, 100, 70, bm.ChangeSensivity);
+        bm.sliderArrowsSize = SetSlider("ArrowsSize", bm.inputTypesScreens[1], 0.5f, 1.5f, 1, bm.ChangeArrowsSize);
+        bm.toggleHideUI = SetToggle("HideUI", bm.inputTypesScreens[2], false, bm.GamepadUI_hide);
+        bm.toggleMinUI = SetToggle("MinimizeUI", bm.inputTypesScreens[2], false, bm.GamepadUI_min);
+        bm.toggleDirArrow = SetToggle("DirectionArrow", input, true, bm.ChangeDirArrow);
+        bm.toggleMobsCounter = SetToggle("MobsCounter", input, false, bm.ChangeMobsCounter);
+        bm.toggleCamOffset = SetToggle("SmartCamera", sound, true, bm.ChangeSmartCamera);
+        bm.sliderCamSmooth = SetSlider("CameraSmooth", sound, 0, 0.2f, 0.085f, bm.ChangeSmooth);
+        bm.toggleFPS_limit = SetToggle("FPSLimit", sound, true, bm.ChangeFPS_limit);
 
         var log = Add<BaseChangelog>("BaseChangelog", canvas);
         log.version = "1.13";

@@ -17,23 +17,6 @@ public static partial class Scenes
         return help;
     }
 
-    // A settings toggle or slider as the scene file holds it: its starting value, then its handler.
-    static Toggle SetToggle(string name, GameObject parent, bool on, UnityAction changed)
-    {
-        var t = Add<Toggle>(name, parent);
-        t.isOn = on;
-        t.onValueChanged.AddListener(v => changed());
-        return t;
-    }
-
-    static Slider SetSlider(string name, GameObject parent, float min, float max, float value, UnityAction changed)
-    {
-        var s = Add<Slider>(name, parent);
-        (s.minValue, s.maxValue, s.value) = (min, max, value);
-        s.onValueChanged.AddListener(v => changed());
-        return s;
-    }
-
     // A floor's settings window (GameManager.SettingsGO): main, input and camera tabs whose toggles and sliders call the
     // handlers that write their prefs; the stick layout window, and the skill buttons StickSettings lets the player move.
     public static void FloorSettings(GameManager gm)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SmartLocalization.Editor;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -78,6 +79,23 @@ public static partial class Scenes
         var b = Add<Button>(name, parent);
         Label(name + "Label", b.gameObject, key, text);
         return b;
+    }
+
+    // A settings toggle or slider as the scene file holds it: its starting value, then its handler.
+    static Toggle SetToggle(string name, GameObject parent, bool on, UnityAction changed)
+    {
+        var t = Add<Toggle>(name, parent);
+        t.isOn = on;
+        t.onValueChanged.AddListener(v => changed());
+        return t;
+    }
+
+    static Slider SetSlider(string name, GameObject parent, float min, float max, float value, UnityAction changed)
+    {
+        var s = Add<Slider>(name, parent);
+        (s.minValue, s.maxValue, s.value) = (min, max, value);
+        s.onValueChanged.AddListener(v => changed());
+        return s;
     }
 
     // A panel holding a Text that the code writes, and its buttons.
