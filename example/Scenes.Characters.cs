@@ -146,6 +146,7 @@ public static partial class Scenes
             var it = Obj(name, go, typeof(T)).GetComponent<T>();
             (it.Name, it.Price, it.itemClass) = (name, price, cls);
             if (isFound) found.Add(it);
+            FloorDrop(name + "Drop", ItemDrop.dropEffect.ADD_ITEM, 1, it);
             return it;
         }
         T Equip<T>(string name, int price, ItemsClasses cls, EquipmentSlots slot, bool isFound) where T : ItemEquip
@@ -158,7 +159,7 @@ public static partial class Scenes
         ItemBody Body(string n, int p, int armor, float speed, bool f) { var b = Equip<ItemBody>(n, p, ItemsClasses.Armor, EquipmentSlots.Body, f); (b.Armor, b.Speed) = (armor, speed); return b; }
         ItemWeapon Weapon(string n, int c, int p, int dmg, bool f)
         {
-            var w = Equip<ItemWeapon>(n, p, c == 0 || c == 4 ? ItemsClasses.Melee : ItemsClasses.Distance, new[] { EquipmentSlots.Weapon, EquipmentSlots.Bow, EquipmentSlots.Staff, EquipmentSlots.Bow, EquipmentSlots.Weapon }[c], f);
+            var w = Equip<ItemWeapon>(n, p, c == 0 || c == 4 ? ItemsClasses.Melee : ItemsClasses.Distance, EquipmentSlots.Weapon, f);
             (w.Damage, w.CriticalChance, w.characterClass, w.weaponType) = (dmg, 5, (CharacterClasses)c, (WeaponTypes)c);
             return w;
         }

@@ -31,6 +31,7 @@ public static partial class Scenes
     {
         if (!Resources.Load("ItemsDB")) ItemsDatabase();
         var db = Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>();
+        foreach (var it in db.GetComponentsInChildren<Item>(true)) Saved(it.gameObject, "Items/" + it.name);
         Canvas();
         var gc = Obj("GameController", null, typeof(GameManager), typeof(PlayerInputManager), typeof(PopupTextManager),
             typeof(DungeonSaving), typeof(WorldGrid), typeof(AnalyticsManager));
@@ -101,7 +102,7 @@ public static partial class Scenes
         // Pause, settings, text box, warnings, the death screen, the inventory.
         gm.PauseGO = Panel("Pause", hud, null, Button("ButtonContinue", null, null, "Continue"), Button("ButtonLeave", null, "ui_leave"));
         gm.locationName = Label("LocationName", gm.PauseGO);
-        gm.ButtonExitAndSave = Button("ButtonExitAndSave", gm.PauseGO, "ui_exitSave");
+        gm.ButtonExitAndSave = Button("ButtonExitAndSave", gm.PauseGO);
         gm.SettingsGO = Obj("Settings", hud);
         gm.inputTypesButtons = new[] { "Stick", "Arrows", "Gamepad" }.Select(n =>
         {
@@ -118,15 +119,17 @@ public static partial class Scenes
         Add<Image>("DeathFade", death);
         gm.DeathScreenAnim = death.GetComponent<Animator>();
         gm.locationNameDeath = Label("DeathLocation", death);
-        gm.deathResults = Enumerable.Range(0, 4).Select(i => Label("DeathResult" + i, Obj("DeathRow" + i, death, typeof(Animator)))).ToArray();
+        gm.deathResults = Enumerable.Range(0, 5).Select(i => Label("DeathResult" + i, Obj("DeathRow" + i, death, typeof(Animator)))).ToArray();
+        gm.ScoreSound = new[] { Blank.Clip("Score") };
         var deathButtons = Obj("DeathButtons", death);
         (gm.ButLeave, gm.ButRes) = (Button("ButLeave", deathButtons, "ui_leave"), Button("ButRes", deathButtons));
         gm.InventoryGO = Obj("Inventory", hud, typeof(InventoryManager), typeof(InventoryTabs));
         gm.Inventory = gm.InventoryGO.GetComponent<InventoryManager>();
-        var bag = Obj("Bag", gm.InventoryGO, typeof(RectTransform));
+        var invScreen = FloorInventory(gm.Inventory);
+        var bag = Obj("Bag", invScreen, typeof(RectTransform));
         gm.Inventory.invSizeRect = bag.GetComponent<RectTransform>();
         gm.Inventory.inventoryMain = Enumerable.Range(0, 24).Select(i => Add<Image>("BagSlot" + i, bag)).ToArray();
-        gm.Inventory.equips = new[] { "Ring", "Head", "Amulet", "Shield", "Body", "Weapon" }.Select(n => Add<Image>("Equip" + n, gm.InventoryGO)).ToArray();
+        gm.Inventory.equips = new[] { "Ring", "Head", "Amulet", "Shield", "Body", "Weapon" }.Select(n => Add<Image>("Equip" + n, invScreen)).ToArray();
 
         // The floor's drops and the stairs arrow.
         var drops = FloorDrops(db);
@@ -164,6 +167,35 @@ public static partial class Scenes
         return gm;
     }
 
+    // The inventory's four tabs (the bag and equipment on the first, the hero's HP and stamina on the second), the chosen
+    // item's lines and buttons, its quick slots and the destroy warning. Returns the first tab's screen.
+    static GameObject FloorInventory(InventoryManager inv)
+    {
+        var tabs = inv.GetComponent<InventoryTabs>();
+        string[] names = { "Inventory", "Stats", "Quests", "Bestiary" };
+        tabs.buttons = names.Select(n => Button("InvTab" + n, inv.gameObject, null, n).gameObject.AddComponent<Animator>()).ToArray();
+        tabs.inventoryScreens = names.Select(n => Obj(n + "Screen", inv.gameObject)).ToArray();
+        var screen = tabs.inventoryScreens[0];
+        foreach (var s in tabs.inventoryScreens) Label(s.name + "Title", s, null, s.name.Replace("Screen", ""));
+        (inv.txt_HP, inv.txt_MP) = (Label("StatsHP", tabs.inventoryScreens[1]), Label("StatsST", tabs.inventoryScreens[1]));
+        (inv.txt_Coins, inv.txt_Gems) = (Label("InvCoins", screen), Label("InvGems", screen));
+        inv.QualitiesColors = new[] { Color.white, Color.green, Color.blue, new Color(0.6f, 0.2f, 0.8f), new Color(1, 0.6f, 0) };
+        var det = Obj("ItemDetails", screen);
+        (inv.detTitle, inv.detClass, inv.detDetails) = (Label("ItemTitle", det), Label("ItemClass", det), Label("ItemText", det));
+        (inv.detStats1, inv.detStats2, inv.detStats3) = (Label("ItemStats1", det), Label("ItemStats2", det), Label("ItemStats3", det));
+        // A button's label is its own Text: the code relabels the buttons while they are hidden.
+        Button B(string name) => Label(name, det).gameObject.AddComponent<Button>();
+        (inv.butEquip, inv.butDrop, inv.butSell, inv.butUse, inv.butDestroy, inv.butDestroyAll) = (B("ItemEquip"), B("ItemDrop"), B("ItemSell"), B("ItemUse"), B("ItemDestroy"), B("ItemDestroyAll"));
+        inv.usSlots = Enumerable.Range(0, 4).Select(i =>
+        {
+            var slot = Add<Button>("ItemQuickSlot" + i, det);
+            Add<Image>("ItemQuickSlotIcon" + i, slot.gameObject);
+            return slot;
+        }).ToArray();
+        inv.DestroyWarning = Panel("DestroyWarning", screen, null, Button("DestroyYes", null, "ui_yes"), Button("DestroyNo", null, "ui_no"));
+        return screen;
+    }
+
     // A blood pool: no obstacle, its collider off until Creature turns it on for a mutant's.
     static GameObject FloorBlood()
     {
@@ -192,6 +224,7 @@ public static partial class Scenes
         (d.effect, d.Value, d.PricePerUnit) = (effect, value, effect == ItemDrop.dropEffect.ADD_GOLD ? 1 : 5);
         (d.equipItem, d.trashItem, d.usableItem) = (item as ItemEquip, item as ItemTrash, item as ItemUsable);
         d.RecipeBackground = Prefab("Recipe");
+        if (item) item.dropObj ??= go;
         Obj("Icon", Obj("Frame", d.RecipeBackground), typeof(SpriteRenderer));
         return go;
     }
@@ -200,6 +233,7 @@ public static partial class Scenes
     {
         var t = Prefab(name, typeof(ItemTrash)).GetComponent<ItemTrash>();
         (t.Name, t.Price, t.itemClass) = (name, price, ItemsClasses.Trash);
+        Saved(t.gameObject, "Items/" + name);
         return t;
     }
 
@@ -217,7 +251,7 @@ public static partial class Scenes
         var go = Prefab("Crate", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Container));
         go.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
         go.GetComponent<Container>().drop = new[] { drops["coin"], drops["coins"], drops["hp"], drops["st"], drops["bone"] };
-        return go;
+        return Saved(go, "Objects/Crate");
     }
 
     static Debuff FloorStun()
@@ -258,6 +292,7 @@ public static partial class Scenes
             var go = FloorBody(id, EnemyLayer, typeof(Mob), typeof(AIController));
             var range = Obj("Range", go, typeof(CircleCollider2D), typeof(RangeTrigger)).GetComponent<CircleCollider2D>();
             (range.radius, range.isTrigger) = (4.5f, true);
+            Saved(go, "Mobs/" + id);
             var m = go.GetComponent<Mob>();
             (m.creatureID, m.mobClass, m.mobPriority, m.faction, m.normalLvl) = (id, cls, price > 0 ? global::Mob.MobPriority.normal : global::Mob.MobPriority.trash, C.Factions.Monster, 1);
             (m.HP_max, m.ST_max, m.attackDamage, m.attackCD, m.mobPrice, m.XP_price) = (hp, 10, dmg, 1.2f, price, xp);
@@ -289,11 +324,13 @@ public static partial class Scenes
             (ch.HeadSprite, ch.BodySprite, ch.HandsSprite, ch.RightHandSprite, ch.LeftHandSprite) = (Part("Head"), Part("Body"), Part("Hands"), Part("RightHand"), Part("LeftHand"));
             (ch.charClass, ch.weaponType, ch.faction, ch.HP_max, ch.ST_max) = (cls, (WeaponTypes)(int)cls, C.Factions.Human, hp, st);
             (ch.attackDamage, ch.attackCD, ch.attackSTPrice, ch.attackDistance, ch.attackRange, ch.stuning) = (dmg, cd, 4, 0.6f, 0.8f, FloorStun());
-            ch.bloodGo = FloorBlood();
+            (ch.bloodGo, ch.bloodParticle) = (FloorBlood(), Prefab("BloodSplash", typeof(SpriteRenderer)));
             var pc = go.GetComponent<PlayerController>();
             (pc.speed_move, pc.arrowGo, pc.targets, pc.obstaclesLayer) = (2.5f, shot, 1 << EnemyLayer, 1 << WallLayer);
             pc.wizShield = Obj("WizShield", go, typeof(SpriteRenderer));
             pc.healParticles = Prefab("HealParticles", typeof(SpriteRenderer));
+            // The berserker's second weapon goes in the shield slot through a shield made from it.
+            if (cls == CharacterClasses.BERSERKER) (ch.ShieldTemp = Obj("ShieldTemp", go, typeof(ItemShield)).GetComponent<ItemShield>()).EquipSlot = EquipmentSlots.Shield;
             return go;
         }
         return new[] {

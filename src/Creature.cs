@@ -109,9 +109,11 @@ public class Creature : MonoBehaviour
     #endregion
 
 
+    // A mob restored from a save, a boss's intro or a caster's minion ran Init already.
     private void Start()
     {
-        Init();
+        if (!ctrl)
+            Init();
     }
 
     public virtual void Init()

@@ -1324,7 +1324,7 @@ public class GameManager : MonoBehaviour {
         if (SFX) {
             SFX.PlaySFX(Inventory.SelectItemSound, SFX.transform.position);
         }
-        ChangeState(ScreenStates.PAUSE);
+        ChangeState(show ? ScreenStates.PAUSE : ScreenStates.GAME);
     }
     public void ShowSettings(bool show) {
         if (SFX) {

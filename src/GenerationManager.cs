@@ -83,7 +83,7 @@ public class GenerationManager : MonoBehaviour
         }
         else
         {
-            GEN.seed = new System.Random().Next();
+            GEN.seed = Random.Range(0, int.MaxValue);
             GEN.sizeX = GEN.sizeY = (int)mapSize;
             PlayerPrefs.SetString("SeedJSON", JsonUtility.ToJson(GEN));
         }

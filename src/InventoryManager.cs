@@ -635,6 +635,7 @@ public class InventoryManager : MonoBehaviour {
         }
         else if (item is ItemShield){
             character.Shield = null;
+            character.ShieldWeapon = null;
         }
         else if (item is ItemBody){
             character.Body = null;
@@ -791,6 +792,32 @@ public class InventoryManager : MonoBehaviour {
                     }
                     else {
                         character.Head = (ItemHead)character.inventory[selectedIndex];
+                        character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
+                        character.inventory.RemoveAt(selectedIndex);
+                    }
+                    break;
+                case EquipmentSlots.Ring1:
+                    if (character.Ring) {
+                        ItemRing itemOld = character.Ring;
+                        character.Ring = (ItemRing)character.inventory[selectedIndex];
+                        character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
+                        character.inventory[selectedIndex] = itemOld;
+                    }
+                    else {
+                        character.Ring = (ItemRing)character.inventory[selectedIndex];
+                        character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
+                        character.inventory.RemoveAt(selectedIndex);
+                    }
+                    break;
+                case EquipmentSlots.Amulet:
+                    if (character.Amulet) {
+                        ItemRing itemOld = character.Amulet;
+                        character.Amulet = (ItemRing)character.inventory[selectedIndex];
+                        character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
+                        character.inventory[selectedIndex] = itemOld;
+                    }
+                    else {
+                        character.Amulet = (ItemRing)character.inventory[selectedIndex];
                         character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
                         character.inventory.RemoveAt(selectedIndex);
                     }

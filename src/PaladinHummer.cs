@@ -28,7 +28,7 @@ public class PaladinHummer : MonoBehaviour
         if(rigid == null)
             rigid = GetComponent<Rigidbody2D>();
 
-        StartCoroutine(TimedDamage());
+        StartCoroutine("TimedDamage");
     }
     void Update()
     {
@@ -47,7 +47,7 @@ public class PaladinHummer : MonoBehaviour
             // Within about 0.7 units of the parent the throw ends and the boss is notified.
             if ((parent.position - transform.position).sqrMagnitude < 0.5f)
             {
-                StopCoroutine(TimedDamage());
+                StopCoroutine("TimedDamage");
                 parent.GetComponent<BossAI_Paladin>().HummerSkillEvent();
                 gameObject.SetActive(false);
             }

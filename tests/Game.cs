@@ -20,6 +20,7 @@ public abstract class Game
         PlayerPrefs.DeleteAll();
         if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
         foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
+        UnityEngine.Random.InitState(0);
         host = new Host(scene);
         return host;
     }

@@ -1,0 +1,200 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The inventory of a catacombs floor (warrior unless said; a bag of 8 slots, gear and potions loaded from prefs as the
+// shop leaves them: a count of n gives n - 1 potions, over 100 is worn) and of the trader's room.
+public class InventoryTests : Game
+{
+    Host Enter(params (string, int)[] prefs)
+    {
+        Start("floor_catacombs", prefs);
+        PlayerPrefs.SetString("SeedJSON", "{\"seed\":42,\"sizeX\":28,\"sizeY\":28}");
+        Random.InitState(42);
+        SceneManager.LoadScene("floor_catacombs");
+        host.Do("wait 1");
+        return host;
+    }
+
+    static string Text(string name) => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name)?.text;
+    static Character Hero => Find<Character>();
+    static GameManager GM => Find<GameManager>();
+    static ItemsDataBase DB => Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>();
+    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|can't|no active", host.Do(l)); }
+    void Inv(params string[] presses) => Do(presses.Select(p => "press InventoryManager." + p).ToArray());
+
+    [Fact]
+    public void SelectingShowsTheNameInItsQualitysColourTheClassAndTheStatLinesOfItsKind()
+    {
+        Enter(("Potion", 2), ("Cap", 101));
+        var sword = Object.Instantiate(DB.equipmentWeapon_WARRIOR[0]);
+        sword.Quality = Qualities.RARE;
+        Hero.inventory.Add(sword);
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0");
+        Assert.Equal(("Health potion", "Price: 300 coins", "Effect: Healing", "Power: +20", "Duration: 10", "Use"),
+            (Text("ItemTitle"), Text("ItemClass"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemStats3"), Text("ItemUse")));
+        Assert.Null(Text("ItemEquip"));
+        Inv("OnSlotDown 1");
+        Assert.Equal(("Sword", "Price: 120 coins", "Damage: +5", "Critical chance: 5%", "Equip"),
+            (Text("ItemTitle"), Text("ItemClass"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemEquip")));
+        Assert.Equal(Color.blue, Find<InventoryManager>().detTitle.color);
+        Inv("OnEquipDown 1");
+        Assert.Equal(("Cap", "Armor: +2", "View range: 100%", "Unequip"), (Text("ItemTitle"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemEquip")));
+        Assert.Equal(Color.white, Find<InventoryManager>().detTitle.color);
+    }
+
+    [Fact]
+    public void EquipSwapsWithTheSlotUnequipGoesToTheBagAndAFullBagDropsIt()
+    {
+        Enter(("Cap", 101));
+        var (cap, helm) = (DB.equipmentHead[0], DB.equipmentHead[1]);
+        Hero.inventory.Add(helm);
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Assert.Equal((helm, cap, 5f), (Hero.Head, Hero.inventory.Single(), Hero.ArmorDefence));
+        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+        Assert.Equal((null, 2, 0f), (Hero.Head, Hero.inventory.Count, Hero.ArmorDefence));
+        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        while (Hero.inventory.Count < 8) Hero.inventory.Add(DB.usableItems[0]);
+        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+        Assert.Null(Hero.Head);
+        Assert.DoesNotContain(cap, Hero.inventory);
+        Assert.Equal(cap, Find<ItemDrop>().equipItem);
+    }
+
+    [Fact]
+    public void RingsAndAmuletsAreEquippedFromTheBagAndUnequippedBack()
+    {
+        Enter();
+        ItemRing Jewel(EquipmentSlots slot, ItemsClasses cls)
+        {
+            var j = new GameObject(cls.ToString()).AddComponent<ItemRing>();
+            (j.Name, j.EquipSlot, j.itemClass, j.Icon) = (cls.ToString(), slot, cls, Blank.Sprite(cls.ToString()));
+            return j;
+        }
+        var (ring, amulet) = (Jewel(EquipmentSlots.Ring1, ItemsClasses.Ring), Jewel(EquipmentSlots.Amulet, ItemsClasses.Amulet));
+        Hero.inventory.AddRange(new[] { ring, amulet });
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip", "OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Assert.Equal((ring, amulet, 0), (Hero.Ring, Hero.Amulet, Hero.inventory.Count));
+        Assert.Equal(ring.Icon, GameObject.Find("EquipRing").transform.GetChild(0).GetComponent<Image>().sprite);
+        Inv("OnEquipDown 2", "EquipThisItemButton @ItemEquip");
+        Assert.Equal((null, amulet), (Hero.Amulet, Hero.inventory.Single()));
+    }
+
+    [Fact]
+    public void TheBerserkersSecondWeaponGoesInTheShieldSlotAndDroppingItClearsIt()
+    {
+        Enter(("curChar", 4), ("Axe", 101));
+        var great = DB.equipmentWeapon_BERSERKER[1];
+        Hero.inventory.Add(great);
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Assert.Equal((Hero.ShieldTemp, great, 5, 11f), (Hero.Shield, Hero.ShieldWeapon, Hero.Shield.Armor, Hero.WeaponDamage));
+        Assert.Equal("Greataxe", Hero.Shield.Name);
+        Inv("OnEquipDown 3", "DropItemButton @ItemDrop");
+        Assert.Equal((null, null, 6f), (Hero.Shield, Hero.ShieldWeapon, Hero.WeaponDamage));
+        var drop = Find<ItemDrop>();
+        Assert.Equal(great, drop.equipItem);
+        // It lands under the hero, who steps off and back on to pick it up.
+        Do("press GameManager.ShowInventory false", "wait 1");
+        Hero.transform.position += Vector3.right * 2;
+        Do("wait 0.1");
+        Hero.transform.position = drop.transform.position;
+        Do("wait 0.1");
+        Assert.Equal(great, Hero.inventory.Single());
+    }
+
+    [Fact]
+    public void UseAppliesTheBuffAndSpendsThePotionAndAQuickSlotUsesItFromTheHud()
+    {
+        Enter(("Potion", 4), ("bld_pockets", 1));
+        Hero.HP_cur = 10;
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0", "UseItem @ItemUse");
+        Assert.Equal((30f, 2, 3), (Hero.HP_cur, Hero.inventory.Count, PlayerPrefs.GetInt("Potion")));
+        Inv("OnSlotDown 1", "SetUsableSlotButton 0 @ItemQuickSlot0");
+        Assert.Equal(DB.usableItems[0], Hero.usables[0]);
+        Do("press GameManager.ShowInventory false", "press PlayerInputManager.UseSlotButton 0");
+        Assert.InRange(Hero.HP_cur, 50, 50.1f);
+        Assert.Equal((1, null, 2), (Hero.inventory.Count, Hero.usables[0], PlayerPrefs.GetInt("Potion")));
+    }
+
+    [Fact]
+    public void DestroyPaysFiveToThirtyPercentOfAFifthOfTheGearsPriceForOneOrAllCopies()
+    {
+        Enter(("Cap", 101));
+        Hero.inventory.AddRange(Enumerable.Repeat(DB.equipmentHead[1], 3));
+        Do("press GameManager.ShowInventory true");
+        Inv("OnSlotDown 0", "DestroyWarningButton @ItemDestroy");
+        Assert.Equal("Destroy this item? You get from 15 to 90 coins", Text("DestroyWarningText"));
+        Inv("DestroyWarningConfirm @DestroyYes");
+        Assert.InRange(GM.moneyMod, 15, 90);
+        Assert.Equal(2, Hero.inventory.Count);
+        var paid = GM.moneyMod;
+        Inv("OnSlotDown 1", "DestroyALL_WarningButton @ItemDestroyAll");
+        Assert.Equal("Destroy all copies? You get from 30 to 180 coins", Text("DestroyWarningText"));
+        Inv("DestroyWarningConfirm @DestroyYes");
+        Assert.InRange(GM.moneyMod - paid, 30, 180);
+        Assert.Empty(Hero.inventory);
+        Inv("OnEquipDown 1", "DestroyWarningButton @ItemDestroy");
+        Assert.Equal("Destroy this item? You get from 5 to 30 coins", Text("DestroyWarningText"));
+        Inv("DestroyWarningConfirm @DestroyYes");
+        Assert.Null(Hero.Head);
+    }
+
+    // The trader's room: the hero walks up to the trader and opens sell mode.
+    void AtTheTrader(int trader)
+    {
+        Start("_shop", ("bld_trader", trader), ("Cap", 101));
+        var bone = Find<GenerationManager>().mobs[0].GetComponent<Mob>().dropTrash[0].GetComponent<ItemDrop>().trashItem;
+        Hero.inventory.Add(bone);
+        Do("axis 1 0", "wait 0.2", "axis 0 0", "press GameManager.DisplaySell @ShopButton");
+        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+    }
+
+    [Fact]
+    public void TheTraderPaysHalfThePriceForTrashAndATenthForGear()
+    {
+        AtTheTrader(3);
+        Inv("OnSlotDown 0");
+        Assert.Equal("Sell (10 coins)", Text("ItemSell"));
+        Inv("SellThisButton @ItemSell");
+        Assert.Equal((10, "Cap"), (GM.moneyMod, Hero.inventory.Single().Name));
+        Inv("OnSlotDown 0");
+        Assert.Equal("Sell (50 coins)", Text("ItemSell"));
+        Inv("SellThisButton @ItemSell");
+        Assert.Equal(60, GM.moneyMod);
+        Assert.Empty(Hero.inventory);
+    }
+
+    [Fact]
+    public void BelowTraderLevel3OnlyTrashSells()
+    {
+        AtTheTrader(2);
+        Inv("OnSlotDown 1");
+        Assert.Null(Text("ItemSell"));
+        Inv("OnSlotDown 0");
+        Assert.Equal("Sell (10 coins)", Text("ItemSell"));
+    }
+
+    [Fact]
+    public void TabsSwitchTheScreensAndSellModeKeepsTheFirst()
+    {
+        Enter();
+        Do("press GameManager.ShowInventory true", "press InventoryTabs.ChangeTab 1");
+        var screen = host.Do("screen");
+        Assert.Contains("StatsHP: 60/60", screen);
+        Assert.DoesNotContain("InventoryScreenTitle", screen);
+        Do("press InventoryTabs.ChangeTab 3");
+        Assert.Equal("Bestiary", Text("BestiaryScreenTitle"));
+        Do("press GameManager.ShowInventory false", "press GameManager.DisplaySell", "press InventoryTabs.ChangeTab 2");
+        screen = host.Do("screen");
+        Assert.Contains("InventoryScreenTitle: Inventory", screen);
+        Assert.DoesNotContain("QuestsScreenTitle", screen);
+        Assert.DoesNotContain("InvTabQuests", screen);
+    }
+}
