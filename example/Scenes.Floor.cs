@@ -237,12 +237,23 @@ public static partial class Scenes
         return t;
     }
 
+    // A ring or an amulet (Character keeps both as ItemRing), as a mob may carry one.
+    static ItemRing FloorJewel(string name, ItemsClasses cls, EquipmentSlots slot)
+    {
+        var j = Prefab(name, typeof(ItemRing)).GetComponent<ItemRing>();
+        (j.Name, j.Price, j.itemClass, j.EquipSlot, j.maxDurability) = (name, 700, cls, slot, 20);
+        Saved(j.gameObject, "Items/" + name);
+        return j;
+    }
+
     static Dictionary<string, GameObject> FloorDrops(ItemsDataBase db) => new Dictionary<string, GameObject>
     {
         ["coin"] = FloorDrop("Coin", ItemDrop.dropEffect.ADD_GOLD, 3), ["coins"] = FloorDrop("Coins", ItemDrop.dropEffect.ADD_GOLD, 10),
         ["gem"] = FloorDrop("Gem", ItemDrop.dropEffect.ADD_CRYSTALL, 1), ["hp"] = FloorDrop("HealthPotion", ItemDrop.dropEffect.ADD_HP, 15),
         ["st"] = FloorDrop("StaminaPotion", ItemDrop.dropEffect.ADD_ST, 15), ["cap"] = FloorDrop("CapDrop", ItemDrop.dropEffect.ADD_ITEM, 1, db.equipmentHead[0]),
         ["potion"] = FloorDrop("PotionDrop", ItemDrop.dropEffect.ADD_ITEM, 1, db.usableItems[0]), ["bone"] = FloorDrop("Bone", ItemDrop.dropEffect.ADD_ITEM, 1, FloorTrash("Bone", 20)),
+        ["ring"] = FloorDrop("RingDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorJewel("Ring", ItemsClasses.Ring, EquipmentSlots.Ring1)),
+        ["amulet"] = FloorDrop("AmuletDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorJewel("Amulet", ItemsClasses.Amulet, EquipmentSlots.Amulet)),
         ["relic"] = FloorDrop("RelicDrop", ItemDrop.dropEffect.EVENT, 1, FloorTrash("Relic", 500)), ["torch"] = FloorDrop("TorchDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorTrash("Torch", 5)),
     };
 
@@ -298,7 +309,7 @@ public static partial class Scenes
             (m.HP_max, m.ST_max, m.attackDamage, m.attackCD, m.mobPrice, m.XP_price) = (hp, 10, dmg, 1.2f, price, xp);
             (m.attackDistance, m.attackRange, m.stuning, m.bloodGo) = (0.4f, 0.5f, FloorStun(), FloorBlood());
             (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5) = (drops["coin"], drops["coins"], drops["coins"], drops["coins"], drops["coins"]);
-            (m.drop, m.dropTrash, m.dropItems) = (new[] { drops["hp"], drops["st"], drops["potion"] }, new[] { drops["bone"] }, new List<GameObject> { drops["cap"] });
+            (m.drop, m.dropTrash, m.dropItems) = (new[] { drops["hp"], drops["st"], drops["potion"] }, new[] { drops["bone"] }, new List<GameObject> { drops["cap"], drops["ring"], drops["amulet"] });
             var c = go.GetComponent<AIController>();
             (c.behaviorsList, c.speed_move, c.arrowGo) = (ai.ToList(), speed, arrow);
             (c.targets, c.obstaclesLayer, c.NotMovementZone) = (1 << PlayerLayer, 1 << WallLayer, 1 << NoMoveLayer);
