@@ -32,7 +32,7 @@ public static partial class Scenes
         var go = FloorBody(kind.Name.Substring(7).ToLower(), EnemyLayer, kind, typeof(Mob));
         var m = go.GetComponent<Mob>();
         (m.creatureID, m.mobClass, m.mobPriority, m.faction, m.HP_max, m.ST_max) = (go.name, global::Mob.MobClassess.undead, global::Mob.MobPriority.boss, C.Factions.Monster, 120, 10);
-        (m.attackDamage, m.attackCD, m.attackDistance, m.attackRange, m.mobPrice, m.XP_price) = (8, 1.2f, 0.6f, 0.8f, 150, 200);
+        (m.attackDamage, m.attackCD, m.attackDistance, m.attackRange, m.mobPrice, m.XP_price) = (4, 1.2f, 0.6f, 0.8f, 150, 200);
         (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5, m.drop, m.dropTrash, m.dropItems) = (skeleton.Coin1, skeleton.Coin2, skeleton.Coin3, skeleton.Coin4, skeleton.Coin5, skeleton.drop, skeleton.dropTrash, skeleton.dropItems.ToList());
         (m.bloodGo, m.stuning) = (skeleton.bloodGo, skeleton.stuning);
         var boss = go.GetComponent<BossAI>();
@@ -51,11 +51,11 @@ public static partial class Scenes
                 anim.AddEvent("Skill", "UseSkill", 0.4f);
                 break;
             case BossAI_Slime slime:
-                (m.mobClass, m.HP_max, m.attackDamage) = (global::Mob.MobClassess.mutant, 90, 6);
+                (m.mobClass, m.HP_max, m.attackDamage) = (global::Mob.MobClassess.mutant, 90, 3);
                 slime.slimeMob = gen.mobs[1];
                 break;
             case BossAI_Paladin paladin:
-                (m.mobClass, m.HP_max, m.attackDamage) = (global::Mob.MobClassess.humanoid, 150, 10);
+                (m.mobClass, m.HP_max, m.attackDamage) = (global::Mob.MobClassess.humanoid, 150, 5);
                 var hammer = Obj("Hummer", go, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(PaladinHummer)).GetComponent<PaladinHummer>();
                 hammer.GetComponent<CircleCollider2D>().isTrigger = true;
                 (hammer.hummer, hammer.targetFaction, hammer.timeToActive) = (Obj("HummerSprite", hammer.gameObject, typeof(SpriteRenderer)).transform, C.Factions.Human, 1.2f);

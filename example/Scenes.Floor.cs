@@ -317,9 +317,9 @@ public static partial class Scenes
         }
         var melee = new[] { AIController.BEHAVIORS.COMBAT_MELEE, AIController.BEHAVIORS.WALKABLE };
         return new[] {
-            MobPrefab("skeleton", global::Mob.MobClassess.undead, 20, 4, 12, 40, 1.5f, null, melee),
-            MobPrefab("rat", global::Mob.MobClassess.animal, 10, 2, 0, 20, 2.2f, null, melee),
-            MobPrefab("skeletonArcher", global::Mob.MobClassess.undead, 15, 3, 14, 45, 1.4f, FloorShot("MobArrow", 1), AIController.BEHAVIORS.COMBAT_DISTANCE, AIController.BEHAVIORS.WALKABLE) };
+            MobPrefab("skeleton", global::Mob.MobClassess.undead, 20, 2, 12, 40, 1.5f, null, melee),
+            MobPrefab("rat", global::Mob.MobClassess.animal, 10, 1, 0, 20, 2.2f, null, melee),
+            MobPrefab("skeletonArcher", global::Mob.MobClassess.undead, 15, 2, 14, 45, 1.4f, FloorShot("MobArrow", 1), AIController.BEHAVIORS.COMBAT_DISTANCE, AIController.BEHAVIORS.WALKABLE) };
     }
 
     // The hero of each class (GenerationManager.players, by "curChar"): warrior, archer, wizard, hunter, berserker.
@@ -345,10 +345,10 @@ public static partial class Scenes
             return go;
         }
         return new[] {
-            Hero("Warrior", CharacterClasses.WARRIOR, 60, 40, 6, 0.5f, null),
-            Hero("Archer", CharacterClasses.ARCHER, 45, 40, 5, 0.6f, FloorShot("Arrow", 1)),
-            Hero("Wizard", CharacterClasses.WIZARD, 40, 50, 6, 0.7f, FloorShot("Fireball", 0.8f, true)),
-            Hero("Hunter", CharacterClasses.HUNTER, 50, 40, 5, 0.6f, FloorShot("Bolt", 1.3f)),
-            Hero("Berserker", CharacterClasses.BERSERKER, 70, 35, 7, 0.5f, null) };
+            Hero("Warrior", CharacterClasses.WARRIOR, 120, 40, 6, 0.5f, null),
+            Hero("Archer", CharacterClasses.ARCHER, 90, 40, 5, 0.6f, FloorShot("Arrow", 1)),
+            Hero("Wizard", CharacterClasses.WIZARD, 80, 50, 6, 0.7f, FloorShot("Fireball", 0.8f, true)),
+            Hero("Hunter", CharacterClasses.HUNTER, 100, 40, 5, 0.6f, FloorShot("Bolt", 1.3f)),
+            Hero("Berserker", CharacterClasses.BERSERKER, 140, 35, 7, 0.5f, null) };
     }
 }

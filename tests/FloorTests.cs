@@ -134,7 +134,7 @@ public class FloorTests : Game
         Do("wait 8");
         Assert.True(Hero.HP_cur < Hero.HP_max);
         Assert.True(Find<PlayerInputManager>().HP_bar.fillAmount < 1);
-        Assert.Equal(Mathf.CeilToInt(Hero.HP_cur) + "/60", Text("HPText"));
+        Assert.Equal(Mathf.CeilToInt(Hero.HP_cur) + "/120", Text("HPText"));
     }
 
     [Fact]

@@ -187,7 +187,7 @@ public class InventoryTests : Game
         Enter();
         Do("press GameManager.ShowInventory true", "press InventoryTabs.ChangeTab 1");
         var screen = host.Do("screen");
-        Assert.Contains("StatsHP: 60/60", screen);
+        Assert.Contains("StatsHP: 120/120", screen);
         Assert.DoesNotContain("InventoryScreenTitle", screen);
         Do("press InventoryTabs.ChangeTab 3");
         Assert.Equal("Bestiary", Text("BestiaryScreenTitle"));
