@@ -124,6 +124,9 @@ public static partial class Scenes
         var cam = Prefab("CAMERA", typeof(Camera), typeof(CameraController), typeof(UnityStandardAssets.ImageEffects.ContrastStretch));
         cam.tag = "MainCamera";
         cam.GetComponent<Camera>().orthographic = true;
+        // The halls' camera bounds, inside their walls: the ambush's is 12x12, the boss lairs' 14x14.
+        cam.GetComponent<CameraController>().cameraDefaults = new[] { Locations.catacombsBoss, Locations.prisonBoss, Locations.waterDungBoss, Locations.altarBoss, Locations._ambush }
+            .Select(l => new CameraCustomSettings { location = l, minPosition = Vector2.one, maxPosition = Vector2.one * (l == Locations._ambush ? 10 : 12) }).ToList();
         var music = Obj("Music", cam, typeof(AudioSource), typeof(MusicController)).GetComponent<MusicController>();
         foreach (var list in new[] { music.musicList_MENU, music.musicList_DUNGEON, music.musicList_DUNGEON_EVENT, music.musicList_BOSS, music.musicList_CAMP })
             list.Add(Blank.Clip("music"));

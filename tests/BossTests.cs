@@ -32,6 +32,9 @@ public class BossTests : Game
         Assert.Equal(("Ghost lvl 2", 240 * 1.09f), (Text("BossName"), mob.HP_max));
         Do("wait 2");
         Assert.Equal((1f, true), (Find<PlayerController>().staing, Find<CameraController>().controled));
+        // The camera, kept inside the hall, looks between the hero and the boss.
+        var cam = Find<CameraController>().transform.position;
+        Assert.Equal((7, 6), (Mathf.RoundToInt(cam.x), Mathf.RoundToInt(cam.y)));
         mob.SetDamage(mob.HP_max / 2);
         Do("wait 0.1");
         Assert.Equal(0.5f, ghost.HP_bar.fillAmount, 2);
