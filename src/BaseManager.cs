@@ -565,6 +565,8 @@ public class BaseManager : MonoBehaviour
                 (temper.date_minute < 10 ? "0" + temper.date_minute.ToString() : temper.date_minute.ToString()) + "\n" +
                 " (" + LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning2") + ": " + temper.guildLvl + ")?\n" +
                 LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning3");
+            foreach (Button b in LoadGameWarning.GetComponentsInChildren<Button>())
+                b.interactable = true;
         }
         catch (Exception e)
         {

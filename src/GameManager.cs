@@ -1416,7 +1416,7 @@ public class GameManager : MonoBehaviour {
             // inputTypesButtons and inputTypesScreens are indexed in InputTypes order (STICK,
             // ARROWS, GAMEPAD).
             inputTypesButtons[i].color = i == index ? Color.white : Color.grey;
-            inputTypesButtons[i].GetComponentInChildren<Text>().color = i == index ? Color.white : Color.grey;
+            inputTypesButtons[i].GetComponentInChildren<Text>(true).color = i == index ? Color.white : Color.grey;
             inputTypesScreens[i].SetActive(i == index);
             // inputGO[0] and inputGO[1] follow the first two input types. inputGO[2] and
             // inputGO[3] are the full and minimal gamepad overlays, managed below.

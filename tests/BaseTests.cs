@@ -101,8 +101,13 @@ public class BaseTests : Game
         Assert.Equal("Game saved on this device.", Text("base_saved"));
         PlayerPrefs.SetInt("money", 5);
         PlayerPrefs.SetInt("bld_arch", 3);
+        // A cloud load that finds no save first greys the question's buttons; the local load's question can be answered.
+        host.Do("press BaseManager.CloudLoad");
+        host.Do("wait 3");
+        host.Do("press BaseManager.CloseLoadWarning");
         host.Do("press BaseManager.LocalLoad");
         Assert.Contains("(guild level: 1)", Text("LoadGameWarningText"));
+        Assert.All(Find<BaseManager>().LoadGameWarning.GetComponentsInChildren<Button>(), b => Assert.True(b.interactable));
         host.Do("press BaseManager.LoadComplete");
         Assert.Equal((700, false), (PlayerPrefs.GetInt("money"), PlayerPrefs.HasKey("bld_arch")));
         Assert.Equal("mainMenu", PlayerPrefs.GetString("loc"));

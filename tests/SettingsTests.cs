@@ -23,7 +23,7 @@ public class SettingsTests : Game
         host.Do("press GameManager.ChangeSetState 2");
         Assert.True(gm.SettingsGO.activeSelf && gm.settinsScreens[2].activeSelf && !gm.settinsScreens[0].activeSelf);
         Assert.True(gm.settinsButtons[2].GetBool("Selected") && !gm.settinsButtons[0].GetBool("Selected"));
-        host.Do("press GameManager.ShowSettings false");
+        Assert.Equal("", host.Do("press GameManager.ShowSettings false"));
         host.Do("press GameManager.Continue");
         Assert.True(Time.timeScale == 1 && !gm.PauseGO.activeSelf && gm.screenState == GameManager.ScreenStates.GAME);
     }
