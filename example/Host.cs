@@ -39,8 +39,10 @@ public class Host
                 case "press": Press(w, o); Engine.Step(); break;
                 case "wait": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
                 case "key":
-                    var k = Enum.Parse<KeyCode>(w[1]);
-                    Input.SetKey(k, true); Engine.Step(); Input.SetKey(k, false); Engine.Step(); break;
+                    // A key, or one of the virtual buttons ("Cancel", "Jump") the code reads with Input.GetButtonDown.
+                    if (Enum.TryParse<KeyCode>(w[1], out var k)) { Input.SetKey(k, true); Engine.Step(); Input.SetKey(k, false); }
+                    else { Input.SetButton(w[1], true); Engine.Step(); Input.SetButton(w[1], false); }
+                    Engine.Step(); break;
                 case "axis":
                     Input.SetAxis("Horizontal", float.Parse(w[1], CultureInfo.InvariantCulture));
                     Input.SetAxis("Vertical", float.Parse(w[2], CultureInfo.InvariantCulture));
@@ -63,30 +65,22 @@ public class Host
         return o.ToString();
     }
 
-    // press <Component>.<Method> [arg] [@objectName]
+    // press <control> [value]: what a player touches, when it is shown and not greyed out: a Button runs its onClick, a
+    // Toggle or Slider takes the value (a toggle without one flips) and runs its onValueChanged.
     static void Press(string[] w, StringBuilder o)
     {
-        var dot = w[1].LastIndexOf('.');
-        var type = Find(w[1].Substring(0, dot));
-        var at = w.FirstOrDefault(a => a.StartsWith("@"));
-        GameObject pressed = null;
-        if (at != null)
+        var named = Object.FindObjectsOfType<Selectable>(true).Where(s => s.name == w[1]).ToArray();
+        var c = named.FirstOrDefault(s => s.IsActive() && s.interactable) ?? named.FirstOrDefault(s => s.IsActive()) ?? named.FirstOrDefault();
+        if (!c) o.AppendLine("no control " + w[1]);
+        else if (!c.IsActive()) o.AppendLine(w[1] + " is hidden");
+        else if (!c.interactable) o.AppendLine(w[1] + " is greyed out");
+        else
         {
-            // A player can't press a hidden or greyed-out button.
-            pressed = GameObject.Find(at.Substring(1));
-            if (!pressed || pressed.GetComponent<Selectable>() is Selectable b && !b.interactable) { o.AppendLine(at.Substring(1) + " can't be pressed"); return; }
-            EventSystem.current.SetSelectedGameObject(pressed);
+            EventSystem.current.SetSelectedGameObject(c.gameObject);
+            if (c is Toggle t) t.isOn = w.Length > 2 ? bool.Parse(w[2]) : !t.isOn;
+            else if (c is Slider s) s.value = float.Parse(w[2], CultureInfo.InvariantCulture);
+            else ((Button)c).onClick.Invoke();
         }
-        // The handler's object: the pressed one's own (a row's button under its row), else the first active one.
-        Object target = null;
-        for (var t = pressed ? pressed.transform : null; type != null && t && !target; t = t.parent) target = t.GetComponent(type);
-        if (type != null && !target) target = Object.FindObjectOfType(type);
-        if (!target) { o.AppendLine("no active " + w[1].Substring(0, dot)); return; }
-        var args = w.Skip(2).Where(a => !a.StartsWith("@")).ToArray();
-        var m = type.GetMethods().FirstOrDefault(x => x.Name == w[1].Substring(dot + 1) && x.GetParameters().Length == args.Length);
-        if (m == null) { o.AppendLine("no handler " + w[1]); return; }
-        var ps = m.GetParameters();
-        m.Invoke(target, args.Select((a, i) => ps[i].ParameterType == typeof(string) ? a : Convert.ChangeType(a, ps[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
     }
 
     static void Screen(StringBuilder o)

@@ -18,13 +18,13 @@ public static partial class Scenes
         mm.AD_MANAGER = Prefab("AD_MANAGER", typeof(AdManager));
         var lang = Obj("LangChange", canvas, typeof(Animator));
         mm.LangChange = lang.GetComponent<Animator>();
-        Button("English", lang, null, "English");
-        Button("Russian", lang, null, "Русский");
-        mm.LoadAsk = Panel("LoadAsk", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadWarning = Panel("LoadWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadAskFail = Panel("LoadAskFail", canvas, "cloudSave_LoadNotFound", Button("NewGame", null, "ui_newGame"));
-        mm.LoadDungWarn = Panel("LoadDungWarn", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        mm.LoadTutorial = Panel("LoadTutorial", canvas, "ui_tutorialAsk", Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        Button("English", lang, null, "English").On(mm.LangButton, 0);
+        Button("Russian", lang, null, "Русский").On(mm.LangButton, 1);
+        mm.LoadAsk = Panel("LoadAsk", canvas, null, Button("LoadAskYes", null, "ui_yes").On(mm.TryLoadFromCloud), Button("LoadAskNo", null, "ui_no").On(mm.NewGameButton));
+        mm.LoadWarning = Panel("LoadWarning", canvas, null, Button("LoadWarningYes", null, "ui_yes").On(mm.LoadComplete), Button("LoadWarningNo", null, "ui_no").On(mm.ShowLoadWarning, false));
+        mm.LoadAskFail = Panel("LoadAskFail", canvas, "cloudSave_LoadNotFound", Button("NewGame", null, "ui_newGame").On(mm.NewGameStart));
+        mm.LoadDungWarn = Panel("LoadDungWarn", canvas, null, Button("LoadDungYes", null, "ui_yes").On(mm.LoadDungConfirm), Button("LoadDungNo", null, "ui_no").On(mm.LoadDungCancel));
+        mm.LoadTutorial = Panel("LoadTutorial", canvas, "ui_tutorialAsk", Button("TutorialYes", null, "ui_yes").On(mm.ButtonStartTutorial), Button("TutorialNo", null, "ui_no").On(mm.ButtonSkipTutorial));
         mm.LoadTutorial.SetActive(false);
         mm.gems = Label("Gems", canvas);
     }

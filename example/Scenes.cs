@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SmartLocalization.Editor;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -81,12 +82,19 @@ public static partial class Scenes
         return b;
     }
 
+    // A button's handler as the scene file holds it (a persistent call, with its fixed argument): a button cloned from a
+    // prefab calls its own copy's.
+    public static Button On(this Button b, UnityAction call) { UnityEventTools.AddPersistentListener(b.onClick, call); return b; }
+    public static Button On(this Button b, UnityAction<int> call, int arg) { UnityEventTools.AddIntPersistentListener(b.onClick, call, arg); return b; }
+    public static Button On(this Button b, UnityAction<bool> call, bool arg) { UnityEventTools.AddBoolPersistentListener(b.onClick, call, arg); return b; }
+    public static Button On(this Button b, UnityAction<string> call, string arg) { UnityEventTools.AddStringPersistentListener(b.onClick, call, arg); return b; }
+
     // A settings toggle or slider as the scene file holds it: its starting value, then its handler.
     static Toggle SetToggle(string name, GameObject parent, bool on, UnityAction changed)
     {
         var t = Add<Toggle>(name, parent);
         t.isOn = on;
-        t.onValueChanged.AddListener(v => changed());
+        UnityEventTools.AddVoidPersistentListener(t.onValueChanged, changed);
         return t;
     }
 
@@ -94,7 +102,7 @@ public static partial class Scenes
     {
         var s = Add<Slider>(name, parent);
         (s.minValue, s.maxValue, s.value) = (min, max, value);
-        s.onValueChanged.AddListener(v => changed());
+        UnityEventTools.AddVoidPersistentListener(s.onValueChanged, changed);
         return s;
     }
 

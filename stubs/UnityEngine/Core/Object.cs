@@ -54,5 +54,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type).ToArray();
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
+            Engine.Live().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
     }
 }

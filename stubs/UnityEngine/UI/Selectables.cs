@@ -10,11 +10,12 @@ namespace UnityEngine.UI
         public Graphic targetGraphic;
         public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } set { targetGraphic = value; } }
 
-        // A clone made by Instantiate copies fields; like Unity, it starts with no runtime listeners of its own.
+        // A clone made by Instantiate copies fields; like Unity, it starts with no runtime listeners of its own and
+        // keeps the persistent calls, which point to its own objects.
         int? eventOwner;
-        protected T Own<T>(ref T ev) where T : new()
+        protected T Own<T>(ref T ev) where T : UnityEventBase, new()
         {
-            if (ev == null || eventOwner != GetInstanceID()) { ev = new T(); eventOwner = GetInstanceID(); }
+            if (ev == null || eventOwner != GetInstanceID()) { var e = new T(); if (ev != null) e.persistent = ev.persistent; ev = e; eventOwner = GetInstanceID(); }
             return ev;
         }
     }
