@@ -88,5 +88,7 @@ public class Host
         o.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         foreach (var t in Object.FindObjectsOfType<Text>())
             if (!string.IsNullOrEmpty(t.text)) o.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
+        // What can be pressed, greyed-out controls in brackets.
+        o.AppendLine("  controls: " + string.Join(" ", Object.FindObjectsOfType<Selectable>().Select(c => c.interactable ? c.name : "(" + c.name + ")")));
     }
 }
