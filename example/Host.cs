@@ -18,7 +18,7 @@ public class Host
     public Host(string firstScene = "mainMenu")
     {
         Engine.Reset();
-        Engine.SceneBuilder = Scenes.Build;
+        Engine.SceneBuilder ??= Scenes.Build; // unless the tests set their own
         UnityEngine.SceneManagement.SceneManager.LoadScene(firstScene);
         Engine.Step();
         Engine.Step();

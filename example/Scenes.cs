@@ -33,12 +33,6 @@ public static partial class Scenes
             save.skillIDs = SkillIds.SelectMany(c => c).ToArray();
             Resources.Register("Save", save);
         }
-        // A scene opened straight from a test holds what the main menu leaves to every later scene.
-        if (name != "mainMenu" && !UnityEngine.Object.FindObjectOfType<MusicController>())
-        {
-            UnityEngine.Object.Instantiate(CameraPrefab());
-            UnityEngine.Object.Instantiate(Prefab("AD_MANAGER", typeof(AdManager)));
-        }
         if (Table.TryGetValue(name, out var build)) build();
         else if (name.StartsWith("floor_") && Enum.TryParse<Locations>(name.Substring(6), out var loc))
         {

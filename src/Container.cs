@@ -15,8 +15,6 @@ public class Container : MonoBehaviour
     public int maxLoot = 3;
     // Coins and items, each with an ItemDrop.
     public GameObject[] drop;
-    public GameObject destroyParticles;
-    public AudioClip HitSound;
 
     /// <summary>
     /// Mobs, traps and the player break it alike; notPlayerDamage changes nothing here.
@@ -27,9 +25,6 @@ public class Container : MonoBehaviour
         if (HP <= 0)
             return;
         HP -= dmg;
-        SFXController sfx = FindObjectOfType<SFXController>();
-        if (HitSound && sfx)
-            sfx.PlaySFX(HitSound, transform.position);
         if (HP > 0)
             return;
 
@@ -47,8 +42,6 @@ public class Container : MonoBehaviour
         }
         if (loot.Count > 0)
             FindObjectOfType<GameManager>().CreateLoot(loot, transform.position);
-        if (destroyParticles)
-            Destroy(Instantiate(destroyParticles, transform.position, Quaternion.identity), 1f);
         Destroy(gameObject);
     }
 }

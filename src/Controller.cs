@@ -33,8 +33,6 @@ public class Controller : MonoBehaviour {
 	public LayerMask obstaclesLayer;
 	public GameObject arrowGo;
 	public GameObject wizShield;
-	// Optional marker shown on a mob the wizard controls.
-	public GameObject controlParticles;
 
 	public WarriorSkillsSpeed warriorSkill_Speed;
 	public WarriorSkillsStrength warriorSkill_Strength;
@@ -310,7 +308,7 @@ public class Controller : MonoBehaviour {
 			Creature c = Nearest(4);
 			AIController ai = c ? c.GetComponent<AIController>() : null;
 			if(!ai || ai is BossAI) return;
-			ai.Control(controlParticles ? Instantiate(controlParticles, ai.transform).transform : null, 20, transform);
+			ai.Control(null, 20, transform);
 			if(_creature.WizCntrlSound && _creature.SFX) _creature.SFX.PlaySFX(_creature.WizCntrlSound, transform.position);
 		}
 		_creature.ST_cur -= st;

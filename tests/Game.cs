@@ -10,7 +10,20 @@ public abstract class Game
 {
     static readonly string Dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 
-    static Game() => Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Dir);
+    static Game()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Dir);
+        // A scene opened straight from a test holds what the main menu leaves to every later scene.
+        Engine.SceneBuilder = name =>
+        {
+            if (name != "mainMenu" && !UnityEngine.Object.FindObjectOfType<MusicController>())
+            {
+                UnityEngine.Object.Instantiate(Scenes.CameraPrefab());
+                UnityEngine.Object.Instantiate(Scenes.Prefab("AD_MANAGER", typeof(AdManager)));
+            }
+            Scenes.Build(name);
+        };
+    }
 
     protected Host host;
 

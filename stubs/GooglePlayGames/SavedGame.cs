@@ -21,18 +21,14 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         public bool IsDescriptionUpdated { get; private set; }
         public string UpdatedDescription { get; private set; }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public struct Builder
         {
             string description;
-            TimeSpan? playedTime;
             public Builder WithUpdatedDescription(string description) { this.description = description; return this; }
-            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { this.playedTime = playedTime; return this; }
-            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage) { return this; }
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate { IsDescriptionUpdated = description != null, UpdatedDescription = description, UpdatedPlayedTime = playedTime };
+                return new SavedGameMetadataUpdate { IsDescriptionUpdated = description != null, UpdatedDescription = description };
             }
         }
     }
@@ -42,7 +38,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
         void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
         void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
         void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
-        void Delete(ISavedGameMetadata metadata);
     }
 
     public class LocalSavedGames : ISavedGameClient
@@ -83,10 +78,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
             {
                 Filename = metadata.Filename,
                 Description = updateForMetadata.IsDescriptionUpdated ? updateForMetadata.UpdatedDescription : metadata.Description,
-                TotalTimePlayed = updateForMetadata.UpdatedPlayedTime ?? metadata.TotalTimePlayed
+                TotalTimePlayed = metadata.TotalTimePlayed
             });
         }
-
-        public void Delete(ISavedGameMetadata metadata) { File.Delete(Path(metadata.Filename)); }
     }
 }

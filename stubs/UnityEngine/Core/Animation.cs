@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         static readonly List<(Animator a, string method, float due)> pending = new List<(Animator, string, float)>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        readonly HashSet<string> triggers = new HashSet<string>();
         // Host side: trigger or state name -> method called on the object's components after delay (a clip's animation event).
         internal List<(string name, string method, float delay)> events = new List<(string, string, float)>();
         string state;
@@ -31,19 +30,15 @@ namespace UnityEngine
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        public void SetTrigger(string name) { triggers.Add(name); if (Enter(name)) triggers.Remove(name); }
+        public void SetTrigger(string name) => Enter(name);
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) => Enter(stateName);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = Time.time <= stateUntil ? state : null };
 
-        bool Enter(string name)
+        void Enter(string name)
         {
             var evs = events.Where(e => e.name == name).ToList();
             state = name; stateUntil = Time.time + (evs.Count > 0 ? evs.Max(e => e.delay) : 0);
             foreach (var e in evs) pending.Add((this, e.method, Time.time + e.delay));
-            return evs.Count > 0;
         }
         internal static void RunEvents()
         {
@@ -63,7 +58,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public WrapMode wrapMode;
         public bool isPlaying { get; private set; }
-        public void AddClip(AnimationClip c, string newName) { c.name = newName; clips.Add(c); }
         public AnimationClip GetClip(string name) => clips.FirstOrDefault(c => c.name == name);
         public bool Play() { isPlaying = clip != null || clips.Count > 0; return isPlaying; }
         public void Stop() => isPlaying = false;

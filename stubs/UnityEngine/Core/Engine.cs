@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal class Invocation { public MonoBehaviour mb; public string method; public float due, repeat; }
+        internal class Invocation { public MonoBehaviour mb; public string method; public float due; }
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -300,7 +300,7 @@ namespace UnityEngine
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToArray())
             {
                 if (!invokes.Contains(i)) continue;
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (i.mb && !Call(i.mb, i.method)) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }

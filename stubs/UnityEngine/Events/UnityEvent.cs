@@ -10,8 +10,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<System.Delegate> calls = new List<System.Delegate>();
-        public int GetListenerCount() { return calls.Count; }
-        public void RemoveAllListeners() { calls.Clear(); }
         protected System.Delegate[] Calls() { return calls.ToArray(); }
     }
 

@@ -42,13 +42,11 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         internal Vector2 force;
-        internal Vector2? moveTo;
         public Vector2 velocity;
         public float angularVelocity, drag, angularDrag = 0.05f, mass = 1, gravityScale = 1;
         public bool simulated = true;
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position
         {
             get => transform.position;
@@ -60,8 +58,6 @@ namespace UnityEngine
         {
             if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f;
         }
-        public void MovePosition(Vector2 p) { moveTo = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
     }
 
     public class Collision2D

@@ -50,22 +50,18 @@ namespace UnityEngine
 
         static void Integrate(Rigidbody2D rb, float dt)
         {
-            if (rb.bodyType == RigidbodyType2D.Static) { rb.force = Vector2.zero; rb.moveTo = null; return; }
-            if (rb.moveTo is Vector2 p) { rb.position = p; rb.moveTo = null; }
-            else
+            if (rb.bodyType == RigidbodyType2D.Static) { rb.force = Vector2.zero; return; }
+            if (rb.bodyType == RigidbodyType2D.Dynamic)
             {
-                if (rb.bodyType == RigidbodyType2D.Dynamic)
-                {
-                    rb.velocity = (rb.velocity + (gravity * rb.gravityScale + rb.force / rb.mass) * dt) / (1 + rb.drag * dt);
-                    rb.angularVelocity /= 1 + rb.angularDrag * dt;
-                }
-                var k = rb.constraints;
-                if ((k & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity = new Vector2(0, rb.velocity.y);
-                if ((k & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity = new Vector2(rb.velocity.x, 0);
-                if ((k & RigidbodyConstraints2D.FreezeRotation) != 0) rb.angularVelocity = 0;
-                if (rb.velocity != Vector2.zero) rb.position += rb.velocity * dt;
-                if (rb.angularVelocity != 0) rb.rotation += rb.angularVelocity * dt;
+                rb.velocity = (rb.velocity + (gravity * rb.gravityScale + rb.force / rb.mass) * dt) / (1 + rb.drag * dt);
+                rb.angularVelocity /= 1 + rb.angularDrag * dt;
             }
+            var k = rb.constraints;
+            if ((k & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity = new Vector2(0, rb.velocity.y);
+            if ((k & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity = new Vector2(rb.velocity.x, 0);
+            if ((k & RigidbodyConstraints2D.FreezeRotation) != 0) rb.angularVelocity = 0;
+            if (rb.velocity != Vector2.zero) rb.position += rb.velocity * dt;
+            if (rb.angularVelocity != 0) rb.rotation += rb.angularVelocity * dt;
             rb.force = Vector2.zero;
         }
 

@@ -6,8 +6,7 @@ namespace UnityEngine
         float vol = 1, started, pausedAt;
         bool playing, paused;
         public AudioClip clip;
-        public float pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, mute;
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         float elapsed => paused ? pausedAt : Time.unscaledTime - started;
         public float time => playing ? (loop && clip && clip.length > 0 ? elapsed % clip.length : elapsed) : 0;
@@ -15,7 +14,6 @@ namespace UnityEngine
         public void Play() { playing = clip; paused = false; started = Time.unscaledTime; }
         public void Stop() { playing = paused = false; }
         public void Pause() { if (!paused) pausedAt = elapsed; paused = true; }
-        public void UnPause() { if (paused) started = Time.unscaledTime - pausedAt; paused = false; }
         public AudioClip lastOneShot;
         public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
         public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }

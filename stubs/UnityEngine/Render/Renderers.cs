@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         Material mat;
         public bool enabled = true;
-        public int sortingOrder;
         public string sortingLayerName = "Default";
         public Material sharedMaterial { get => mat; set => mat = value; }
         public Material material { get => mat ??= new Material { name = "Default" }; set => mat = value; }
@@ -16,7 +15,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
         public override Bounds bounds
         {
             get
@@ -34,8 +33,6 @@ namespace UnityEngine
         public float startWidth = 1, endWidth = 1;
         public Color startColor = Color.white, endColor = Color.white;
         public int positionCount { get => points.Length; set => System.Array.Resize(ref points, value); }
-        public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) => points[index];
     }
 }

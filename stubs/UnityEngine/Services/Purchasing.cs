@@ -17,18 +17,11 @@ namespace UnityEngine.Purchasing
         public ProductType type { get; }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString = "", localizedTitle = "", localizedDescription = "";
-    }
-
     public class Product
     {
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
-        public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get { return true; } }
-        public bool hasReceipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -57,7 +50,6 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -95,14 +87,12 @@ namespace UnityEngine.Purchasing
             public ProductCollection products { get; }
             public T GetExtension<T>() where T : IStoreExtension { return default(T); }
             public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-            public void ConfirmPendingPurchase(Product product) { }
 
             public void InitiatePurchase(Product product)
             {
                 if (product == null || !products.all.Contains(product)) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
                 if (!StandardPurchasingModule.TestConfirmNextPurchase) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
                 StandardPurchasingModule.TestConfirmNextPurchase = false;
-                product.hasReceipt = true;
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }

@@ -19,9 +19,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile { string userName { get; } string id { get; } }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
@@ -38,8 +36,6 @@ namespace UnityEngine.SocialPlatforms
 
     public class LocalUser : ILocalUser
     {
-        public string userName { get { return "Player"; } }
-        public string id { get { return "local"; } }
         public bool authenticated { get; private set; }
         public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
     }
