@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<System.Delegate> calls = new List<System.Delegate>();
-        public int GetListenerCount() { return calls.Count; }
-        public void RemoveAllListeners() { calls.Clear(); }
         protected System.Delegate[] Calls() { return calls.ToArray(); }
 
         // A persistent call: Instantiate copies it with the target pointing to the clone's own object.
