@@ -34,6 +34,7 @@ public static partial class Scenes
         var wm = Add<WorldManager>("WorldManager", canvas);
         wm.locationsList = new[] { Location(map, Locations.catacombs, false, 10), Location(map, Locations.crypt, true, 0), Location(map, Locations.prison, false, 20) };
         wm.worldButtons = Array.ConvertAll(wm.locationsList, l => l.GetComponent<Image>());
+        for (int i = 0; i < wm.locationsList.Length; i++) wm.locationsList[i].GetComponent<Button>().On(wm.ButtonLocation, i);
 
         var details = Obj("LocationScreen", canvas);
         wm.Icon = Add<Image>("LocationIcon", details);
@@ -45,15 +46,15 @@ public static partial class Scenes
         quests.GetComponent<QuestManagerUI>().questsText = Label("Quests", quests);
         var tabs = Add<WorldMap_Tabs>("Tabs", canvas);
         (tabs.LocationScreen, tabs.QuestsScreen) = (details, quests);
-        tabs.buttons = new[] { ImageButton("TabLocations", tabs.gameObject, "ui_locations"), ImageButton("TabQuests", tabs.gameObject, "questEverydayQuests") };
+        tabs.buttons = new[] { ImageButton("TabLocations", tabs.gameObject, "ui_locations").On(tabs.SelectTab, 0), ImageButton("TabQuests", tabs.gameObject, "questEverydayQuests").On(tabs.SelectTab, 1) };
 
         wm.maxCoins = Label("Coins", canvas);
         wm.maxGems = Label("Gems", canvas);
         wm.locationsCounter = Label("LocationsCounter", canvas);
-        ImageButton("ButtonBack", canvas, "ui_back");
-        ImageButton("ButtonNext", canvas, "ui_next");
-        wm.TutButton = ImageButton("TutButton", canvas, "locations_tutorial").gameObject;
-        wm.WarningGo = Panel("Warning", canvas, null, Button("ButtonContinue", null, "ui_yes"), Button("ButtonCancel", null, "ui_no"));
-        wm.TutorialWarning = Panel("TutorialWarning", canvas, "ui_tutorialAsk", Button("ButtonStartTutorial", null, "ui_yes"), Button("ButtonSkipTutorial", null, "ui_no"));
+        ImageButton("ButtonBack", canvas, "ui_back").On(wm.ButBack);
+        ImageButton("ButtonNext", canvas, "ui_next").On(wm.ButStartGame);
+        wm.TutButton = ImageButton("TutButton", canvas, "locations_tutorial").On(wm.ButtonShowTutWarning).gameObject;
+        wm.WarningGo = Panel("Warning", canvas, null, Button("ButtonContinue", null, "ui_yes").On(wm.ButContinue), Button("ButtonCancel", null, "ui_no").On(wm.ButBackWarning));
+        wm.TutorialWarning = Panel("TutorialWarning", canvas, "ui_tutorialAsk", Button("ButtonStartTutorial", null, "ui_yes").On(wm.ButtonStartTutorial), Button("ButtonSkipTutorial", null, "ui_no").On(wm.ButtonSkipTutorial));
     }
 }

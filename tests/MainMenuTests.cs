@@ -19,17 +19,19 @@ public class MainMenuTests : Game
     {
         Start("mainMenu");
         Assert.True(Find<MainMenuManager>().LangChange.GetBool("Show"));
-        host.Do("press MainMenuManager.LangButton 1");
+        Assert.Contains("TutorialYes is hidden", host.Do("press TutorialYes"));
+        host.Do("press Russian");
         Assert.False(Find<MainMenuManager>().LangChange.GetBool("Show"));
         Assert.Contains("LoadAskText: Загрузить прогресс из облака?", host.Do("screen"));
-        Assert.Contains("YesLabel: Да", host.Do("screen"));
+        Assert.Contains("LoadAskYesLabel: Да", host.Do("screen"));
     }
 
     [Fact]
     public void NewGameWritesTheStartAndGoesThroughTheLoadingScreenToTheTutorial()
     {
         Start("mainMenu");
-        host.Do("press MainMenuManager.NewGameButton");
+        host.Do("press English");
+        host.Do("press LoadAskNo");
         foreach (var (k, v) in new[] { ("bld_war", 1), ("bld_base", 1), ("catacombs", 1), ("gems", 50), ("tutorialCheck", 1), ("year", System.DateTime.Now.Year - 1) })
             Assert.Equal(v, PlayerPrefs.GetInt(k));
         host.Do("wait 2.2");
@@ -54,7 +56,7 @@ public class MainMenuTests : Game
     {
         Start("mainMenu", ("bld_war", 1), ("cryptEndless", 7));
         Assert.Contains("LoadTutorialText: Play the tutorial first?", host.Do("screen"));
-        host.Do("press MainMenuManager.ButtonSkipTutorial");
+        host.Do("press TutorialNo");
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialCheck"));
         host.Do("wait 3");
         Assert.Contains("scene: base", host.Do("screen"));
@@ -81,11 +83,11 @@ public class MainMenuTests : Game
         save.SaveDataCloud();
         PlayerPrefs.DeleteAll();
         host = new Host("mainMenu");
-        host.Do("press MainMenuManager.LangButton 0");
-        host.Do("press MainMenuManager.TryLoadFromCloud");
+        host.Do("press English");
+        host.Do("press LoadAskYes");
         host.Do("wait 0.2");
         Assert.Matches(@"LoadWarningText: Found a cloud save from \d+/\d+/\d+ \d+:\d\d /  \(guild level: 3\)", host.Do("screen"));
-        host.Do("press MainMenuManager.LoadComplete");
+        host.Do("press LoadWarningYes");
         Assert.Equal(120, PlayerPrefs.GetInt("gems"));
         Assert.Equal(1, PlayerPrefs.GetInt("prison"));
         host.Do("wait 3");
@@ -96,8 +98,8 @@ public class MainMenuTests : Game
     public void WithNoSaveTheLoadFailsAfterTwoTries()
     {
         Start("mainMenu");
-        host.Do("press MainMenuManager.LangButton 0");
-        host.Do("press MainMenuManager.TryLoadFromCloud");
+        host.Do("press English");
+        host.Do("press LoadAskYes");
         host.Do("wait 8");
         Assert.Contains("LoadAskText: Please wait...", host.Do("screen"));
         host.Do("wait 7");
