@@ -35,7 +35,7 @@ public static partial class Scenes
     {
         UnityEngine.Object.Instantiate(ItemsDatabase());
         var canvas = Canvas();
-        HelpWindow(canvas);
+        Button("ButtonHelp", canvas, null, "?").On(HelpWindow(canvas).HelpShow, "tutorial_baseChars");
         var sm = Add<ItemsShopManager>("ItemsShopManager", canvas);
         var cm = Add<ChoseCharsManager>("ChoseCharsManager", canvas);
         cm.CoinsText = Label("Coins", canvas);
@@ -49,7 +49,7 @@ public static partial class Scenes
         var points = new Text[5];
         for (int c = 0; c < 5; c++)
         {
-            buttons[c] = Button(HeroClasses[c] + "Button", canvas, HeroClasses[c].ToUpper());
+            buttons[c] = Button(HeroClasses[c] + "Button", canvas, HeroClasses[c].ToUpper()).On(cm.SelectClass, c);
             points[c] = Label(HeroClasses[c] + "Points", Add<Image>(HeroClasses[c] + "PointsPanel", canvas).gameObject);
             cm.SkillsGoDb[c] = Obj(HeroClasses[c] + "Skills", canvas);
             skills[c] = new Skill[9];
@@ -58,6 +58,7 @@ public static partial class Scenes
                 var s = skills[c][i] = Obj(SkillIds[c][i], cm.SkillsGoDb[c], typeof(Image), typeof(Button), typeof(Skill)).GetComponent<Skill>();
                 Add<Image>("Icon", s.gameObject);
                 Label("Lvl_" + SkillIds[c][i], s.gameObject);
+                s.GetComponent<Button>().On(cm.ChoseSkillButton, i);
                 s.id = SkillIds[c][i];
                 s._default = i % 3 == 0;
                 if (SkillRows.TryGetValue(s.id, out var rows)) s.upgrades = rows;
@@ -72,31 +73,32 @@ public static partial class Scenes
         cm.title = Label("SkillTitle", canvas);
         cm.description = Label("SkillDescription", canvas);
         cm.upgrade = Label("SkillUpgrade", canvas);
-        cm.BuyButton = Button("BuySkill", canvas);
-        cm.SelectButton = Button("SelectSkill", canvas);
-        cm.NextButton = Button("ButtonNext", canvas, "ui_next");
-        Button("ButtonBack", canvas, "ui_back");
-        cm.WarningWindow = Panel("WarningWindow", canvas, null);
+        cm.BuyButton = Button("BuySkill", canvas).On(cm.BuySkillButton);
+        cm.SelectButton = Button("SelectSkill", canvas).On(cm.SelectSkill);
+        cm.NextButton = Button("ButtonNext", canvas, "ui_next").On(cm.ButNext);
+        Button("ButtonBack", canvas, "ui_back").On(cm.ButBack);
+        cm.WarningWindow = Panel("WarningWindow", canvas, null, Button("WarningOk", null, "ui_ok").On(cm.WarningCancel));
 
         // The equipment slots (icon, durability, "new" mark, default icon; redrawn in every tab) and the 8 item slots.
         sm.EquipmentShopScreen = Obj("EquipmentShopScreen", canvas);
         var equip = Obj("EquipmentSlots", canvas);
-        GameObject Slot(string name, out GameObject defaultIcon)
+        GameObject Slot(string name, int tab, out GameObject defaultIcon)
         {
             var slot = Obj(name, equip, typeof(Image), typeof(Button));
+            slot.GetComponent<Button>().On(sm.ShowEquipmentShop, tab);
             Add<Image>("Icon", slot);
             Label(name + "Durability", slot);
             Label(name + "New", slot, "ui_new");
             defaultIcon = Add<Image>(name + "Default", slot).gameObject;
             return slot;
         }
-        sm.HeadButton = Slot("Head", out sm.HeadDefaultIcon);
-        sm.BodyButton = Slot("Body", out sm.BodyDefaultIcon);
-        sm.WeaponButton = Slot("Weapon", out sm.WeaponDefaultIcon);
-        sm.SecondWeaponButton = Slot("SecondWeapon", out sm.SecondDefaultIcon);
+        sm.HeadButton = Slot("Head", 0, out sm.HeadDefaultIcon);
+        sm.BodyButton = Slot("Body", 1, out sm.BodyDefaultIcon);
+        sm.WeaponButton = Slot("Weapon", 2, out sm.WeaponDefaultIcon);
+        sm.SecondWeaponButton = Slot("SecondWeapon", 3, out sm.SecondDefaultIcon);
         sm.InventorySlotsScreen = Obj("InventorySlotsScreen", canvas);
         sm.slots = new Button[8];
-        for (int i = 0; i < 8; i++) Add<Image>("Icon", (sm.slots[i] = Add<Button>("Slot" + i, sm.InventorySlotsScreen)).gameObject);
+        for (int i = 0; i < 8; i++) Add<Image>("Icon", (sm.slots[i] = Add<Button>("Slot" + i, sm.InventorySlotsScreen).On(sm.SlotBut, i)).gameObject);
         sm.NewUsables = Label("NewUsables", canvas, "ui_new");
         sm.BuyGemsAdsWarn = Label("ShopInfo", Obj("ShopInfoBar", canvas));
 
@@ -104,7 +106,7 @@ public static partial class Scenes
         // with its rows (BuyButton prefab).
         string[] tabKeys = { "ui_shopEquipment", "ui_shopUsables", "ui_shopPassives", null, "ui_gemsCaps" };
         sm.tabs = new Image[5];
-        for (int i = 0; i < 5; i++) Label("Tab" + i + "Label", (sm.tabs[i] = Add<Image>("Tab" + i, canvas)).gameObject, tabKeys[i]);
+        for (int i = 0; i < 5; i++) Label("Tab" + i + "Label", (sm.tabs[i] = Add<Image>("Tab" + i, canvas)).gameObject.AddComponent<Button>().On(sm.TabButton, i).gameObject, tabKeys[i]);
         var shop = sm.Shop = Obj("Shop", canvas);
         sm.Title = Label("ShopTitle", shop);
         sm.ScrollContentTransform = Add<RectTransform>("ShopRows", shop);
@@ -113,25 +115,25 @@ public static partial class Scenes
         (bb.Title, bb.Description, bb.Price, bb.EquipState) = (Label("Title", row), Label("Description", row), Label("Price", row), Label("State", row));
         (bb.Icon, bb.GemsIcon) = (Add<Image>("Icon", row), Add<Image>("GemsIcon", row));
         sm.BuyButtonGO = row;
-        sm.BuyWarning = Panel("BuyWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        sm.BuyGoldWarning = Panel("BuyGoldWarning", canvas, "ui_buyGoldAsk", Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
-        sm.BuyGoldByGemsWarning = Panel("BuyGoldByGemsWarning", canvas, null, Button("Yes", null, "ui_yes"), Button("No", null, "ui_no"));
+        sm.BuyWarning = Panel("BuyWarning", canvas, null, Button("BuyWarningYes", null, "ui_yes").On(sm.WarningComplete), Button("BuyWarningNo", null, "ui_no").On(sm.CloseWarning));
+        sm.BuyGoldWarning = Panel("BuyGoldWarning", canvas, "ui_buyGoldAsk", Button("BuyGoldYes", null, "ui_yes").On(sm.BuyGold), Button("BuyGoldNo", null, "ui_no").On(sm.CloseWarning));
+        sm.BuyGoldByGemsWarning = Panel("BuyGoldByGemsWarning", canvas, null, Button("GoldToGemsYes", null, "ui_yes").On(sm.BuyGemsByGold), Button("GoldToGemsNo", null, "ui_no").On(sm.CloseWarning));
         sm.BuyGoldByGemsWarning.SetActive(false);
 
         // The crystal shop: gem packs (the store), the rewarded video, gold for gems.
         var crystal = sm.CrystalShop = Obj("CrystalShop", canvas);
-        Add<PurchaseManager>("Store", crystal);
+        var store = Add<PurchaseManager>("Store", crystal);
         sm.CrystalsContentTransform = Add<RectTransform>("Packs", crystal);
         foreach (var (id, gems) in new[] { ("small", "300"), ("middle", "1000"), ("large", "3500"), ("giant", "15000"), ("giant_max", "50000") })
-            Button("gems_pack_" + id, sm.CrystalsContentTransform.gameObject, null, gems);
-        var video = sm.rewardedCompleted = Add<Button>("RewardedVideo", crystal);
+            Button("gems_pack_" + id, sm.CrystalsContentTransform.gameObject, null, gems).On(store.BuyConsumable, "gems_pack_" + id);
+        var video = sm.rewardedCompleted = Add<Button>("RewardedVideo", crystal).On(sm.ShowRewardedVideo);
         sm.FreeText = Label("VideoFree", video.gameObject, "ui_videoFree").gameObject;
         sm.FreeGemsText = Label("VideoGems", video.gameObject, "ui_videoGems").gameObject;
         sm.DisabledText = Label("VideoOff", video.gameObject, "ui_videoOff").gameObject;
         sm.DisabledGemsText = Obj("VideoOffGems", video.gameObject);
         sm.DiscountText = Obj("Discount", crystal);
-        sm.goldButton = Button("BuyGoldButton", crystal, null, "15000");
-        sm.goldToGemsButton = Button("GoldToGemsButton", crystal, null, "80");
+        sm.goldButton = Button("BuyGoldButton", crystal, null, "15000").On(sm.BuyGoldButton);
+        sm.goldToGemsButton = Button("GoldToGemsButton", crystal, null, "80").On(sm.BuyGemsByGoldButton);
     }
 
     // The "ItemsDB" asset (Resources.Load in Character and SavingData); the characters scene holds a

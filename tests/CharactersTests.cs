@@ -14,7 +14,7 @@ public class CharactersTests : Game
     static string Text(string name) => Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
     static bool Shown(string name) => GameObject.Find(name) != null;
     static Button Row(int i) => GameObject.Find("BuyButton(Clone)~" + i).GetComponent<Button>();
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception", host.Do(l)); }
+    void Do(params string[] lines) { foreach (var l in lines) Assert.Equal("", host.Do(l)); }
 
     [Fact]
     public void OnlyBuiltClassesHaveAButtonAndSelectClassShowsItsSkills()
@@ -23,7 +23,7 @@ public class CharactersTests : Game
         Assert.True(Shown("WarriorButton") && Shown("ArcherButton"));
         Assert.False(Shown("WizardButton") || Shown("HunterButton") || Shown("BerserkerButton"));
         Assert.True(Shown("WarriorSkills") && !Shown("ArcherSkills"));
-        Do("press ChoseCharsManager.SelectClass 1");
+        Do("press ArcherButton");
         Assert.True(Shown("ArcherSkills") && !Shown("WarriorSkills"));
         Assert.Equal(("4", 1), (Text("ArcherPoints"), PlayerPrefs.GetInt("curChar")));
     }
@@ -32,10 +32,10 @@ public class CharactersTests : Game
     public void ChosenSkillShowsNameStateAndNextLevelStats()
     {
         Heroes(("curPoints0", 5));
-        Do("press ChoseCharsManager.ChoseSkillButton 6");
+        Do("press block");
         Assert.Equal(("Block", "Damage taken: 72% > 69%", "Upgrade (2 pts)"), (Text("SkillTitle"), Text("SkillUpgrade"), Text("BuySkillLabel")));
         Assert.True(Shown("SkillIcon"));
-        Do("press ChoseCharsManager.ChoseSkillButton 7");
+        Do("press blockIron");
         Assert.Equal(("Iron block", "Buy (1 pts)"), (Text("SkillTitle"), Text("BuySkillLabel")));
         Assert.False(Find<ChoseCharsManager>().SelectButton.interactable);
     }
@@ -44,12 +44,12 @@ public class CharactersTests : Game
     public void BuyingASkillSpendsPointsSavesItAndSelectsIt()
     {
         Heroes(("curPoints0", 3));
-        Do("press ChoseCharsManager.ChoseSkillButton 7", "press ChoseCharsManager.BuySkillButton", "press ChoseCharsManager.BuySkillButton");
+        Do("press blockIron", "press BuySkill", "press BuySkill");
         Assert.Equal((0, 2), (PlayerPrefs.GetInt("curPoints0"), PlayerPrefs.GetInt("skill_blockIron")));
         Assert.Equal(("0", "2"), (Text("WarriorPoints"), Text("Lvl_blockIron")));
         Assert.Equal(WarriorSkillsSpecial.fullBlock, Find<ChoseCharsManager>().warriorSkill_Special);
 
-        Do("press ChoseCharsManager.BuySkillButton");
+        Assert.Equal("BuySkill is hidden\n", host.Do("press BuySkill"));
         Assert.Equal(2, PlayerPrefs.GetInt("skill_blockIron"));
     }
 
@@ -57,7 +57,7 @@ public class CharactersTests : Game
     public void SkillAboveItsBuildingLevelStaysLocked()
     {
         Heroes(("curPoints1", 5));
-        Do("press ChoseCharsManager.SelectClass 1", "press ChoseCharsManager.ChoseSkillButton 4");
+        Do("press ArcherButton", "press stealthArchAttack");
         Assert.Contains("Upgrade the building 'Archery Range'", Text("SkillUpgrade"));
         Assert.False(Shown("BuySkill"));
     }
@@ -66,7 +66,7 @@ public class CharactersTests : Game
     public void SelectedSkillsAreSavedOnNext()
     {
         Heroes(("skill_strengthWarStun", 1));
-        Do("press ChoseCharsManager.ChoseSkillButton 5", "press ChoseCharsManager.SelectSkill", "press ChoseCharsManager.ButNext");
+        Do("press strengthWarStun", "press SelectSkill", "press ButtonNext");
         host.Do("wait 3");
         Assert.Equal((2, 0), (PlayerPrefs.GetInt("curSkill0_str"), PlayerPrefs.GetInt("curSkill0_spc")));
         Assert.Contains("scene: world", host.Do("screen"));
@@ -76,7 +76,7 @@ public class CharactersTests : Game
     public void BackGoesToTheBase()
     {
         Heroes();
-        Do("press ChoseCharsManager.ButBack");
+        Do("press ButtonBack");
         host.Do("wait 3");
         Assert.Contains("scene: base", host.Do("screen"));
     }
@@ -85,14 +85,14 @@ public class CharactersTests : Game
     public void EquipmentShopListsClosedFoundOwnedAndEquippedItems()
     {
         Heroes(("gems", 100), ("Helm", -15), ("Crown", 112));
-        Do("press ItemsShopManager.ShowEquipmentShop 0");
+        Do("press Head");
         Assert.Equal("FOUND: 3 OF 3", Text("ShopInfo"));
         var rows = Find<ItemsShopManager>().ScrollContentTransform.GetComponentsInChildren<BuyButton>();
         Assert.Equal(new[] { "50", "", "" }, rows.Select(r => r.Price.text));
         Assert.Equal(new[] { "", "Bought", "Equipped" }, rows.Select(r => r.EquipState.text));
         Assert.Equal("Crown<color=GREY> (12/20)</color>", rows[2].Title.text);
         Assert.Equal("12/20", Text("HeadDurability"));
-        Do("press ItemsShopManager.ShowEquipmentShop 1");
+        Do("press Body");
         var mail = Row(1).GetComponent<BuyButton>();
         Assert.Equal(("Unknown item", "Not found yet", false), (mail.Title.text, mail.EquipState.text, Row(1).interactable));
     }
@@ -101,15 +101,15 @@ public class CharactersTests : Game
     public void EquipmentIsBoughtWithGemsAfterTheWarningThenUnequipped()
     {
         Heroes(("gems", 100));
-        Do("press ItemsShopManager.ShowEquipmentShop 0");
+        Do("press Head");
         Assert.False(Row(1).interactable); // the helm costs 150 gems
-        Do("press ItemsShopManager.BuyEquipmentButton @BuyButton(Clone)~0");
+        Do("press BuyButton(Clone)~0");
         Assert.Equal("Buy for 50 gems?", Text("BuyWarningText"));
-        Do("press ItemsShopManager.WarningComplete");
+        Do("press BuyWarningYes");
         Assert.Equal((50, 120), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("Cap")));
         Assert.Equal(("50", "20/20"), (Text("Gems"), Text("HeadDurability")));
 
-        Do("press ItemsShopManager.ShowEquipmentShop 0", "press ItemsShopManager.BuyEquipmentButton @BuyButton(Clone)~0");
+        Do("press Head", "press BuyButton(Clone)~0");
         Assert.Equal((50, -20), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("Cap")));
     }
 
@@ -117,13 +117,13 @@ public class CharactersTests : Game
     public void UsablesAreBoughtIntoTheSlotsAndSoldBack()
     {
         Heroes(("gems", 100));
-        Do("press ItemsShopManager.TabButton 1", "press ItemsShopManager.SlotBut 0");
+        Do("press Tab1", "press Slot0");
         Assert.Equal("Health potion", Row(0).GetComponent<BuyButton>().Title.text);
-        Do("press ItemsShopManager.BuyItemButton @BuyButton(Clone)~0", "press ItemsShopManager.WarningComplete");
+        Do("press BuyButton(Clone)~0", "press BuyWarningYes");
         Assert.Equal((70, 2, 1), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("Potion"), Find<ItemsDataBase>().items.Count));
-        Do("press ItemsShopManager.SlotBut 0");
+        Do("press Slot0");
         Assert.Equal("Sell back for 30 gems?", Text("BuyWarningText"));
-        Do("press ItemsShopManager.WarningComplete");
+        Do("press BuyWarningYes");
         Assert.Equal((100, 1, 0), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("Potion"), Find<ItemsDataBase>().items.Count));
     }
 
@@ -131,10 +131,10 @@ public class CharactersTests : Game
     public void PassivesAreBoughtOnce()
     {
         Heroes(("gems", 200));
-        Do("press ItemsShopManager.TabButton 2", "press ItemsShopManager.SlotBut 0");
-        Do("press ItemsShopManager.BuyItemButton @BuyButton(Clone)~0", "press ItemsShopManager.WarningComplete");
+        Do("press Tab2", "press Slot0");
+        Do("press BuyButton(Clone)~0", "press BuyWarningYes");
         Assert.Equal((150, 2), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("Charm")));
-        Do("press ItemsShopManager.SlotBut 1");
+        Do("press Slot1");
         Assert.False(Row(0).interactable);
     }
 
@@ -142,14 +142,14 @@ public class CharactersTests : Game
     public void SpecialUsablesResetSkillsWithRefundAndAddPoints()
     {
         Heroes(("gems", 500), ("skill_blockIron", 2), ("curSkill0_spc", 1));
-        Do("press ItemsShopManager.TabButton 1", "press ItemsShopManager.SlotBut 0");
-        Do("press ItemsShopManager.BuyItemButton @BuyButton(Clone)~3");
+        Do("press Tab1", "press Slot0");
+        Do("press BuyButton(Clone)~3");
         Assert.Equal("Reset and refund the skills of Warrior for 150 gems?", Text("BuyWarningText"));
-        Do("press ItemsShopManager.WarningComplete");
+        Do("press BuyWarningYes");
         Assert.Equal((350, 3, 0, 0), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("curPoints0"), PlayerPrefs.GetInt("skill_blockIron"), PlayerPrefs.GetInt("curSkill0_spc")));
 
-        Do("press ItemsShopManager.TabButton 1", "press ItemsShopManager.SlotBut 0");
-        Do("press ItemsShopManager.BuyItemButton @BuyButton(Clone)~5", "press ItemsShopManager.WarningComplete");
+        Do("press Tab1", "press Slot0");
+        Do("press BuyButton(Clone)~5", "press BuyWarningYes");
         Assert.Equal((100, 13, "13"), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("curPoints0"), Text("WarriorPoints")));
     }
 
@@ -157,22 +157,33 @@ public class CharactersTests : Game
     public void GoldIsBoughtFor100Gems()
     {
         Heroes(("gems", 120), ("money", 50));
-        Do("press ItemsShopManager.TabButton 4");
+        Do("press Tab4");
         Assert.True(Find<ItemsShopManager>().goldButton.interactable);
-        Do("press ItemsShopManager.BuyGoldButton", "press ItemsShopManager.BuyGold");
+        Do("press BuyGoldButton", "press BuyGoldYes");
         Assert.Equal((20, 15050), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("money")));
-        Assert.False(Find<ItemsShopManager>().goldButton.interactable);
+        // Too few gems left: the gold button is greyed, so its warning's Yes stays hidden.
+        Assert.Equal(("BuyGoldButton is greyed out\n", "BuyGoldYes is hidden\n"), (host.Do("press BuyGoldButton"), host.Do("press BuyGoldYes")));
+        Assert.Equal(20, PlayerPrefs.GetInt("gems"));
+    }
+
+    [Fact]
+    public void GoldForGemsIsOnlyInTheUltimateEdition()
+    {
+        Heroes(("gems", 5), ("money", 20000));
+        Do("press Tab4");
+        Assert.Equal(("GoldToGemsButton is hidden\n", "GoldToGemsYes is hidden\n"), (host.Do("press GoldToGemsButton"), host.Do("press GoldToGemsYes")));
+        Assert.Equal((5, 20000), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("money")));
     }
 
     [Fact]
     public void GemPacksAddGemsOnlyWhenTheStoreConfirmsThePurchase()
     {
         Heroes(("gems", 5));
-        Do("press ItemsShopManager.TabButton 4", "press PurchaseManager.BuyConsumable gems_pack_small");
+        Do("press Tab4", "press gems_pack_small");
         Assert.Equal((5, 0), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("ads")));
         Assert.Equal("Any gem purchase turns off ads", Text("ShopInfo"));
         StandardPurchasingModule.TestConfirmNextPurchase = true;
-        Do("press PurchaseManager.BuyConsumable gems_pack_middle");
+        Do("press gems_pack_middle");
         Assert.Equal((1005, -1, "1005"), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("ads"), Text("Gems")));
     }
 
@@ -180,14 +191,15 @@ public class CharactersTests : Game
     public void RewardedVideoGivesTenGemsOnlyWhenAnAdIsReady()
     {
         Heroes(("gems", 5));
-        Do("press ItemsShopManager.TabButton 4", "wait 0.1", "press ItemsShopManager.ShowRewardedVideo");
+        Do("press Tab4", "wait 0.1");
+        Assert.Equal("RewardedVideo is greyed out\n", host.Do("press RewardedVideo"));
         var shop = Find<ItemsShopManager>();
-        Assert.False(shop.rewardedCompleted.interactable || Shown("VideoFree"));
+        Assert.False(Shown("VideoFree"));
         Assert.Equal(5, PlayerPrefs.GetInt("gems"));
         Chartboost.TestMakeReady(CBLocation.Default);
         Do("wait 0.1");
         Assert.True(shop.rewardedCompleted.interactable && Shown("VideoFree"));
-        Do("press ItemsShopManager.ShowRewardedVideo");
+        Do("press RewardedVideo");
         Assert.Equal((15, "15"), (PlayerPrefs.GetInt("gems"), Text("Gems")));
     }
 }
