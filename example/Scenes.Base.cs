@@ -41,10 +41,14 @@ public static partial class Scenes
             Bld(map, "hunt", C, 25, 800), Bld(map, "bers", C, 25, 900, 150), Bld(map, "boat", M, 4, 1500), Bld(map, "pockets", M, 4, 1000),
             Bld(map, "hsptl", A, 100, 0), Bld(map, "crit", A, 100, 0), Bld(map, "fght", A, 100, 0), Bld(map, "shop", M, 5, 800),
             Bld(map, "trader", M, 5, 1200), Bld(map, "map", M, 1, 2000) };
+        // The guild hall's card shows first; the others open on the map once the hall stands.
+        foreach (var b in blds.Skip(1)) b.Parent = blds[0];
 
         var tutor = Obj("Tutorial", canvas, typeof(Animator), typeof(TutorialManager)).GetComponent<TutorialManager>();
         tutor.GetComponent<Animator>().AddEvent("Update", "ChangeText");
+        // A tap on the tip's text (the raycast target that UpdateRaycast switches) goes on to the next tip.
         tutor.tutorialTextObj = Label("TutorialText", tutor.gameObject);
+        tutor.tutorialTextObj.gameObject.AddComponent<Button>().On(tutor.TutorialTap);
         tutor.tuts = new[] { new Tutorial { tutID = "FirstBuild", tutTexts = new[] {
             "Монет хватает на постройку! Нажмите на здание базы, чтобы узнать, что оно даёт.",
             "Нажмите «Купить», чтобы построить его. Здания делают сильнее всех ваших героев." } } };
@@ -58,10 +62,11 @@ public static partial class Scenes
 
         var bm = Add<BaseManager>("BaseManager", canvas);
         bm.buildingsDB = blds;
+        for (int i = 0; i < blds.Count; i++) blds[i].GetComponent<Button>().On(bm.ButtBuilding, i);
         bm.canvasGO = canvas;
         bm.Tutor = tutor;
-        bm.UltimateButton = Button("UltimateButton", canvas, null, "ULTIMATE").gameObject;
-        Button("ButtonNext", canvas, "ui_next");
+        bm.UltimateButton = Button("UltimateButton", canvas, null, "ULTIMATE").On(bm.ShowUltimateInvite).gameObject;
+        bm.Button_NextScreen = Button("ButtonNext", canvas, "ui_next").On(bm.ButNext).gameObject;
 
         // The card of the chosen building.
         var card = Obj("Card", canvas);
@@ -69,11 +74,11 @@ public static partial class Scenes
         bm.descText = Label("BuildingDescription", card);
         bm.updText = Label("BuildingNext", card);
         bm.iconImage = Add<Image>("BuildingIcon", card);
-        bm.butBuyText = Label("BuyText", Add<Button>("ButBuy", card).gameObject);
+        bm.butBuyText = Label("BuyText", Add<Button>("ButBuy", card).On(bm.ButBuy).gameObject);
         bm.butPriceText = Label("BuyPrice", card);
 
         // The gold store.
-        bm.btnGold = Obj("GoldButton", canvas, typeof(Image), typeof(Button), typeof(Animator)).GetComponent<Button>();
+        bm.btnGold = Obj("GoldButton", canvas, typeof(Image), typeof(Button), typeof(Animator)).GetComponent<Button>().On(bm.GetCurGold);
         bm.imgGold = Add<Image>("GoldFill", bm.btnGold.gameObject);
         bm.txtGold = Label("GoldText", bm.btnGold.gameObject);
         bm.goldGo = Prefab("Coin", typeof(Image), typeof(BaseCoinsUpper));
@@ -84,8 +89,8 @@ public static partial class Scenes
         bm.EverydayQuestsText = Label("DailyQuestsTitle", quests);
         bm.QuestsContainer = Obj("QuestsContainer", quests).transform;
         bm.CompleteGo = Label("QuestsDone", quests, "base_questsDone").gameObject;
-        bm.Button_AcceptQuests = Button("AcceptQuests", quests, "ui_next").gameObject;
-        bm.NewQuestGo = Obj("NewQuests", Button("QuestsButton", canvas).gameObject);
+        bm.Button_AcceptQuests = Button("AcceptQuests", quests, "ui_next").On(bm.ShowDailyQuests, false).gameObject;
+        bm.NewQuestGo = Obj("NewQuests", Button("QuestsButton", canvas).On(bm.ShowDailyQuests, true).gameObject);
         Label("QuestsCount", bm.NewQuestGo);
         var row = Prefab("QuestRow", typeof(QuestBaseMenuButton));
         var qb = row.GetComponent<QuestBaseMenuButton>();
@@ -93,6 +98,7 @@ public static partial class Scenes
         qb.questDescription = Label("QuestDescription", row);
         qb.rewardValue = Label("QuestReward", row);
         qb.getRewardButton = Obj("GetReward", row, typeof(RectTransform), typeof(Image), typeof(Button));
+        qb.getRewardButton.GetComponent<Button>().On(qb.GetReward);
         Label("GetRewardLabel", qb.getRewardButton, "base_getReward");
         var gem = Prefab("Gem", typeof(Image), typeof(BaseCoinsUpper));
         gem.GetComponent<BaseCoinsUpper>().gem = true;
@@ -107,42 +113,47 @@ public static partial class Scenes
             p.transform.GetChild(0).name = key ?? name + "Text";
             return p;
         }
-        Button Ok() => Button("Ok", null, "ui_ok");
-        Button Yes() => Button("Yes", null, "ui_yes");
-        Button No() => Button("No", null, "ui_no");
-        bm.Warning = Panel("ResetWarning", canvas, "base_resetAsk", Yes(), No());
-        bm.ExitWindow = Panel("ExitWindow", canvas, "base_exitAsk", Yes(), No());
-        bm.InviteWindow = Panel("InviteWindow", canvas, "base_invite", Yes(), No());
-        bm.InviteRateWindow = Panel("InviteRateWindow", canvas, "base_inviteRate", Yes(), No());
-        bm.SetComunityScreen = Panel("Community", canvas, "base_community", Button("Site", null, "base_site"), No());
+        // Each window's buttons are named by the window: ResetYes, ResetNo, ...
+        Button Ok(string window) => Button(window + "Ok", null, "ui_ok");
+        Button Yes(string window) => Button(window + "Yes", null, "ui_yes");
+        Button No(string window) => Button(window + "No", null, "ui_no");
+        bm.Warning = Panel("ResetWarning", canvas, "base_resetAsk", Yes("Reset").On(bm.ButResetAll), No("Reset").On(bm.ButResetWarning, false));
+        bm.ExitWindow = Panel("ExitWindow", canvas, "base_exitAsk", Yes("Exit").On(bm.ExitButton), No("Exit").On(bm.ExitCancel));
+        bm.InviteWindow = Panel("InviteWindow", canvas, "base_invite", Yes("Invite").On(bm.InviteContinue), No("Invite").On(bm.InviteCancel));
+        bm.InviteRateWindow = Panel("InviteRateWindow", canvas, "base_inviteRate", Yes("InviteRate").On(bm.InviteRateContinue), No("InviteRate").On(bm.InviteRateCancel));
+        bm.SetComunityScreen = Panel("Community", canvas, "base_community", Button("CommunitySite", null, "base_site").On(bm.ComunityConfirm, 0), No("Community").On(bm.ComunityClose));
         bm.SetComunityScreen.SetActive(false);
-        bm.InviteUltimate = Panel("UltimateInvite", canvas, "base_ultimate", Yes(), No());
-        bm.LoadGameWarning = Win("LoadGameWarning", null, Yes(), No());
-        bm.LoadGameNotFoundWarning = Win("LoadGameNotFound", "cloudSave_LoadNotFound", Ok());
-        bm.SaveGameCompleteWarning = Win("SaveGameComplete", "base_saved", Ok());
+        bm.InviteUltimate = Panel("UltimateInvite", canvas, "base_ultimate", Yes("Ultimate").On(bm.GoToGooglePlayUltimate), No("Ultimate").On(bm.CloseUltimateInvite));
+        bm.LoadGameWarning = Win("LoadGameWarning", null, Yes("LoadGameWarning").On(bm.LoadComplete), No("LoadGameWarning").On(bm.CloseLoadWarning));
+        bm.LoadGameNotFoundWarning = Win("LoadGameNotFound", "cloudSave_LoadNotFound", Ok("LoadGameNotFound").On(bm.CloseLoadWarning));
+        bm.SaveGameCompleteWarning = Win("SaveGameComplete", "base_saved", Ok("SaveGameComplete").On(bm.CloseLoadWarning));
         bm.LockScreen = Obj("LockScreen", canvas);
         bm.DailyXP_go = Obj("DailyXP", canvas);
         bm.DailyXP_go.SetActive(false);
 
-        // Settings: a window and three tabs (main, input, sound) beside it, which Awake reads while the window is shut;
-        // each toggle and slider calls the handler that writes its pref.
+        // Settings: a window with three tab buttons (main, input, sound), and their screens beside it, which Awake reads
+        // while the window is shut; each toggle and slider calls the handler that writes its pref.
         bm.SettingsGO = Obj("Settings", canvas);
+        Button("SettingsButton", canvas).On(bm.ShowSettings, true);
         var set = Obj("SettingsTabs", canvas);
         string[] tabs = { "Main", "Input", "Sound" };
-        bm.settinsButtons = tabs.Select(t => Obj("Tab" + t, set, typeof(Button), typeof(Animator)).GetComponent<Animator>()).ToArray();
+        bm.settinsButtons = tabs.Select((t, i) => Add<Button>("Tab" + t, bm.SettingsGO).On(bm.ChangeSetState, i).gameObject.AddComponent<Animator>()).ToArray();
         bm.settinsScreens = tabs.Select(t => Obj(t + "Screen", set)).ToArray();
         GameObject main = bm.settinsScreens[0], input = bm.settinsScreens[1], sound = bm.settinsScreens[2];
-        (bm.ButENGLISH, bm.ButRUSSIAN) = (Add<Image>("English", main), Add<Image>("Russian", main));
+        (bm.ButENGLISH, bm.ButRUSSIAN) = (Add<Button>("English", main).On(bm.ChangeLang, 0).gameObject.AddComponent<Image>(), Add<Button>("Russian", main).On(bm.ChangeLang, 1).gameObject.AddComponent<Image>());
+        foreach (var (name, handler) in new (string, UnityAction)[] { ("LocalSave", bm.LocalSave), ("LocalLoad", bm.LocalLoad), ("CloudSave", bm.CloudSave), ("CloudLoad", bm.CloudLoad), ("CommunityButton", bm.Comunity) })
+            Button(name, main).On(handler);
+        Button("ResetAll", main).On(bm.ButResetWarning, true);
         bm.togVibr = SetToggle("Vibration", main, true, bm.OnChangeVibration);
         bm.toggleShowFPS = SetToggle("ShowFPS", main, false, bm.ChangeFPS);
         bm.toggleImEffects = SetToggle("ImageEffects", main, true, bm.ChangeImEffects);
         bm.togglePopups = SetToggle("Popups", main, true, bm.ChangePopups);
         bm.togglePushes = SetToggle("Pushes", main, true, bm.ChangePushes);
         bm.toggleLoadAds = SetToggle("LoadAds", main, true, bm.ChangeLoadAds);
-        bm.loadAdsWarning = Panel("LoadAdsWarning", canvas, "base_loadAdsOff", Yes(), No());
+        bm.loadAdsWarning = Panel("LoadAdsWarning", canvas, "base_loadAdsOff", Yes("LoadAds").On(bm.LoadAdsDisableConfirm), No("LoadAds").On(bm.LoadAdsDisableCancel));
         bm.togAutosave = SetToggle("Autosave", main, true, bm.OnChangeAutosave);
         string[] inputs = { "Stick", "Arrows", "Gamepad" };
-        bm.inputTypesButtons = inputs.Select(i => { var b = Add<Image>("Input" + i, input); Label(i + "Label", b.gameObject); return b; }).ToArray();
+        bm.inputTypesButtons = inputs.Select((i, n) => { var b = Add<Button>("Input" + i, input).On(bm.ChangeInputType, n).gameObject.AddComponent<Image>(); Label(i + "Label", b.gameObject); return b; }).ToArray();
         bm.inputTypesScreens = inputs.Select(i => Obj(i + "Screen", input)).ToArray();
         bm.togStick = SetToggle("StickFloating", bm.inputTypesScreens[0], true, bm.OnChangeMoveVJ);
         bm.togStickRun = SetToggle("StickRun", bm.inputTypesScreens[0], false, bm.OnChangeStickRun);
@@ -158,7 +169,7 @@ public static partial class Scenes
 
         var log = Add<BaseChangelog>("BaseChangelog", canvas);
         log.version = "1.13";
-        var okay = Button("Okay", null, "ui_ok");
+        var okay = Button("Okay", null, "ui_ok").On(log.Okay);
         log.ChangelogOBJ = Panel("Changelog", log.gameObject, "base_changelog", okay);
         log.title = Label("ChangelogTitle", log.ChangelogOBJ);
         log.versionText = Label("Version", canvas);

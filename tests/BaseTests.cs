@@ -17,16 +17,16 @@ public class BaseTests : Game
     public void BuildingCardShowsThePriceAndAPurchasePaysAndRaisesTheLevel()
     {
         Base(("money", 1000));
-        host.Do("press BaseManager.ButtBuilding 2");
+        host.Do("press Building_arch");
         Assert.Equal("Archery Range", Text("BuildingName"));
         Assert.Equal("600 COINS", Text("BuyPrice"));
-        host.Do("press BaseManager.ButBuy");
+        host.Do("press ButBuy");
         Assert.Equal((400, 1), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_arch")));
         Assert.Equal("Archery Range (1 lvl)", Text("BuildingName"));
         Assert.Equal("400", Text("Money"));
 
-        host.Do("press BaseManager.ButtBuilding 6");
-        host.Do("press BaseManager.ButBuy");
+        host.Do("press Building_boat");
+        Assert.Contains("ButBuy is greyed out", host.Do("press ButBuy"));
         Assert.Equal((400, 0), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_boat")));
     }
 
@@ -34,9 +34,9 @@ public class BaseTests : Game
     public void TheBerserkersHallIsBoughtWithGems()
     {
         Base(("money", 5000), ("gems", 150));
-        host.Do("press BaseManager.ButtBuilding 5");
+        host.Do("press Building_bers");
         Assert.Equal("150 GEMS", Text("BuyPrice"));
-        host.Do("press BaseManager.ButBuy");
+        host.Do("press ButBuy");
         Assert.Equal((0, 5000, 1), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_bers")));
     }
 
@@ -45,16 +45,16 @@ public class BaseTests : Game
     {
         Base(("money", 200));
         Assert.Equal("+400", Text("GoldText"));
-        host.Do("press BaseManager.GetCurGold");
+        host.Do("press GoldButton");
         Assert.Equal(200, PlayerPrefs.GetInt("money"));
         host.Do("wait 2");
         Assert.Equal((600, 1, 1), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("FirstMoneyTime"), PlayerPrefs.GetInt("FirstBuild")));
         Assert.Equal("600", Text("Money"));
         Assert.StartsWith("You have enough coins", Text("TutorialText"));
         Assert.Equal(0, Time.timeScale);
-        host.Do("press TutorialManager.TutorialTap");
+        host.Do("press TutorialText");
         Assert.StartsWith("Press Buy", Text("TutorialText"));
-        host.Do("press TutorialManager.TutorialTap");
+        host.Do("press TutorialText");
         Assert.Equal((1, 1), (Time.timeScale, PlayerPrefs.GetInt("FirstBuild")));
     }
 
@@ -67,10 +67,12 @@ public class BaseTests : Game
         Assert.All(ids, id => Assert.True(PlayerPrefs.GetInt(id) > 0));
         Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<QuestBaseMenuButton>().Length);
 
-        host.Do("press BaseManager.CompleteQuests false");
-        host.Do("press BaseManager.ShowDailyQuests true");
+        // The first quest done (as a raid would leave it): the list opened again shows its reward button.
+        Find<BaseManager>().CompleteQuests(false);
+        host.Do("press AcceptQuests");
+        host.Do("press QuestsButton");
         int reward = PlayerPrefs.GetInt(ids[0] + "_reward");
-        host.Do("press QuestBaseMenuButton.GetReward");
+        host.Do("press GetReward");
         host.Do("wait 4");
         Assert.Equal(reward, PlayerPrefs.GetInt("gems"));
         Assert.False(PlayerPrefs.HasKey(ids[0]) || PlayerPrefs.HasKey(ids[0] + "_value"));
@@ -97,18 +99,17 @@ public class BaseTests : Game
     public void ALocalSaveIsLoadedBackAndTheMainMenuOpens()
     {
         Base(("money", 700));
-        host.Do("press BaseManager.LocalSave");
+        host.Do("press LocalSave");
         Assert.Equal("Game saved on this device.", Text("base_saved"));
         PlayerPrefs.SetInt("money", 5);
         PlayerPrefs.SetInt("bld_arch", 3);
         // A cloud load that finds no save first greys the question's buttons; the local load's question can be answered.
-        host.Do("press BaseManager.CloudLoad");
+        host.Do("press CloudLoad");
         host.Do("wait 3");
-        host.Do("press BaseManager.CloseLoadWarning");
-        host.Do("press BaseManager.LocalLoad");
+        host.Do("press LoadGameNotFoundOk");
+        host.Do("press LocalLoad");
         Assert.Contains("(guild level: 1)", Text("LoadGameWarningText"));
-        Assert.All(Find<BaseManager>().LoadGameWarning.GetComponentsInChildren<Button>(), b => Assert.True(b.interactable));
-        host.Do("press BaseManager.LoadComplete");
+        Assert.Equal("", host.Do("press LoadGameWarningYes"));
         Assert.Equal((700, false), (PlayerPrefs.GetInt("money"), PlayerPrefs.HasKey("bld_arch")));
         Assert.Equal("mainMenu", PlayerPrefs.GetString("loc"));
     }
@@ -117,18 +118,18 @@ public class BaseTests : Game
     public void CloudLoadWithoutASaveSaysSoAndACloudSaveLoadsBackWithoutTheUltimateBonus()
     {
         Base(("money", 700), ("bld_bers", 1), ("gems", 20));
-        host.Do("press BaseManager.CloudLoad");
+        host.Do("press CloudLoad");
         host.Do("wait 3");
         Assert.Equal("No saved game found.", Text("cloudSave_LoadNotFound"));
-        host.Do("press BaseManager.CloseLoadWarning");
+        host.Do("press LoadGameNotFoundOk");
 
-        host.Do("press BaseManager.CloudSave");
+        host.Do("press CloudSave");
         Assert.Equal("Game saved to the cloud.", Text("base_saved"));
         PlayerPrefs.SetInt("money", 5);
-        host.Do("press BaseManager.CloudLoad");
+        host.Do("press CloudLoad");
         host.Do("wait 0.5");
         Assert.StartsWith("Load the save from", Text("LoadGameWarningText"));
-        host.Do("press BaseManager.LoadComplete");
+        host.Do("press LoadGameWarningYes");
         host.Do("wait 0.5");
         Assert.Equal((700, 20, "mainMenu"), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("gems"), PlayerPrefs.GetString("loc")));
     }
@@ -138,19 +139,21 @@ public class BaseTests : Game
     {
         Base();
         var bm = Find<BaseManager>();
-        host.Do("press BaseManager.ShowSettings true");
-        host.Do("press BaseManager.ChangeSetState 1");
+        host.Do("press SettingsButton");
+        host.Do("press TabInput");
         Assert.True(bm.SettingsGO.activeSelf && bm.settinsScreens[1].activeSelf && !bm.settinsScreens[0].activeSelf);
-        host.Do("press BaseManager.ChangeLang 1");
+        host.Do("press Sensitivity 40");
+        Assert.Contains("Vibration is hidden", host.Do("press Vibration false"));
+        host.Do("press TabMain");
+        host.Do("press Russian");
         Assert.Equal((1, "Зал гильдии (1 ур.)"), (PlayerPrefs.GetInt("lang"), Text("BuildingName")));
-        bm.togVibr.isOn = false;
-        bm.sliderSensivity.value = 40;
+        host.Do("press Vibration false");
         Assert.Equal((0, 40f), (PlayerPrefs.GetInt("vibration"), PlayerPrefs.GetFloat("sens")));
 
-        bm.toggleLoadAds.isOn = false;
+        host.Do("press LoadAds false");
         Assert.True(bm.loadAdsWarning.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("loadAds", 1));
-        host.Do("press BaseManager.LoadAdsDisableConfirm");
+        host.Do("press LoadAdsYes");
         Assert.Equal(0, PlayerPrefs.GetInt("loadAds"));
     }
 
@@ -159,8 +162,8 @@ public class BaseTests : Game
     {
         Base(("maxRaids", 15), ("invite", 1), ("rate", 1));
         Assert.True(Shown("Changelog") && !Shown("UltimateInvite"));
-        host.Do("press BaseManager.ShowDailyQuests false");
-        host.Do("press BaseChangelog.Okay");
+        host.Do("press AcceptQuests");
+        host.Do("press Okay");
         Assert.Equal((false, 1), (Shown("Changelog"), PlayerPrefs.GetInt("1.13")));
         Assert.Equal(Find<BaseManager>().Button_NextScreen, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 
@@ -173,15 +176,16 @@ public class BaseTests : Game
     public void InvitesPayOnceAndAMaxedClassHallReportsItsAchievement()
     {
         Base(("bld_war", 24), ("money", 20000));
-        host.Do("press BaseManager.Comunity");
+        host.Do("press CommunityButton");
         Assert.True(Shown("InviteWindow"));
-        host.Do("press BaseManager.InviteContinue");
+        host.Do("press InviteYes");
         int gems = PlayerPrefs.GetInt("gems");
-        host.Do("press BaseManager.ComunityConfirm 0");
+        host.Do("press CommunityButton");
+        host.Do("press CommunitySite");
         Assert.Equal((-1, gems), (PlayerPrefs.GetInt("invite"), PlayerPrefs.GetInt("gems")));
 
-        host.Do("press BaseManager.ButtBuilding 1");
-        host.Do("press BaseManager.ButBuy");
+        host.Do("press Building_war");
+        host.Do("press ButBuy");
         Assert.Equal((25, 1), (PlayerPrefs.GetInt("bld_war"), PlayerPrefs.GetInt("achievement_legendary_warrior")));
     }
 
@@ -194,12 +198,14 @@ public class BaseTests : Game
         Assert.Equal("characters", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         Base(("money", 300));
-        host.Do("press BaseManager.ButResetAll");
+        host.Do("press ResetAll");
+        host.Do("press ResetYes");
         host.Do("wait 3");
         Assert.Equal((false, "mainMenu"), (PlayerPrefs.HasKey("money"), UnityEngine.SceneManagement.SceneManager.GetActiveScene().name));
 
         Base();
-        host.Do("press BaseManager.ExitButton");
+        host.Do("key Cancel");
+        host.Do("press ExitYes");
         Assert.True(Engine.QuitRequested);
     }
 }
