@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CnControls;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -54,16 +55,18 @@ public static partial class Scenes
         (pim.mobHp1, pim.mobHp2) = (Add<Image>("TargetHP", target), Add<Image>("TargetHPBack", target));
         pim.mobNameColor = new[] { Color.grey, Color.white, Color.yellow };
         var input = new[] { "StickUI", "ArrowsUI", "ButtonsFull", "ButtonsMin" }.Select(n => Obj(n, hud)).ToArray();
-        Image Skill(string name, GameObject parent) => Add<Image>(name, Obj(name + "Button", parent, typeof(Image), typeof(Button)));
-        (pim.SpeedAttack, pim.StrengthAttack, pim.SpecialAttack) = (Skill("SpeedAttack", input[2]), Skill("StrengthAttack", input[2]), Skill("SpecialAttack", input[2]));
-        (pim.SpeedAttackMin, pim.StrengthAttackMin, pim.SpecialAttackMin) = (Skill("SpeedAttackMin", input[3]), Skill("StrengthAttackMin", input[3]), Skill("SpecialAttackMin", input[3]));
+        // The attack buttons are held in the game (pressed down, then let go): a press is a tap, the press and the release.
+        Image Skill(string name, GameObject parent, UnityAction<bool> hold) =>
+            Add<Image>(name, Obj(name + "Button", parent, typeof(Image), typeof(Button)).GetComponent<Button>().On(hold, true).On(hold, false).gameObject);
+        (pim.SpeedAttack, pim.StrengthAttack, pim.SpecialAttack) = (Skill("SpeedAttack", input[2], pim.Attack), Skill("StrengthAttack", input[2], pim.AttackStr), Skill("SpecialAttack", input[2], pim.Block));
+        (pim.SpeedAttackMin, pim.StrengthAttackMin, pim.SpecialAttackMin) = (Skill("SpeedAttackMin", input[3], pim.Attack), Skill("StrengthAttackMin", input[3], pim.AttackStr), Skill("SpecialAttackMin", input[3], pim.Block));
         Sprite[] Icons(string cls) => Enumerable.Range(0, 9).Select(i => Blank.Sprite(cls + i)).ToArray();
         (pim.warriorSkills, pim.archerSkills, pim.wizardSkills, pim.hunterSkills, pim.bersSkills) = (Icons("war"), Icons("arch"), Icons("wiz"), Icons("hunt"), Icons("bers"));
         pim.usSlots = Enumerable.Range(0, 4).Select(i =>
         {
             var slot = Obj("Slot" + i, input[2], typeof(Image), typeof(Button));
             Add<Image>("SlotIcon" + i, slot);
-            return slot.GetComponent<Button>();
+            return slot.GetComponent<Button>().On(pim.UseSlotButton, i);
         }).ToArray();
         pim.Buff = Prefab("Buff", typeof(Image), typeof(EffectIcon));
         pim.Buff.GetComponent<EffectIcon>().image = pim.Buff.GetComponent<Image>();
@@ -73,47 +76,53 @@ public static partial class Scenes
         Obj("RightPanel", hud, typeof(Image), typeof(RightPanel));
         gm.inputGO = input;
 
-        // Money, messages, the mobs counter, the use and heal buttons.
+        // Money, messages, the mobs counter, the use, heal, door, pause and inventory buttons.
         var money = Obj("MoneyPanel", hud);
         gm.curMoneyText = Label("Money", money);
         gm.moneyModText = Label("MoneyMod", Obj("MoneyRow", money));
         gm.moneyModText.gameObject.AddComponent<Animator>();
         gm.messageText = Label("Message", hud);
         gm.messageText.gameObject.AddComponent<Animator>();
-        gm.mobCountText = Label("MobsCounter", hud);
-        gm.UseButton = Button("UseButton", hud, null, "Use");
+        gm.mobCountText = Label("MobsCount", hud);
+        gm.UseButton = Button("UseButton", hud, null, "Use").On(gm.UseIUO);
         gm.UseButton.gameObject.AddComponent<Image>();
-        gm.HealButton = Button("HealButton", hud, null, "Heal").gameObject;
+        gm.HealButton = Button("HealButton", hud, null, "Heal").On(gm.HealMe).gameObject;
+        Button("DoorButton", hud, null, "Door").On(gm.OpenDoor);
+        Button("PauseButton", hud, null, "II").On(gm.ShowPauseMenu, true);
+        Button("InventoryButton", hud, null, "Bag").On(gm.ShowInventory, true);
 
         // The right top bar: minimap (its zoom), logs, quests, chat; the full map.
         var bar = Obj("RightTopBar", hud, typeof(UI_RightTopBar)).GetComponent<UI_RightTopBar>();
-        bar.buttons = new[] { "Minimap", "Logs", "Quests", "Chat" }.Select(n => Button("Tab" + n, bar.gameObject, null, n)).ToArray();
+        bar.buttons = new[] { "Minimap", "Logs", "Quests", "Chat" }.Select((n, i) => Button("Tab" + n, bar.gameObject, null, n).On(bar.ChangeTab, i)).ToArray();
         foreach (var b in bar.buttons) b.gameObject.AddComponent<Image>();
         bar.bars = new[] { "MinimapBar", "LogsBar", "QuestsBar", "ChatBar" }.Select(n => Obj(n, bar.gameObject)).ToArray();
-        Button("ZoomIn", bar.bars[0], null, "+");
-        Button("ZoomOut", bar.bars[0], null, "-");
+        Button("ZoomIn", bar.bars[0], null, "+").On(bar.MinimapZoom, true);
+        Button("ZoomOut", bar.bars[0], null, "-").On(bar.MinimapZoom, false);
         bar.gameObject.AddComponent<QuestManagerUI>().questsText = Label("FollowedQuests", bar.bars[2]);
         bar.MapFullscreen = Obj("MapFullscreen", hud);
         bar.FOW_go = Obj("MapFog", bar.MapFullscreen);
         Label("MapTitle", bar.MapFullscreen, null, "Map of the floor");
+        Button("MapClose", bar.MapFullscreen, "ui_back").On(bar.ShowMapScreen, false);
         bar.MinimapPrefab = Prefab("Minimap", typeof(MinimapController));
         Obj("MinimapCamera", bar.MinimapPrefab, typeof(Camera)).GetComponent<Camera>().orthographic = true;
 
         // Pause, settings, text box, warnings, the death screen, the inventory.
-        gm.PauseGO = Panel("Pause", hud, null, Button("ButtonContinue", null, null, "Continue"), Button("ButtonLeave", null, "ui_leave"));
+        gm.PauseGO = Panel("Pause", hud, null, Button("ButtonContinue", null, null, "Continue").On(gm.Continue), Button("ButtonLeave", null, "ui_leave").On(gm.ButtonLeaveWarning, true),
+            Button("ButtonSettings", null, null, "Settings").On(gm.ShowSettings, true));
         gm.locationName = Label("LocationName", gm.PauseGO);
-        gm.ButtonExitAndSave = Button("ButtonExitAndSave", gm.PauseGO);
+        gm.ButtonExitAndSave = Button("ButtonExitAndSave", gm.PauseGO).On(gm.ButtonSaveAndExitWarning);
         gm.SettingsGO = Obj("Settings", hud);
-        gm.inputTypesButtons = new[] { "Stick", "Arrows", "Gamepad" }.Select(n =>
+        Button("SettingsBack", gm.SettingsGO, "ui_back").On(gm.ShowSettings, false);
+        gm.inputTypesButtons = new[] { "Stick", "Arrows", "Gamepad" }.Select((n, i) =>
         {
-            var b = Obj("Input" + n, gm.SettingsGO, typeof(Image), typeof(Button));
-            Label("Input" + n + "Label", b);
-            return b.GetComponent<Image>();
+            var b = ImageButton("Input" + n, gm.SettingsGO, gm.ChangeInputType, i);
+            Label("Input" + n + "Label", b.gameObject);
+            return b;
         }).ToArray();
         gm.inputTypesScreens = new[] { "Stick", "Arrows", "Gamepad" }.Select(n => Obj("Input" + n + "Screen", gm.SettingsGO)).ToArray();
-        gm.TextBox = Panel("TextBox", hud, null, Button("TextBoxClose", null, "ui_ok"));
-        gm.LeaveWarning = Panel("LeaveWarning", hud, null, Button("LeaveYes", null, "ui_yes"), Button("LeaveNo", null, "ui_no"));
-        gm.SaveWarning = Panel("SaveWarning", hud, null, Button("SaveYes", null, "ui_yes"), Button("SaveNo", null, "ui_no"));
+        gm.TextBox = Panel("TextBox", hud, null, Button("TextBoxClose", null, "ui_ok").On(gm.HelpClose));
+        gm.LeaveWarning = Panel("LeaveWarning", hud, null, Button("LeaveYes", null, "ui_yes").On(gm.ButtonLeave), Button("LeaveNo", null, "ui_no").On(gm.ButtonLeaveWarning, false));
+        gm.SaveWarning = Panel("SaveWarning", hud, null, Button("SaveYes", null, "ui_yes").On(gm.ButtonSaveAndExit), Button("SaveNo", null, "ui_no").On(gm.ButtonSaveAndExitCancel));
         var death = Obj("DeathScreen", hud, typeof(Animator));
         Label("DeathText", death);
         Add<Image>("DeathFade", death);
@@ -122,14 +131,15 @@ public static partial class Scenes
         gm.deathResults = Enumerable.Range(0, 5).Select(i => Label("DeathResult" + i, Obj("DeathRow" + i, death, typeof(Animator)))).ToArray();
         gm.ScoreSound = new[] { Blank.Clip("Score") };
         var deathButtons = Obj("DeathButtons", death);
-        (gm.ButLeave, gm.ButRes) = (Button("ButLeave", deathButtons, "ui_leave"), Button("ButRes", deathButtons));
+        (gm.ButLeave, gm.ButRes) = (Button("ButLeave", deathButtons, "ui_leave").On(gm.ButtonLeave), Button("ButRes", deathButtons).On(gm.ButtonResurrect));
         gm.InventoryGO = Obj("Inventory", hud, typeof(InventoryManager), typeof(InventoryTabs));
         gm.Inventory = gm.InventoryGO.GetComponent<InventoryManager>();
+        Button("InventoryClose", gm.InventoryGO, "ui_back").On(gm.ShowInventory, false);
         var invScreen = FloorInventory(gm.Inventory);
         var bag = Obj("Bag", invScreen, typeof(RectTransform));
         gm.Inventory.invSizeRect = bag.GetComponent<RectTransform>();
-        gm.Inventory.inventoryMain = Enumerable.Range(0, 24).Select(i => Add<Image>("BagSlot" + i, bag)).ToArray();
-        gm.Inventory.equips = new[] { "Ring", "Head", "Amulet", "Shield", "Body", "Weapon" }.Select(n => Add<Image>("Equip" + n, invScreen)).ToArray();
+        gm.Inventory.inventoryMain = Enumerable.Range(0, 24).Select(i => ImageButton("BagSlot" + i, bag, gm.Inventory.OnSlotDown, i)).ToArray();
+        gm.Inventory.equips = new[] { "Ring", "Head", "Amulet", "Shield", "Body", "Weapon" }.Select((n, i) => ImageButton("Equip" + n, invScreen, gm.Inventory.OnEquipDown, i)).ToArray();
 
         // The floor's drops and the stairs arrow.
         var drops = FloorDrops(db);
@@ -173,7 +183,7 @@ public static partial class Scenes
     {
         var tabs = inv.GetComponent<InventoryTabs>();
         string[] names = { "Inventory", "Stats", "Quests", "Bestiary" };
-        tabs.buttons = names.Select(n => Button("InvTab" + n, inv.gameObject, null, n).gameObject.AddComponent<Animator>()).ToArray();
+        tabs.buttons = names.Select((n, i) => Button("InvTab" + n, inv.gameObject, null, n).On(tabs.ChangeTab, i).gameObject.AddComponent<Animator>()).ToArray();
         tabs.inventoryScreens = names.Select(n => Obj(n + "Screen", inv.gameObject)).ToArray();
         var screen = tabs.inventoryScreens[0];
         foreach (var s in tabs.inventoryScreens) Label(s.name + "Title", s, null, s.name.Replace("Screen", ""));
@@ -185,15 +195,24 @@ public static partial class Scenes
         (inv.detStats1, inv.detStats2, inv.detStats3) = (Label("ItemStats1", det), Label("ItemStats2", det), Label("ItemStats3", det));
         // A button's label is its own Text: the code relabels the buttons while they are hidden.
         Button B(string name) => Label(name, det).gameObject.AddComponent<Button>();
-        (inv.butEquip, inv.butDrop, inv.butSell, inv.butUse, inv.butDestroy, inv.butDestroyAll) = (B("ItemEquip"), B("ItemDrop"), B("ItemSell"), B("ItemUse"), B("ItemDestroy"), B("ItemDestroyAll"));
+        (inv.butEquip, inv.butDrop, inv.butSell) = (B("ItemEquip").On(inv.EquipThisItemButton), B("ItemDrop").On(inv.DropItemButton), B("ItemSell").On(inv.SellThisButton));
+        (inv.butUse, inv.butDestroy, inv.butDestroyAll) = (B("ItemUse").On(inv.UseItem), B("ItemDestroy").On(inv.DestroyWarningButton), B("ItemDestroyAll").On(inv.DestroyALL_WarningButton));
         inv.usSlots = Enumerable.Range(0, 4).Select(i =>
         {
-            var slot = Add<Button>("ItemQuickSlot" + i, det);
+            var slot = Add<Button>("ItemQuickSlot" + i, det).On(inv.SetUsableSlotButton, i);
             Add<Image>("ItemQuickSlotIcon" + i, slot.gameObject);
             return slot;
         }).ToArray();
-        inv.DestroyWarning = Panel("DestroyWarning", screen, null, Button("DestroyYes", null, "ui_yes"), Button("DestroyNo", null, "ui_no"));
+        inv.DestroyWarning = Panel("DestroyWarning", screen, null, Button("DestroyYes", null, "ui_yes").On(inv.DestroyWarningConfirm), Button("DestroyNo", null, "ui_no").On(inv.DestroyWarningCancel));
         return screen;
+    }
+
+    // A slot or a choice drawn as an image that the player taps: its button calls the handler with the slot's index.
+    static Image ImageButton(string name, GameObject parent, UnityAction<int> call, int index)
+    {
+        var image = Add<Image>(name, parent);
+        image.gameObject.AddComponent<Button>().On(call, index);
+        return image;
     }
 
     // A blood pool: no obstacle, its collider off until Creature turns it on for a mutant's.

@@ -9,11 +9,12 @@ using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
-    // A menu scene's help window (Help): a "?" button calls HelpShow with a key, the window's button HelpClose.
-    public static Help HelpWindow(GameObject canvas)
+    // A menu scene's help window (Help): a "?" button calls HelpShow with the scene's key, the window's button HelpClose.
+    public static Help HelpWindow(GameObject canvas, string key = null)
     {
         var help = Add<Help>("Help", canvas);
-        help.TextBox = Panel("HelpBox", canvas, null, Button("HelpClose", null, "ui_back"));
+        help.TextBox = Panel("HelpBox", canvas, null, Button("HelpClose", null, "ui_back").On(help.HelpClose));
+        if (key != null) Button("HelpButton", canvas, null, "?").On(help.HelpShow, key);
         return help;
     }
 
@@ -23,10 +24,10 @@ public static partial class Scenes
     {
         var pim = gm.GetComponent<PlayerInputManager>();
         string[] tabs = { "main", "input", "camera" };
-        gm.settinsButtons = tabs.Select(t => Label("settings_" + t, Obj("Tab_" + t, gm.SettingsGO, typeof(Button), typeof(Animator))).GetComponentInParent<Animator>()).ToArray();
+        gm.settinsButtons = tabs.Select((t, i) => Label("settings_" + t, Obj("Tab_" + t, gm.SettingsGO, typeof(Button), typeof(Animator)).GetComponent<Button>().On(gm.ChangeSetState, i).gameObject).GetComponentInParent<Animator>()).ToArray();
         gm.settinsScreens = tabs.Select(t => Obj(t + "Screen", gm.SettingsGO)).ToArray();
         GameObject main = gm.settinsScreens[0], input = gm.settinsScreens[1], cam = gm.settinsScreens[2], stick = gm.inputTypesScreens[0];
-        (gm.ButENGLISH, gm.ButRUSSIAN) = (Add<Image>("English", main), Add<Image>("Russian", main));
+        (gm.ButENGLISH, gm.ButRUSSIAN) = (ImageButton("English", main, gm.ChangeLang, 0), ImageButton("Russian", main, gm.ChangeLang, 1));
         gm.brightnessSlider = SetSlider("Brightness", main, 0.5f, 1.5f, 1, gm.ChangeBrightness);
         gm.toggleShowFPS = SetToggle("ShowFPS", main, false, gm.ChangeFPS);
         gm.toggleImEffects = SetToggle("ImageEffects", main, true, gm.ChangeImEffects);
@@ -36,6 +37,7 @@ public static partial class Scenes
         pim.togStick = SetToggle("StickFloating", stick, true, pim.OnChangeMoveVJ);
         pim.togStickRun = SetToggle("StickRun", stick, false, pim.OnChangeStickRun);
         gm.sliderSensivity = SetSlider("Sensitivity", stick, 10, 100, 65, gm.ChangeSensivity);
+        Button("StickLayout", stick, null, "Layout").On(gm.StickSettings, true);
         gm.sliderArrowsSize = SetSlider("ArrowsSize", gm.inputTypesScreens[1], 0.5f, 1.5f, 1, gm.ChangeArrowsSize);
         gm.toggleHideUI = SetToggle("HideUI", gm.inputTypesScreens[2], false, gm.GamepadUI_hide);
         gm.toggleMinUI = SetToggle("MinimizeUI", gm.inputTypesScreens[2], false, gm.GamepadUI_min);
@@ -46,7 +48,8 @@ public static partial class Scenes
         gm.toggleCamShake = SetToggle("CameraShake", cam, true, gm.ChangeCameraShake);
         gm.toggleFPS_limit = SetToggle("FPSLimit", cam, true, gm.ChangeFPS_limit);
 
-        gm.stickSetComplete = Panel("StickSettings", gm.transform.Find("HUD").gameObject, null, Button("StickDone", null, "ui_ok"));
+        gm.stickSetComplete = Panel("StickSettings", gm.transform.Find("HUD").gameObject, null, Button("StickDone", null, "ui_ok").On(gm.StickSettings, false),
+            Button("StickReset", null, null, "Reset").On(gm.StickSettingsReset));
         gm.skillsButtonsSize = SetSlider("SkillsSize", gm.stickSetComplete, 0.5f, 1.5f, 1, gm.ButtonsSkillsChange);
         gm.skillsButtonsAlpha = SetSlider("SkillsAlpha", gm.stickSetComplete, 0.2f, 1, 0.7f, gm.ButtonsSkillsChange);
         (gm.skillsButtonsSizeText, gm.skillsButtonsAlphaText) = (Label("SkillsSizeValue", gm.stickSetComplete), Label("SkillsAlphaValue", gm.stickSetComplete));
@@ -104,10 +107,11 @@ public static partial class Scenes
         return npc;
     }
 
-    // A door (Door or UO_Door) shows its Opened or Closed child.
+    // A door (Door or UO_Door) shows its Opened or Closed child: closed, as the scene holds it.
     static void RoomDoor(GameObject door, out GameObject opened, out GameObject closed)
     {
         opened = Obj("Opened", door, typeof(SpriteRenderer));
+        opened.SetActive(false);
         closed = Obj("Closed", door, typeof(SpriteRenderer));
     }
 
@@ -117,10 +121,14 @@ public static partial class Scenes
         gm.isTutorial = true;
         var hud = gm.transform.Find("HUD").gameObject;
 
-        // Tips: English pages from "tuts_<id><page>", Russian ones inline; the page turns in the clip's event.
+        // Tips: English pages from "tuts_<id><page>", Russian ones inline; the page turns in the clip's event. The hint
+        // buttons show them, a tap on the text turns the page.
         var tutor = Obj("Tutorial", hud, typeof(Animator), typeof(TutorialManager)).GetComponent<TutorialManager>();
         tutor.GetComponent<Animator>().AddEvent("Update", "ChangeText");
         tutor.tutorialTextObj = Label("TutorialText", tutor.gameObject);
+        tutor.tutorialTextObj.gameObject.AddComponent<Button>().On(tutor.TutorialTap);
+        Button("HintMove", hud, null, "?").On(tutor.ShowTutorial, "tutorialMove");
+        Button("HintAttack", hud, null, "?").On(tutor.ShowTutorial, "tutorialAttack");
         tutor.tuts = new[] {
             new Tutorial { tutID = "tutorialMove", tutTexts = new[] { "Двигайтесь стиком слева.", "Встаньте на предмет и нажмите кнопку, чтобы использовать его." } },
             new Tutorial { tutID = "tutorialAttack", tutTexts = new[] { "Кнопки справа — быстрая и сильная атаки." } } };
@@ -131,7 +139,7 @@ public static partial class Scenes
         ds.dialogueWindow = Obj("Dialogue", hud);
         ds.dialogueText = Label("DialogueText", ds.dialogueWindow);
         ds.answerButtons = new Button[3];
-        for (int i = 0; i < 3; i++) ds.answerButtons[i] = Button("Answer" + i, ds.dialogueWindow);
+        for (int i = 0; i < 3; i++) ds.answerButtons[i] = Button("Answer" + i, ds.dialogueWindow).On(ds.Answer, i);
         ds.dialogueWindow.SetActive(false);
 
         var lm = Add<LocationManager_Tutorial>("LocationManager");
@@ -145,6 +153,8 @@ public static partial class Scenes
             DlgAnswer("Goodbye.", "Прощайте.")));
         lm.NPC_Trainer = RoomNpc("Trainer", 7, 7, DlgNode("Ready for a lesson?", "Готовы к уроку?",
             DlgAnswer("Teach me the strong attack.", "Научите сильной атаке.", strong), DlgAnswer("Later.", "Позже.")));
+        Button("TalkMentor", hud, null, "Talk").On(lm.StartDialogue_Mentor);
+        Button("TalkTrainer", hud, null, "Talk").On(lm.StartDialogue_Trainer);
 
         // A table with no entry of its own shows one of the loading screen's tips.
         RoomPlace<UO_TableTutorial>(RoomUsable("Table", typeof(UO_TableTutorial)), 7, 5).randomTutorials = new[] { "tip_1", "tip_2", "tip_3", "tip_4", "tip_5", "tip_6" };
@@ -164,7 +174,7 @@ public static partial class Scenes
         camp.TraderObj = trader.gameObject;
         var range = Obj("ShopRange", trader.gameObject, typeof(CircleCollider2D), typeof(ShopTrigger));
         (range.GetComponent<CircleCollider2D>().radius, range.GetComponent<CircleCollider2D>().isTrigger) = (1.5f, true);
-        range.GetComponent<ShopTrigger>().ShopButton = Button("ShopButton", gm.transform.Find("HUD").gameObject, "itemStats_sell").gameObject;
+        range.GetComponent<ShopTrigger>().ShopButton = Button("ShopButton", gm.transform.Find("HUD").gameObject, "itemStats_sell").On(gm.DisplaySell).gameObject;
         range.GetComponent<ShopTrigger>().ShopButton.SetActive(false);
         RoomStairs(3, 5);
     }
@@ -183,7 +193,7 @@ public static partial class Scenes
 
     static void Treasury()
     {
-        RoomParts(Locations._treasury, C.MapTypes._TREASURY);
+        var hud = RoomParts(Locations._treasury, C.MapTypes._TREASURY).transform.Find("HUD").gameObject;
         var lm = Add<LM_TreasuryManager>("LocationManager");
         UO_Door Gate(float x)
         {
@@ -193,6 +203,8 @@ public static partial class Scenes
             return d;
         }
         (lm.doorLeft, lm.doorRight) = (Gate(3), Gate(7));
+        Button("OpenDoorLeft", hud, null, "Unlock").On(lm.OpenDoorLeft);
+        Button("OpenDoorRight", hud, null, "Unlock").On(lm.OpenDoorRight);
         var torch = Object.FindObjectOfType<GenerationManager>().usableObjects[0];
         RoomPlace<UO_Torch>(torch, 3, 5).activateChance = 1;
         RoomPlace<UO_Torch>(torch, 7, 5).activateChance = 0;

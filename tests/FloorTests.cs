@@ -22,7 +22,7 @@ public class FloorTests : Game
     static Character Hero => Find<Character>();
     static Mob[] Mobs => Object.FindObjectsOfType<Mob>();
     static void Put(Component c, float x, float y, float angle) => (c.transform.position, c.transform.rotation) = (new Vector3(x, y), Quaternion.Euler(0, 0, angle));
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception", host.Do(l)); }
+    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
 
     [Fact]
     public void EnteringGeneratesAFloorFromAKeptSeed()
@@ -74,7 +74,7 @@ public class FloorTests : Game
         int Killed(string id) => PlayerPrefs.GetInt(id);
         // Attack the target the hero turns to; with none in sight, walk the grid's path toward the nearest mob.
         for (int i = 0; i < 60 && Killed("skeleton") + Killed("skeletonArcher") == 0; i++)
-            if (Find<PlayerController>().playerTarget) Do("axis 0 0", "press PlayerInputManager.Attack true", "wait 0.3");
+            if (Find<PlayerController>().playerTarget) Do("axis 0 0", "press SpeedAttackButton", "wait 0.3");
             else
             {
                 var mob = Mobs.OrderBy(m => (m.transform.position - Hero.transform.position).sqrMagnitude).First().transform.position;
@@ -94,16 +94,17 @@ public class FloorTests : Game
     public void TheStrongAttackCostsDoubleStaminaAndABlockTurnsAFrontHitIntoStaminaLoss()
     {
         Enter(42);
-        Do("press PlayerInputManager.AttackStr true");
+        Do("press StrengthAttackButton");
         Assert.InRange(Hero.ST_cur, 32, 32.2f);
         var mob = Mobs[0];
         Put(Hero, 7, 14, 0);
         mob.transform.position = new Vector3(8, 14);
-        Do("press PlayerInputManager.Block true");
+        // The block button held down while the hit lands (a press is a tap: down and up at once).
+        Find<PlayerInputManager>().Block(true);
         var (hp, st) = (Hero.HP_cur, Hero.ST_cur);
         Hero.SetDamage(10, 0, true, mob.GetComponent<AIController>());
         Assert.Equal((hp - 10 * 0.7f * 0.75f * 0.5f, st - 10), (Hero.HP_cur, Hero.ST_cur));
-        Do("press PlayerInputManager.Block false");
+        Find<PlayerInputManager>().Block(false);
         hp = Hero.HP_cur;
         Hero.SetDamage(10, 0, true, mob.GetComponent<AIController>());
         Assert.Equal(hp - 10, Hero.HP_cur);
@@ -118,12 +119,12 @@ public class FloorTests : Game
         Put(Hero, 3.8f, 14, 180);
         mob.transform.position = new Vector3(2.2f, 14);
         Assert.Contains(Physics2D.OverlapCircleAll(new Vector2(3.2f, 14), Hero.attackRange), c => c.gameObject == mob.gameObject);
-        Do("press PlayerInputManager.Attack true");
+        Do("press SpeedAttackButton");
         Assert.Equal(mob.HP_max, mob.HP_cur);
         Do("wait 1");
         Put(Hero, 7, 14, 180);
         mob.transform.position = new Vector3(5.4f, 14);
-        Do("press PlayerInputManager.Attack true");
+        Do("press SpeedAttackButton");
         Assert.True(mob.HP_cur < mob.HP_max);
     }
 
@@ -154,7 +155,8 @@ public class FloorTests : Game
     public void KillingTheLastMobClearsTheFloor()
     {
         Enter(42);
-        Do("press GameManager.KillThemAll", "wait 1.5");
+        foreach (var m in Mobs) m.SetDamage(m.HP_max * 10);
+        Do("wait 1.5");
         Assert.Empty(Mobs);
         Assert.Equal("FLOOR CLEARED!", Text("Message"));
         Assert.Equal((1, 1), (PlayerPrefs.GetInt("clearFloors"), PlayerPrefs.GetInt("thisIsClear")));
@@ -170,7 +172,7 @@ public class FloorTests : Game
         for (int i = 0; i < 3; i++)
         {
             Put(Hero, 11, 11, -90);
-            Do("press PlayerInputManager.Attack true", "wait 0.6");
+            Do("press SpeedAttackButton", "wait 0.6");
         }
         Assert.False(crate);
         Assert.Contains(Object.FindObjectsOfType<ItemDrop>(), d => (d.transform.position - new Vector3(11, 10)).magnitude < 1.5f);
@@ -199,19 +201,26 @@ public class FloorTests : Game
     [Fact]
     public void TheHudShowsTheTargetAQuickSlotItsEffectTheMinimapZoomAndTabs()
     {
-        Enter(42, ("bld_pockets", 1));
+        Enter(42, ("bld_pockets", 1), ("bld_map", 1));
         var elixir = Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>().usableItems[1];
         Hero.inventory.Add(elixir);
         Hero.usables[0] = elixir;
-        Do("wait 2", "press PlayerInputManager.UseSlotButton 0");
+        Do("wait 2", "press Slot0");
         Assert.Matches("^(Skeleton|Rat|Skeleton archer) lvl 1$", Text("TargetName"));
         Assert.Equal((null, 0), (Hero.usables[0], Hero.inventory.Count));
         Assert.Equal(BuffTypes.HP_reg, ((Buff)Find<EffectIcon>().effect).buffType);
-        Do("press UI_RightTopBar.MinimapZoom true");
+        Do("press TabMinimap", "press ZoomIn");
         Assert.Equal(4, Find<MinimapController>().GetComponentInChildren<Camera>().orthographicSize);
-        Assert.Contains("TabQuests can't be pressed", host.Do("press UI_RightTopBar.ChangeTab 2 @TabQuests"));
-        Do("press UI_RightTopBar.ChangeTab 1");
+        Assert.Contains("TabQuests is greyed out", host.Do("press TabQuests"));
+        Do("press TabLogs");
         Assert.Equal((true, 1), (GameObject.Find("LogsBar") != null, PlayerPrefs.GetInt("RTB_state")));
+    }
+
+    [Fact]
+    public void WithoutPocketsTheQuickSlotIsHidden()
+    {
+        Enter(42);
+        Assert.Contains("Slot0 is hidden", host.Do("press Slot0"));
     }
 
     [Fact]
@@ -222,10 +231,10 @@ public class FloorTests : Game
         Put(Hero, 19, 5, -90);
         Do("axis 0 -1", "wait 0.8", "axis 0 0");
         Assert.Equal(table.SFX_OnTriggerEnter, Find<SFXController>().GetComponent<AudioSource>().lastOneShot);
-        Do("press GameManager.UseIUO");
+        Do("press UseButton");
         Assert.Equal((GameManager.ScreenStates.OTHER, 0f), (Find<GameManager>().screenState, Time.timeScale));
         Assert.True(GameObject.Find("MapFullscreen") != null && GameObject.Find("MapFog") == null);
-        Do("press UI_RightTopBar.ShowMapScreen false");
+        Do("press MapClose");
         Assert.Equal(1, Time.timeScale);
     }
 

@@ -22,8 +22,8 @@ public class InventoryTests : Game
     static Character Hero => Find<Character>();
     static GameManager GM => Find<GameManager>();
     static ItemsDataBase DB => Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>();
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|can't|no active", host.Do(l)); }
-    void Inv(params string[] presses) => Do(presses.Select(p => "press InventoryManager." + p).ToArray());
+    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
+    void Press(params string[] controls) => Do(controls.Select(c => "press " + c).ToArray());
 
     [Fact]
     public void SelectingShowsTheNameInItsQualitysColourTheClassAndTheStatLinesOfItsKind()
@@ -32,16 +32,15 @@ public class InventoryTests : Game
         var sword = Object.Instantiate(DB.equipmentWeapon_WARRIOR[0]);
         sword.Quality = Qualities.RARE;
         Hero.inventory.Add(sword);
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0");
+        Press("InventoryButton", "BagSlot0");
         Assert.Equal(("Health potion", "Price: 300 coins", "Effect: Healing", "Power: +20", "Duration: 10", "Use"),
             (Text("ItemTitle"), Text("ItemClass"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemStats3"), Text("ItemUse")));
         Assert.Null(Text("ItemEquip"));
-        Inv("OnSlotDown 1");
+        Press("BagSlot1");
         Assert.Equal(("Sword", "Price: 120 coins", "Damage: +5", "Critical chance: 5%", "Equip"),
             (Text("ItemTitle"), Text("ItemClass"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemEquip")));
         Assert.Equal(Color.blue, Find<InventoryManager>().detTitle.color);
-        Inv("OnEquipDown 1");
+        Press("EquipHead");
         Assert.Equal(("Cap", "Armor: +2", "View range: 100%", "Unequip"), (Text("ItemTitle"), Text("ItemStats1"), Text("ItemStats2"), Text("ItemEquip")));
         Assert.Equal(Color.white, Find<InventoryManager>().detTitle.color);
     }
@@ -52,14 +51,13 @@ public class InventoryTests : Game
         Enter(("Cap", 101));
         var (cap, helm) = (DB.equipmentHead[0], DB.equipmentHead[1]);
         Hero.inventory.Add(helm);
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Press("InventoryButton", "BagSlot0", "ItemEquip");
         Assert.Equal((helm, cap, 5f), (Hero.Head, Hero.inventory.Single(), Hero.ArmorDefence));
-        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+        Press("EquipHead", "ItemEquip");
         Assert.Equal((null, 2, 0f), (Hero.Head, Hero.inventory.Count, Hero.ArmorDefence));
-        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Press("BagSlot0", "ItemEquip");
         while (Hero.inventory.Count < 8) Hero.inventory.Add(DB.usableItems[0]);
-        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+        Press("EquipHead", "ItemEquip");
         Assert.Null(Hero.Head);
         Assert.DoesNotContain(cap, Hero.inventory);
         Assert.Equal(cap, Find<ItemDrop>().equipItem);
@@ -77,11 +75,10 @@ public class InventoryTests : Game
         }
         var (ring, amulet) = (Jewel(EquipmentSlots.Ring1, ItemsClasses.Ring), Jewel(EquipmentSlots.Amulet, ItemsClasses.Amulet));
         Hero.inventory.AddRange(new[] { ring, amulet });
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip", "OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Press("InventoryButton", "BagSlot0", "ItemEquip", "BagSlot0", "ItemEquip");
         Assert.Equal((ring, amulet, 0), (Hero.Ring, Hero.Amulet, Hero.inventory.Count));
         Assert.Equal(ring.Icon, GameObject.Find("EquipRing").transform.GetChild(0).GetComponent<Image>().sprite);
-        Inv("OnEquipDown 2", "EquipThisItemButton @ItemEquip");
+        Press("EquipAmulet", "ItemEquip");
         Assert.Equal((null, amulet), (Hero.Amulet, Hero.inventory.Single()));
     }
 
@@ -91,16 +88,15 @@ public class InventoryTests : Game
         Enter(("curChar", 4), ("Axe", 101));
         var great = DB.equipmentWeapon_BERSERKER[1];
         Hero.inventory.Add(great);
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0", "EquipThisItemButton @ItemEquip");
+        Press("InventoryButton", "BagSlot0", "ItemEquip");
         Assert.Equal((Hero.ShieldTemp, great, 5, 11f), (Hero.Shield, Hero.ShieldWeapon, Hero.Shield.Armor, Hero.WeaponDamage));
         Assert.Equal("Greataxe", Hero.Shield.Name);
-        Inv("OnEquipDown 3", "DropItemButton @ItemDrop");
+        Press("EquipShield", "ItemDrop");
         Assert.Equal((null, null, 6f), (Hero.Shield, Hero.ShieldWeapon, Hero.WeaponDamage));
         var drop = Find<ItemDrop>();
         Assert.Equal(great, drop.equipItem);
         // It lands under the hero, who steps off and back on to pick it up.
-        Do("press GameManager.ShowInventory false", "wait 1");
+        Do("press InventoryClose", "wait 1");
         Hero.transform.position += Vector3.right * 2;
         Do("wait 0.1");
         Hero.transform.position = drop.transform.position;
@@ -113,12 +109,11 @@ public class InventoryTests : Game
     {
         Enter(("Potion", 4), ("bld_pockets", 1));
         Hero.HP_cur = 10;
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0", "UseItem @ItemUse");
+        Press("InventoryButton", "BagSlot0", "ItemUse");
         Assert.Equal((30f, 2, 3), (Hero.HP_cur, Hero.inventory.Count, PlayerPrefs.GetInt("Potion")));
-        Inv("OnSlotDown 1", "SetUsableSlotButton 0 @ItemQuickSlot0");
+        Press("BagSlot1", "ItemQuickSlot0");
         Assert.Equal(DB.usableItems[0], Hero.usables[0]);
-        Do("press GameManager.ShowInventory false", "press PlayerInputManager.UseSlotButton 0");
+        Press("InventoryClose", "Slot0");
         Assert.InRange(Hero.HP_cur, 50, 50.1f);
         Assert.Equal((1, null, 2), (Hero.inventory.Count, Hero.usables[0], PlayerPrefs.GetInt("Potion")));
     }
@@ -128,21 +123,20 @@ public class InventoryTests : Game
     {
         Enter(("Cap", 101));
         Hero.inventory.AddRange(Enumerable.Repeat(DB.equipmentHead[1], 3));
-        Do("press GameManager.ShowInventory true");
-        Inv("OnSlotDown 0", "DestroyWarningButton @ItemDestroy");
+        Press("InventoryButton", "BagSlot0", "ItemDestroy");
         Assert.Equal("Destroy this item? You get from 15 to 90 coins", Text("DestroyWarningText"));
-        Inv("DestroyWarningConfirm @DestroyYes");
+        Press("DestroyYes");
         Assert.InRange(GM.moneyMod, 15, 90);
         Assert.Equal(2, Hero.inventory.Count);
         var paid = GM.moneyMod;
-        Inv("OnSlotDown 1", "DestroyALL_WarningButton @ItemDestroyAll");
+        Press("BagSlot1", "ItemDestroyAll");
         Assert.Equal("Destroy all copies? You get from 30 to 180 coins", Text("DestroyWarningText"));
-        Inv("DestroyWarningConfirm @DestroyYes");
+        Press("DestroyYes");
         Assert.InRange(GM.moneyMod - paid, 30, 180);
         Assert.Empty(Hero.inventory);
-        Inv("OnEquipDown 1", "DestroyWarningButton @ItemDestroy");
+        Press("EquipHead", "ItemDestroy");
         Assert.Equal("Destroy this item? You get from 5 to 30 coins", Text("DestroyWarningText"));
-        Inv("DestroyWarningConfirm @DestroyYes");
+        Press("DestroyYes");
         Assert.Null(Hero.Head);
     }
 
@@ -152,21 +146,21 @@ public class InventoryTests : Game
         Start("_shop", ("bld_trader", trader), ("Cap", 101));
         var bone = Find<GenerationManager>().mobs[0].GetComponent<Mob>().dropTrash[0].GetComponent<ItemDrop>().trashItem;
         Hero.inventory.Add(bone);
-        Do("axis 1 0", "wait 0.2", "axis 0 0", "press GameManager.DisplaySell @ShopButton");
-        Inv("OnEquipDown 1", "EquipThisItemButton @ItemEquip");
+        Do("axis 1 0", "wait 0.2", "axis 0 0", "press ShopButton");
+        Press("EquipHead", "ItemEquip");
     }
 
     [Fact]
     public void TheTraderPaysHalfThePriceForTrashAndATenthForGear()
     {
         AtTheTrader(3);
-        Inv("OnSlotDown 0");
+        Press("BagSlot0");
         Assert.Equal("Sell (10 coins)", Text("ItemSell"));
-        Inv("SellThisButton @ItemSell");
+        Press("ItemSell");
         Assert.Equal((10, "Cap"), (GM.moneyMod, Hero.inventory.Single().Name));
-        Inv("OnSlotDown 0");
+        Press("BagSlot0");
         Assert.Equal("Sell (50 coins)", Text("ItemSell"));
-        Inv("SellThisButton @ItemSell");
+        Press("ItemSell");
         Assert.Equal(60, GM.moneyMod);
         Assert.Empty(Hero.inventory);
     }
@@ -175,9 +169,9 @@ public class InventoryTests : Game
     public void BelowTraderLevel3OnlyTrashSells()
     {
         AtTheTrader(2);
-        Inv("OnSlotDown 1");
+        Press("BagSlot1");
         Assert.Null(Text("ItemSell"));
-        Inv("OnSlotDown 0");
+        Press("BagSlot0");
         Assert.Equal("Sell (10 coins)", Text("ItemSell"));
     }
 
@@ -185,16 +179,16 @@ public class InventoryTests : Game
     public void TabsSwitchTheScreensAndSellModeKeepsTheFirst()
     {
         Enter();
-        Do("press GameManager.ShowInventory true", "press InventoryTabs.ChangeTab 1");
+        Press("InventoryButton", "InvTabStats");
         var screen = host.Do("screen");
         Assert.Contains("StatsHP: 120/120", screen);
         Assert.DoesNotContain("InventoryScreenTitle", screen);
-        Do("press InventoryTabs.ChangeTab 3");
+        Press("InvTabBestiary");
         Assert.Equal("Bestiary", Text("BestiaryScreenTitle"));
-        Do("press GameManager.ShowInventory false", "press GameManager.DisplaySell", "press InventoryTabs.ChangeTab 2");
+        AtTheTrader(1);
+        Assert.Contains("InvTabQuests is hidden", host.Do("press InvTabQuests"));
         screen = host.Do("screen");
         Assert.Contains("InventoryScreenTitle: Inventory", screen);
         Assert.DoesNotContain("QuestsScreenTitle", screen);
-        Assert.DoesNotContain("InvTabQuests", screen);
     }
 }

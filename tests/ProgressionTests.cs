@@ -10,7 +10,7 @@ public class ProgressionTests : Game
 {
     static Character Hero => Find<Character>();
     static string Text(string name) => Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception", host.Do(l)); }
+    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
 
     // The hero steps on the stairs and uses them; the trip's roll for a side room is kept from sending it there.
     void TakeStairs()
@@ -18,7 +18,7 @@ public class ProgressionTests : Game
         Hero.transform.position = Find<Stairs>().transform.position;
         Do("wait 0.1");
         Random.InitState(3);
-        Do("press GameManager.UseIUO");
+        Do("press UseButton");
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class ProgressionTests : Game
         Assert.Equal(GameManager.ScreenStates.DEATHSCREEN, gm.screenState);
         Assert.Equal("YOU DIED", Text("DeathText"));
         Assert.Equal(new[] { "+2 skill points for Warrior", "+40 coins", "+100 coins from items", "+3 gems", "Floors cleared: 2 of 4" }, gm.deathResults.Select(t => t.text));
-        Do("press GameManager.ButtonLeave @ButLeave", "wait 3");
+        Do("press ButLeave", "wait 3");
         Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
         Assert.Equal((240, 2), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("curPoints0")));
         Assert.Equal((1, 4, 1, false), (PlayerPrefs.GetInt("maxRaids"), PlayerPrefs.GetInt("maxDeep"), PlayerPrefs.GetInt("curDeep"), PlayerPrefs.HasKey("SeedJSON")));
@@ -101,7 +101,7 @@ public class ProgressionTests : Game
         PlayerPrefs.SetString("radiantToday", "0~skeleton*3~Cap*");
         PlayerPrefs.SetString("SeedJSON", "{\"seed\":42,\"sizeX\":28,\"sizeY\":28}");
         host = new Host("floor_catacombs");
-        Do("press UI_RightTopBar.ChangeTab 2");
+        Do("press TabQuests");
         var skeleton = Object.FindObjectsOfType<Mob>().First(m => m.creatureID == "skeleton");
         skeleton.SetDamage(1000);
         Do("wait 0.2");
@@ -112,7 +112,7 @@ public class ProgressionTests : Game
         Do("axis 1 0", "wait 0.4", "axis 0 0", "wait 0.5");
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+200XP");
         Assert.Equal((2, 1), (PlayerPrefs.GetInt("todayCompleted"), PlayerPrefs.GetInt("consecutive")));
-        Do("press GameManager.ButtonLeave", "wait 3");
+        Do("press PauseButton", "press ButtonLeave", "press LeaveYes", "wait 3");
         host = new Host("base");
         Assert.All(Object.FindObjectsOfType<QuestBaseMenuButton>(), q => Assert.True(q.checkmark.activeSelf && q.getRewardButton.activeSelf));
         Assert.Contains("QuestDescription: Search: Cap (1/1)", host.Do("screen"));
@@ -123,10 +123,10 @@ public class ProgressionTests : Game
     {
         Start("floor_catacombs", ("curDeep", 3));
         var saving = Find<DungeonSaving>();
-        Do("press GameManager.ShowPauseMenu true");
+        Do("press PauseButton");
         Assert.Contains("ButtonExitAndSaveLabel: Save and exit / <size=18><color=GREY>Ultimate edition only", host.Do("screen"));
-        Assert.Contains("ButtonExitAndSave can't be pressed", host.Do("press GameManager.ButtonSaveAndExit @ButtonExitAndSave"));
-        Do("press GameManager.Continue");
+        Assert.Contains("ButtonExitAndSave is greyed out", host.Do("press ButtonExitAndSave"));
+        Do("press ButtonContinue");
         Engine.SendToAll("OnApplicationFocus", false);
         Assert.Equal((GameManager.ScreenStates.PAUSE, false), (Find<GameManager>().screenState, saving.HaveSave()));
 

@@ -13,18 +13,23 @@ public class SettingsTests : Game
         return Find<GameManager>();
     }
 
+    // Presses controls a player can touch, with their values: a refused press fails the test.
+    void Press(params string[] controls)
+    {
+        foreach (var c in controls) Assert.DoesNotMatch("hidden|greyed|no control|error|exception", host.Do("press " + c));
+    }
+
     [Fact]
     public void PauseOpensTheSettingsTabsAndContinueResumes()
     {
         var gm = Floor();
-        host.Do("press GameManager.ShowPauseMenu true");
+        Press("PauseButton");
         Assert.True(Time.timeScale == 0 && gm.PauseGO.activeSelf && !gm.SettingsGO.activeSelf);
-        host.Do("press GameManager.ShowSettings true");
-        host.Do("press GameManager.ChangeSetState 2");
+        Press("ButtonSettings", "Tab_camera");
         Assert.True(gm.SettingsGO.activeSelf && gm.settinsScreens[2].activeSelf && !gm.settinsScreens[0].activeSelf);
         Assert.True(gm.settinsButtons[2].GetBool("Selected") && !gm.settinsButtons[0].GetBool("Selected"));
-        Assert.Equal("", host.Do("press GameManager.ShowSettings false"));
-        host.Do("press GameManager.Continue");
+        Assert.Equal("", host.Do("press SettingsBack"));
+        Press("ButtonContinue");
         Assert.True(Time.timeScale == 1 && !gm.PauseGO.activeSelf && gm.screenState == GameManager.ScreenStates.GAME);
     }
 
@@ -32,29 +37,19 @@ public class SettingsTests : Game
     public void EachSettingWritesItsPrefTakesEffectAndTheNextFloorLoadsIt()
     {
         var gm = Floor();
-        host.Do("press GameManager.ShowPauseMenu true");
-        host.Do("press GameManager.ShowSettings true");
-        // The sensitivity slider sits on the stick's screen, the arrows' size on the arrows' one.
-        var stick = Find<SensitiveJoystick>();
-        gm.sliderSensivity.value = 40;
-        host.Do("press GameManager.ChangeInputType 1");
+        // The sensitivity slider sits on the stick's screen, the gamepad's toggles on its own, the arrows' size on the
+        // arrows' one; the other settings on the main, input and camera tabs.
+        Press("PauseButton", "ButtonSettings", "Sensitivity 40", "InputGamepad", "HideUI true");
+        Assert.True(!gm.inputGO[2].activeSelf && !gm.inputGO[3].activeSelf && !gm.toggleMinUI.interactable);
+        Press("HideUI false", "MinimizeUI true");
+        Assert.True(!gm.inputGO[2].activeSelf && gm.inputGO[3].activeSelf);
+        Press("InputArrows", "ArrowsSize 1.3", "Popups false", "Tab_input", "MobsCounter true", "DirectionArrow false",
+            "Tab_camera", "CameraSmooth 0.15", "CameraShake false", "FPSLimit false");
         Assert.True(gm.inputGO[1].activeSelf && !gm.inputGO[0].activeSelf);
-        gm.sliderArrowsSize.value = 1.3f;
-        gm.sliderCamSmooth.value = 0.15f;
-        gm.toggleCamShake.isOn = false;
-        gm.togglePopups.isOn = false;
-        gm.toggleFPS_limit.isOn = false;
-        gm.toggleMobsCounter.isOn = true;
-        gm.toggleDirArrow.isOn = false;
-        Assert.Equal(40, stick.MovementRange);
+        Assert.Equal(40, gm.GetComponent<PlayerInputManager>().joystick.MovementRange);
         Assert.Equal(1.3f, Find<MovementArrows>().transform.localScale.x, 3);
         var cc = Find<CameraController>();
         Assert.True(cc.smooth == 0.15f && !cc.shake && !Find<PopupTextManager>().showPopup && Application.targetFrameRate == 60);
-        gm.toggleHideUI.isOn = true;
-        Assert.True(!gm.inputGO[2].activeSelf && !gm.inputGO[3].activeSelf && !gm.toggleMinUI.interactable);
-        gm.toggleHideUI.isOn = false;
-        gm.toggleMinUI.isOn = true;
-        Assert.True(!gm.inputGO[2].activeSelf && gm.inputGO[3].activeSelf);
         foreach (var (k, v) in new[] { ("input", 1), ("camShake", 0), ("popup", 0), ("targetFPS", 60), ("uiMobsC", 1), ("dirArrow", 0), ("uiHide", 0), ("uiMin", 1) })
             Assert.Equal(v, PlayerPrefs.GetInt(k));
         Assert.Equal((40f, 1.3f, 0.15f), (PlayerPrefs.GetFloat("sens"), PlayerPrefs.GetFloat("arrows"), PlayerPrefs.GetFloat("CamSmooth")));
@@ -70,8 +65,7 @@ public class SettingsTests : Game
     public void StickSettingsMoveTheStickAndSkillButtonsAndResetPutsThemBack()
     {
         var gm = Floor();
-        host.Do("press GameManager.ShowPauseMenu true");
-        host.Do("press GameManager.StickSettings true");
+        Press("PauseButton", "ButtonSettings", "StickLayout");
         Assert.True(gm.screenState == GameManager.ScreenStates.INPUT_SETTINGS && gm.stickSetComplete.activeSelf && !gm.PauseGO.activeSelf);
         var stick = Find<SensitiveJoystick>();
         var home = stick.transform.position;
@@ -82,13 +76,13 @@ public class SettingsTests : Game
         Assert.Equal(new Vector3(300, 200), stick.transform.position);
         Assert.Equal(new Vector3(300, 200), move.transform.position);
         Assert.Equal(300, PlayerPrefs.GetFloat(move.name + "_x"));
-        gm.skillsButtonsSize.value = 1.4f;
+        Press("SkillsSize 1.4");
         Assert.Equal((1.9f, "1.4"), (gm.skillsButtons[0].transform.localScale.x, gm.skillsButtonsSizeText.text));
-        host.Do("press GameManager.StickSettingsReset");
+        Press("StickReset");
         Assert.Equal(home, stick.transform.position);
         Assert.Equal((Vector3)move.defaultPosition, move.transform.position);
         Assert.Equal((1.5f, 1f), (gm.skillsButtons[0].transform.localScale.x, PlayerPrefs.GetFloat("butSkillScale")));
-        host.Do("press GameManager.StickSettings false");
+        Press("StickDone");
         Assert.True(gm.screenState == GameManager.ScreenStates.PAUSE && !move.moveUI && !stick.settingsMod);
     }
 
@@ -96,14 +90,12 @@ public class SettingsTests : Game
     public void ChangeLangSwitchesEveryLocalizedTextBothWays()
     {
         var gm = Floor();
-        host.Do("press GameManager.ShowPauseMenu true");
-        host.Do("press GameManager.ShowSettings true");
-        host.Do("press GameManager.ChangeLang 1");
+        Press("PauseButton", "ButtonSettings", "Russian");
         var screen = host.Do("screen");
         Assert.Contains("ButtonLeaveLabel: Уйти", screen);
         Assert.Contains("settings_camera: Камера", screen);
         Assert.Equal((1, Color.white), (PlayerPrefs.GetInt("lang"), gm.ButRUSSIAN.color));
-        host.Do("press GameManager.ChangeLang 0");
+        Press("English");
         screen = host.Do("screen");
         Assert.Contains("ButtonLeaveLabel: Leave", screen);
         Assert.Contains("settings_camera: Camera", screen);

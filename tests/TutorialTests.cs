@@ -15,6 +15,12 @@ public class TutorialTests : Game
         host.Do("axis 0 0");
     }
 
+    // Presses controls a player can touch: a refused press fails the test.
+    void Press(params string[] controls)
+    {
+        foreach (var c in controls) Assert.DoesNotMatch("hidden|greyed|no control|error|exception", host.Do("press " + c));
+    }
+
     // Walks the hero (2.5 units a second) to within `stop` of a point.
     void GoTo(Vector2 p, float stop = 0)
     {
@@ -27,16 +33,16 @@ public class TutorialTests : Game
     {
         Start("_tutorial_light", ("lang", 1));
         Assert.Equal(LocationManager_Tutorial.States.helloWorld, Find<LocationManager_Tutorial>().currentState);
-        host.Do("press LocationManager_Tutorial.StartDialogue_Mentor");
+        Press("TalkMentor");
         var screen = host.Do("screen");
         Assert.Contains("DialogueText: Добро пожаловать, новобранец.", screen);
         Assert.Contains("Answer1Label: Прощайте.", screen);
         Assert.DoesNotContain("Answer2Label", screen);
-        host.Do("press DialogueSystem.Answer 0");
+        Press("Answer0");
         screen = host.Do("screen");
         Assert.Contains("DialogueText: Поучитесь у тренера", screen);
         Assert.DoesNotContain("Answer1Label", screen);
-        host.Do("press DialogueSystem.Answer 0");
+        Press("Answer0");
         Assert.DoesNotContain("DialogueText", host.Do("screen"));
     }
 
@@ -44,27 +50,25 @@ public class TutorialTests : Game
     public void ATipShowsOncePausedPagesOnTapsAndUnlocksTheTrainersLesson()
     {
         Start("_tutorial_light");
-        host.Do("press LocationManager_Tutorial.StartDialogue_Trainer");
-        host.Do("press DialogueSystem.Answer 0");
+        Press("TalkTrainer", "Answer0");
         Assert.DoesNotContain("DialogueText", host.Do("screen"));
-        host.Do("press TutorialManager.ShowTutorial tutorialAttack");
+        Press("HintAttack");
         Assert.Equal(0, Time.timeScale);
         Assert.Contains("TutorialText: The buttons on the right are the quick and the strong attacks.", host.Do("screen"));
-        host.Do("press TutorialManager.TutorialTap");
+        Press("TutorialText");
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialAttack"));
-        host.Do("press TutorialManager.ShowTutorial tutorialAttack");
+        Press("HintAttack");
         Assert.Equal(1, Time.timeScale);
-        host.Do("press LocationManager_Tutorial.StartDialogue_Trainer");
-        host.Do("press DialogueSystem.Answer 0");
+        Press("TalkTrainer", "Answer0");
         Assert.Contains("DialogueText: Hold the strong attack button", host.Do("screen"));
 
-        host.Do("press TutorialManager.ShowTutorial tutorialMove");
+        Press("HintMove");
         Assert.Contains("TutorialText: Move with the stick on the left.", host.Do("screen"));
-        host.Do("press TutorialManager.TutorialTap");
+        Press("TutorialText");
         Assert.Equal(0, Time.timeScale);
         Assert.Contains("TutorialText: Stand on an object and press the button to use it.", host.Do("screen"));
-        host.Do("press TutorialManager.TutorialTap");
+        Press("TutorialText");
         Assert.Equal(1, Time.timeScale);
     }
 
@@ -73,12 +77,12 @@ public class TutorialTests : Game
     {
         Start("_tutorial_light");
         Walk("1 0", 0.6f);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         var key = Find<UO_TableTutorial>().tutorialID;
         Assert.StartsWith("tip_", key);
         Assert.Contains("TextBoxText: " + LanguageManager.Instance.GetTextValue(key), host.Do("screen"));
         Assert.Equal(0, Time.timeScale);
-        host.Do("press GameManager.HelpClose");
+        Press("TextBoxClose");
         Assert.DoesNotContain("TextBoxText", host.Do("screen"));
         Assert.Equal(1, Time.timeScale);
     }
@@ -89,12 +93,12 @@ public class TutorialTests : Game
         Start("_tutorial_light");
         var gate = Find<Door>();
         Assert.True(gate.Closed.activeSelf && !gate.Opened.activeSelf);
-        host.Do("press GameManager.OpenDoor");
+        Press("DoorButton");
         Assert.True(gate.Closed.activeSelf);
         Walk("-1 0", 0.6f);
-        host.Do("press GameManager.OpenDoor");
+        Press("DoorButton");
         Assert.True(gate.Opened.activeSelf && !gate.Closed.activeSelf);
-        host.Do("press GameManager.OpenDoor");
+        Press("DoorButton");
         Assert.True(gate.Closed.activeSelf);
     }
 
@@ -104,7 +108,7 @@ public class TutorialTests : Game
         Start("_tutorial_light");
         Walk("0 -1", 0.6f);
         UnityEngine.Random.InitState(3);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialComplete"));
         Assert.Equal("floor_catacombs", PlayerPrefs.GetString("loc"));
         host.Do("wait 3");
@@ -123,9 +127,9 @@ public class TutorialTests : Game
         Walk("1 0", 0.2f);
         Assert.True(GameObject.Find("ShopButton"));
         Assert.True(trader.transform.right.x < -0.99f);
-        host.Do("press GameManager.DisplaySell");
+        Press("ShopButton");
         Assert.True(Find<InventoryManager>().sell);
-        host.Do("press GameManager.ShowInventory false");
+        Press("InventoryClose");
         Walk("-1 0", 1.4f);
         Assert.False(GameObject.Find("ShopButton"));
     }
@@ -143,7 +147,7 @@ public class TutorialTests : Game
     {
         GoTo(Find<UO_Stairs>().transform.position);
         UnityEngine.Random.InitState(3);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         host.Do("wait 3");
         Assert.Contains("scene: floor_crypt", host.Do("screen"));
     }
@@ -155,13 +159,13 @@ public class TutorialTests : Game
         host.Do("wait 1.1");
         Assert.Contains("Message: Crypt:  / Treasury", host.Do("screen"));
         var lm = Find<LM_TreasuryManager>();
+        Assert.True(lm.doorLeft.Closed.activeSelf && !lm.doorLeft.Opened.activeSelf);
         Walk("-1 1", 0.8f);
-        host.Do("press GameManager.UseIUO");
-        Assert.True(lm.doorLeft.Closed.activeSelf);
+        Assert.Contains("UseButton is hidden", host.Do("press UseButton"));
         Walk("1 -1", 0.8f);
-        host.Do("press LM_TreasuryManager.OpenDoorLeft");
+        Press("OpenDoorLeft");
         Walk("-1 1", 0.8f);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         Assert.True(lm.doorLeft.Opened.activeSelf && !lm.doorLeft.Closed.activeSelf);
         Walk("1 -1", 0.8f);
         StairsBack();
@@ -175,7 +179,7 @@ public class TutorialTests : Game
         var (lit, dark) = torches[0].transform.position.x < 5 ? (torches[0], torches[1]) : (torches[1], torches[0]);
         Assert.True(lit.activeTorch.activeSelf && !dark.activeTorch.activeSelf);
         Walk("-1 0", 0.6f);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         Assert.False(lit.activeTorch.activeSelf);
         // The torch drops beside the hero, who steps off and back to pick it up.
         Walk("1 0", 0.6f);
@@ -183,7 +187,7 @@ public class TutorialTests : Game
         var hero = Find<Character>();
         Assert.Contains(dark.torchItem, hero.inventory);
         Walk("1 0", 1.5f);
-        host.Do("press GameManager.UseIUO");
+        Press("UseButton");
         Assert.True(dark.activeTorch.activeSelf);
         Assert.DoesNotContain(dark.torchItem, hero.inventory);
     }
@@ -201,7 +205,7 @@ public class TutorialTests : Game
         {
             var hero = Find<PlayerController>().transform.position;
             GoTo(gm.mobsGo.Select(m => m.transform.position).OrderBy(p => (p - hero).sqrMagnitude).First(), 0.5f);
-            host.Do("press PlayerInputManager.Attack true");
+            Press("SpeedAttackButton");
             host.Do("wait 0.4");
         }
         Assert.Empty(gm.mobsGo);
