@@ -9,12 +9,11 @@ using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
-    // A menu scene's help window (Help): a "?" button calls HelpShow with the scene's key, the window's button HelpClose.
-    public static Help HelpWindow(GameObject canvas, string key = null)
+    // A menu scene's help window (Help): a "?" button calls HelpShow with a key, the window's button HelpClose.
+    public static Help HelpWindow(GameObject canvas)
     {
         var help = Add<Help>("Help", canvas);
         help.TextBox = Panel("HelpBox", canvas, null, Button("HelpClose", null, "ui_back").On(help.HelpClose));
-        if (key != null) Button("HelpButton", canvas, null, "?").On(help.HelpShow, key);
         return help;
     }
 

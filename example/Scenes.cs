@@ -132,7 +132,14 @@ public static partial class Scenes
         var music = Obj("Music", cam, typeof(AudioSource), typeof(MusicController)).GetComponent<MusicController>();
         foreach (var list in new[] { music.musicList_MENU, music.musicList_DUNGEON, music.musicList_DUNGEON_EVENT, music.musicList_BOSS, music.musicList_CAMP })
             list.Add(Blank.Clip("music"));
-        Obj("SFX", cam, typeof(AudioSource), typeof(SFXController));
+        var sfx = Obj("SFX", cam, typeof(AudioSource), typeof(SFXController)).GetComponent<SFXController>();
+        // The volume sliders, in the prefab with the music and sound they set.
+        var musicVolume = Add<Slider>("MusicVolume", cam);
+        musicVolume.value = 0.75f;
+        UnityEventTools.AddPersistentListener(musicVolume.onValueChanged, music.ChangeVolumeMusic);
+        var soundVolume = Add<Slider>("SoundVolume", cam);
+        soundVolume.value = 0.8f;
+        UnityEventTools.AddPersistentListener(soundVolume.onValueChanged, sfx.ChangeVolumeSound);
         return cam;
     }
 }
