@@ -90,6 +90,10 @@ public static partial class Scenes
         Button("DoorButton", hud, null, "Door").On(gm.OpenDoor);
         Button("PauseButton", hud, null, "II").On(gm.ShowPauseMenu, true);
         Button("InventoryButton", hud, null, "Bag").On(gm.ShowInventory, true);
+        // The developers' cheat toggles sit in a panel that a player's build keeps hidden.
+        var cheats = Obj("Cheats", hud);
+        cheats.SetActive(false);
+        (gm.imTog, gm.opTog) = (Add<Toggle>("imTog", cheats), Add<Toggle>("opTog", cheats));
 
         // The right top bar: minimap (its zoom), logs, quests, chat; the full map.
         var bar = Obj("RightTopBar", hud, typeof(UI_RightTopBar)).GetComponent<UI_RightTopBar>();
