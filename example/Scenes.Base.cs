@@ -131,11 +131,11 @@ public static partial class Scenes
         bm.DailyXP_go = Obj("DailyXP", canvas);
         bm.DailyXP_go.SetActive(false);
 
-        // Settings: a window with three tab buttons (main, input, sound), and their screens beside it, which Awake reads
-        // while the window is shut; each toggle and slider calls the handler that writes its pref.
+        // Settings: a window with three tab buttons (main, input, sound) and their screens; each toggle and slider calls
+        // the handler that writes its pref.
         bm.SettingsGO = Obj("Settings", canvas);
         Button("SettingsButton", canvas).On(bm.ShowSettings, true);
-        var set = Obj("SettingsTabs", canvas);
+        var set = Obj("SettingsTabs", bm.SettingsGO);
         string[] tabs = { "Main", "Input", "Sound" };
         bm.settinsButtons = tabs.Select((t, i) => Add<Button>("Tab" + t, bm.SettingsGO).On(bm.ChangeSetState, i).gameObject.AddComponent<Animator>()).ToArray();
         bm.settinsScreens = tabs.Select(t => Obj(t + "Screen", set)).ToArray();

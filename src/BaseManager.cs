@@ -1548,7 +1548,7 @@ public class BaseManager : MonoBehaviour
         for (int i = 0; i < inputTypesButtons.Length; i++)
         {
             inputTypesButtons[i].color = (i == index) ? Color.white : Color.grey;
-            inputTypesButtons[i].GetComponentInChildren<Text>().color = (i == index) ? Color.white : Color.grey;
+            inputTypesButtons[i].GetComponentInChildren<Text>(true).color = (i == index) ? Color.white : Color.grey;
             inputTypesScreens[i].SetActive(i == index);
         }
         PlayerPrefs.SetInt("input", index);

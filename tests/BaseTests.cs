@@ -17,15 +17,15 @@ public class BaseTests : Game
     public void BuildingCardShowsThePriceAndAPurchasePaysAndRaisesTheLevel()
     {
         Base(("money", 1000));
-        host.Do("press Building_arch");
+        Do("press Building_arch");
         Assert.Equal("Archery Range", Text("BuildingName"));
         Assert.Equal("600 COINS", Text("BuyPrice"));
-        host.Do("press ButBuy");
+        Do("press ButBuy");
         Assert.Equal((400, 1), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_arch")));
         Assert.Equal("Archery Range (1 lvl)", Text("BuildingName"));
         Assert.Equal("400", Text("Money"));
 
-        host.Do("press Building_boat");
+        Do("press Building_boat");
         Assert.Contains("ButBuy is greyed out", host.Do("press ButBuy"));
         Assert.Equal((400, 0), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_boat")));
     }
@@ -34,9 +34,9 @@ public class BaseTests : Game
     public void TheBerserkersHallIsBoughtWithGems()
     {
         Base(("money", 5000), ("gems", 150));
-        host.Do("press Building_bers");
+        Do("press Building_bers");
         Assert.Equal("150 GEMS", Text("BuyPrice"));
-        host.Do("press ButBuy");
+        Do("press ButBuy");
         Assert.Equal((0, 5000, 1), (PlayerPrefs.GetInt("gems"), PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("bld_bers")));
     }
 
@@ -45,16 +45,16 @@ public class BaseTests : Game
     {
         Base(("money", 200));
         Assert.Equal("+400", Text("GoldText"));
-        host.Do("press GoldButton");
+        Do("press GoldButton");
         Assert.Equal(200, PlayerPrefs.GetInt("money"));
-        host.Do("wait 2");
+        Do("wait 2");
         Assert.Equal((600, 1, 1), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("FirstMoneyTime"), PlayerPrefs.GetInt("FirstBuild")));
         Assert.Equal("600", Text("Money"));
         Assert.StartsWith("You have enough coins", Text("TutorialText"));
         Assert.Equal(0, Time.timeScale);
-        host.Do("press TutorialText");
+        Do("press TutorialText");
         Assert.StartsWith("Press Buy", Text("TutorialText"));
-        host.Do("press TutorialText");
+        Do("press TutorialText");
         Assert.Equal((1, 1), (Time.timeScale, PlayerPrefs.GetInt("FirstBuild")));
     }
 
@@ -69,11 +69,11 @@ public class BaseTests : Game
 
         // The first quest done (as a raid would leave it): the list opened again shows its reward button.
         Find<BaseManager>().CompleteQuests(false);
-        host.Do("press AcceptQuests");
-        host.Do("press QuestsButton");
+        Do("press AcceptQuests");
+        Do("press QuestsButton");
         int reward = PlayerPrefs.GetInt(ids[0] + "_reward");
-        host.Do("press GetReward");
-        host.Do("wait 4");
+        Do("press GetReward");
+        Do("wait 4");
         Assert.Equal(reward, PlayerPrefs.GetInt("gems"));
         Assert.False(PlayerPrefs.HasKey(ids[0]) || PlayerPrefs.HasKey(ids[0] + "_value"));
         Assert.DoesNotContain(ids[0], PlayerPrefs.GetString("radiantToday"));
@@ -99,15 +99,16 @@ public class BaseTests : Game
     public void ALocalSaveIsLoadedBackAndTheMainMenuOpens()
     {
         Base(("money", 700));
-        host.Do("press LocalSave");
+        Do("press SettingsButton");
+        Do("press LocalSave");
         Assert.Equal("Game saved on this device.", Text("base_saved"));
         PlayerPrefs.SetInt("money", 5);
         PlayerPrefs.SetInt("bld_arch", 3);
         // A cloud load that finds no save first greys the question's buttons; the local load's question can be answered.
-        host.Do("press CloudLoad");
-        host.Do("wait 3");
-        host.Do("press LoadGameNotFoundOk");
-        host.Do("press LocalLoad");
+        Do("press CloudLoad");
+        Do("wait 3");
+        Do("press LoadGameNotFoundOk");
+        Do("press LocalLoad");
         Assert.Contains("(guild level: 1)", Text("LoadGameWarningText"));
         Assert.Equal("", host.Do("press LoadGameWarningYes"));
         Assert.Equal((700, false), (PlayerPrefs.GetInt("money"), PlayerPrefs.HasKey("bld_arch")));
@@ -118,19 +119,20 @@ public class BaseTests : Game
     public void CloudLoadWithoutASaveSaysSoAndACloudSaveLoadsBackWithoutTheUltimateBonus()
     {
         Base(("money", 700), ("bld_bers", 1), ("gems", 20));
-        host.Do("press CloudLoad");
-        host.Do("wait 3");
+        Do("press SettingsButton");
+        Do("press CloudLoad");
+        Do("wait 3");
         Assert.Equal("No saved game found.", Text("cloudSave_LoadNotFound"));
-        host.Do("press LoadGameNotFoundOk");
+        Do("press LoadGameNotFoundOk");
 
-        host.Do("press CloudSave");
+        Do("press CloudSave");
         Assert.Equal("Game saved to the cloud.", Text("base_saved"));
         PlayerPrefs.SetInt("money", 5);
-        host.Do("press CloudLoad");
-        host.Do("wait 0.5");
+        Do("press CloudLoad");
+        Do("wait 0.5");
         Assert.StartsWith("Load the save from", Text("LoadGameWarningText"));
-        host.Do("press LoadGameWarningYes");
-        host.Do("wait 0.5");
+        Do("press LoadGameWarningYes");
+        Do("wait 0.5");
         Assert.Equal((700, 20, "mainMenu"), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("gems"), PlayerPrefs.GetString("loc")));
     }
 
@@ -139,21 +141,21 @@ public class BaseTests : Game
     {
         Base();
         var bm = Find<BaseManager>();
-        host.Do("press SettingsButton");
-        host.Do("press TabInput");
+        Do("press SettingsButton");
+        Do("press TabInput");
         Assert.True(bm.SettingsGO.activeSelf && bm.settinsScreens[1].activeSelf && !bm.settinsScreens[0].activeSelf);
-        host.Do("press Sensitivity 40");
+        Do("press Sensitivity 40");
         Assert.Contains("Vibration is hidden", host.Do("press Vibration false"));
-        host.Do("press TabMain");
-        host.Do("press Russian");
+        Do("press TabMain");
+        Do("press Russian");
         Assert.Equal((1, "Зал гильдии (1 ур.)"), (PlayerPrefs.GetInt("lang"), Text("BuildingName")));
-        host.Do("press Vibration false");
+        Do("press Vibration false");
         Assert.Equal((0, 40f), (PlayerPrefs.GetInt("vibration"), PlayerPrefs.GetFloat("sens")));
 
-        host.Do("press LoadAds false");
+        Do("press LoadAds false");
         Assert.True(bm.loadAdsWarning.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("loadAds", 1));
-        host.Do("press LoadAdsYes");
+        Do("press LoadAdsYes");
         Assert.Equal(0, PlayerPrefs.GetInt("loadAds"));
     }
 
@@ -162,8 +164,8 @@ public class BaseTests : Game
     {
         Base(("maxRaids", 15), ("invite", 1), ("rate", 1));
         Assert.True(Shown("Changelog") && !Shown("UltimateInvite"));
-        host.Do("press AcceptQuests");
-        host.Do("press Okay");
+        Do("press AcceptQuests");
+        Do("press Okay");
         Assert.Equal((false, 1), (Shown("Changelog"), PlayerPrefs.GetInt("1.13")));
         Assert.Equal(Find<BaseManager>().Button_NextScreen, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 
@@ -176,16 +178,18 @@ public class BaseTests : Game
     public void InvitesPayOnceAndAMaxedClassHallReportsItsAchievement()
     {
         Base(("bld_war", 24), ("money", 20000));
-        host.Do("press CommunityButton");
+        Do("press SettingsButton");
+        Do("press CommunityButton");
         Assert.True(Shown("InviteWindow"));
-        host.Do("press InviteYes");
+        Do("press InviteYes");
         int gems = PlayerPrefs.GetInt("gems");
-        host.Do("press CommunityButton");
-        host.Do("press CommunitySite");
+        Do("press CommunityButton");
+        Do("press CommunitySite");
         Assert.Equal((-1, gems), (PlayerPrefs.GetInt("invite"), PlayerPrefs.GetInt("gems")));
+        Do("key Cancel");
 
-        host.Do("press Building_war");
-        host.Do("press ButBuy");
+        Do("press Building_war");
+        Do("press ButBuy");
         Assert.Equal((25, 1), (PlayerPrefs.GetInt("bld_war"), PlayerPrefs.GetInt("achievement_legendary_warrior")));
     }
 
@@ -193,19 +197,20 @@ public class BaseTests : Game
     public void TheGamepadsNextGoesToTheHeroesResetWipesToTheMenuAndExitQuits()
     {
         Base(("money", 300));
-        host.Do("key Joystick1Button0");
-        host.Do("wait 3");
+        Do("key Joystick1Button0");
+        Do("wait 3");
         Assert.Equal("characters", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         Base(("money", 300));
-        host.Do("press ResetAll");
-        host.Do("press ResetYes");
-        host.Do("wait 3");
+        Do("press SettingsButton");
+        Do("press ResetAll");
+        Do("press ResetYes");
+        Do("wait 3");
         Assert.Equal((false, "mainMenu"), (PlayerPrefs.HasKey("money"), UnityEngine.SceneManagement.SceneManager.GetActiveScene().name));
 
         Base();
-        host.Do("key Cancel");
-        host.Do("press ExitYes");
+        Do("key Cancel");
+        Do("press ExitYes");
         Assert.True(Engine.QuitRequested);
     }
 }

@@ -8,7 +8,6 @@ public class BossTests : Game
 {
     static Character Hero => Find<Character>();
     static string Text(string name) => Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception", host.Do(l)); }
 
     // The fight goes on for a while; the hero is healed each quarter second to see it through.
     void Fight(float seconds, System.Action look)

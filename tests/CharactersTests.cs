@@ -14,7 +14,7 @@ public class CharactersTests : Game
     static string Text(string name) => Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
     static bool Shown(string name) => GameObject.Find(name) != null;
     static Button Row(int i) => GameObject.Find("BuyButton(Clone)~" + i).GetComponent<Button>();
-    void Do(params string[] lines) { foreach (var l in lines) Assert.Equal("", host.Do(l)); }
+    new void Do(params string[] lines) { foreach (var l in lines) Assert.Equal("", host.Do(l)); }
 
     [Fact]
     public void OnlyBuiltClassesHaveAButtonAndSelectClassShowsItsSkills()

@@ -22,7 +22,6 @@ public class FloorTests : Game
     static Character Hero => Find<Character>();
     static Mob[] Mobs => Object.FindObjectsOfType<Mob>();
     static void Put(Component c, float x, float y, float angle) => (c.transform.position, c.transform.rotation) = (new Vector3(x, y), Quaternion.Euler(0, 0, angle));
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
 
     [Fact]
     public void EnteringGeneratesAFloorFromAKeptSeed()

@@ -38,5 +38,8 @@ public abstract class Game
         return host;
     }
 
+    // Carries out a player's commands; a refused press or an error fails the test.
+    protected void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
+
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 }

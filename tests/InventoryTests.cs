@@ -22,7 +22,6 @@ public class InventoryTests : Game
     static Character Hero => Find<Character>();
     static GameManager GM => Find<GameManager>();
     static ItemsDataBase DB => Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>();
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
     void Press(params string[] controls) => Do(controls.Select(c => "press " + c).ToArray());
 
     [Fact]

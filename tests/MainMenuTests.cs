@@ -20,7 +20,7 @@ public class MainMenuTests : Game
         Start("mainMenu");
         Assert.True(Find<MainMenuManager>().LangChange.GetBool("Show"));
         Assert.Contains("TutorialYes is hidden", host.Do("press TutorialYes"));
-        host.Do("press Russian");
+        Do("press Russian");
         Assert.False(Find<MainMenuManager>().LangChange.GetBool("Show"));
         Assert.Contains("LoadAskText: Загрузить прогресс из облака?", host.Do("screen"));
         Assert.Contains("LoadAskYesLabel: Да", host.Do("screen"));
@@ -30,8 +30,8 @@ public class MainMenuTests : Game
     public void NewGameWritesTheStartAndGoesThroughTheLoadingScreenToTheTutorial()
     {
         Start("mainMenu");
-        host.Do("press English");
-        host.Do("press LoadAskNo");
+        Do("press English");
+        Do("press LoadAskNo");
         foreach (var (k, v) in new[] { ("bld_war", 1), ("bld_base", 1), ("catacombs", 1), ("gems", 50), ("tutorialCheck", 1), ("year", System.DateTime.Now.Year - 1) })
             Assert.Equal(v, PlayerPrefs.GetInt(k));
         host.Do("wait 2.2");
@@ -56,7 +56,7 @@ public class MainMenuTests : Game
     {
         Start("mainMenu", ("bld_war", 1), ("cryptEndless", 7));
         Assert.Contains("LoadTutorialText: Play the tutorial first?", host.Do("screen"));
-        host.Do("press TutorialNo");
+        Do("press TutorialNo");
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialCheck"));
         host.Do("wait 3");
         Assert.Contains("scene: base", host.Do("screen"));
@@ -83,11 +83,11 @@ public class MainMenuTests : Game
         save.SaveDataCloud();
         PlayerPrefs.DeleteAll();
         host = new Host("mainMenu");
-        host.Do("press English");
-        host.Do("press LoadAskYes");
+        Do("press English");
+        Do("press LoadAskYes");
         host.Do("wait 0.2");
         Assert.Matches(@"LoadWarningText: Found a cloud save from \d+/\d+/\d+ \d+:\d\d /  \(guild level: 3\)", host.Do("screen"));
-        host.Do("press LoadWarningYes");
+        Do("press LoadWarningYes");
         Assert.Equal(120, PlayerPrefs.GetInt("gems"));
         Assert.Equal(1, PlayerPrefs.GetInt("prison"));
         host.Do("wait 3");
@@ -98,8 +98,8 @@ public class MainMenuTests : Game
     public void WithNoSaveTheLoadFailsAfterTwoTries()
     {
         Start("mainMenu");
-        host.Do("press English");
-        host.Do("press LoadAskYes");
+        Do("press English");
+        Do("press LoadAskYes");
         host.Do("wait 8");
         Assert.Contains("LoadAskText: Please wait...", host.Do("screen"));
         host.Do("wait 7");

@@ -10,7 +10,6 @@ public class ProgressionTests : Game
 {
     static Character Hero => Find<Character>();
     static string Text(string name) => Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
-    void Do(params string[] lines) { foreach (var l in lines) Assert.DoesNotMatch("error|exception|hidden|greyed|no control", host.Do(l)); }
 
     // The hero steps on the stairs and uses them; the trip's roll for a side room is kept from sending it there.
     void TakeStairs()

@@ -107,10 +107,10 @@ public class SettingsTests : Game
         Start("characters");
         host.Do("wait 0.1");
         Assert.DoesNotContain("HelpBoxText", host.Do("screen"));
-        host.Do("press ButtonHelp");
+        Do("press ButtonHelp");
         Assert.Contains("HelpBoxText: Pick a skill to see what it does.", host.Do("screen"));
         Assert.Equal(0, Time.timeScale);
-        host.Do("press HelpClose");
+        Do("press HelpClose");
         Assert.DoesNotContain("HelpBoxText", host.Do("screen"));
         Assert.Equal(1, Time.timeScale);
     }

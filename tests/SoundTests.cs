@@ -36,8 +36,8 @@ public class SoundTests : Game
     public void VolumeSlidersKeepMusicAndSoundForTheNextLaunch()
     {
         Start("mainMenu");
-        host.Do("press MusicVolume 0.3");
-        host.Do("press SoundVolume 0.4");
+        Do("press MusicVolume 0.3");
+        Do("press SoundVolume 0.4");
         Assert.Contains("music = 0.3", host.Do("pref music"));
         host = new Host("mainMenu");
         host.Do("wait 2");

@@ -16,7 +16,7 @@ public class WorldTests : Game
         var found = host.Do("find LocationsClass");
         Assert.Contains("Location_cryptEndless", found);
         Assert.DoesNotContain("Location_prison", found);
-        host.Do("press Location_cryptEndless");
+        Do("press Location_cryptEndless");
         screen = host.Do("screen");
         Assert.Contains("LocationTitle: Crypt", screen);
         Assert.Contains("LocationPrice: 0", screen);
@@ -26,10 +26,10 @@ public class WorldTests : Game
     public void AFeeOf500OrMoreAsksFirstThenContinueChargesItAndLoadsTheFloor()
     {
         Start("world", ("catacombs", 1), ("money", 6000), ("Endless", 1));
-        host.Do("press ButtonNext");
+        Do("press ButtonNext");
         Assert.Contains("WarningText: Entering will cost 600 coins. Continue?", host.Do("screen"));
         Assert.Equal(6000, PlayerPrefs.GetInt("money"));
-        host.Do("press ButtonContinue");
+        Do("press ButtonContinue");
         Assert.Equal(5400, PlayerPrefs.GetInt("money"));
         Assert.Equal(0, PlayerPrefs.GetInt("CurLocation"));
         Assert.Equal(0, PlayerPrefs.GetInt("Endless"));
@@ -41,7 +41,7 @@ public class WorldTests : Game
     public void ASmallFeeEntersAtOnce()
     {
         Start("world", ("catacombs", 1), ("money", 4990));
-        host.Do("press ButtonNext");
+        Do("press ButtonNext");
         Assert.False(Find<WorldManager>().WarningGo.activeSelf);
         Assert.Equal(4491, PlayerPrefs.GetInt("money"));
     }
@@ -50,8 +50,8 @@ public class WorldTests : Game
     public void AnEndlessEntryIsFreeAndMarksTheRunEndless()
     {
         Start("world", ("catacombs", 1), ("cryptEndless", 12), ("money", 9000));
-        host.Do("press Location_cryptEndless");
-        host.Do("press ButtonNext");
+        Do("press Location_cryptEndless");
+        Do("press ButtonNext");
         Assert.Equal(9000, PlayerPrefs.GetInt("money"));
         Assert.Equal(1, PlayerPrefs.GetInt("Endless"));
         Assert.Equal(1, PlayerPrefs.GetInt("CurLocation"));
@@ -63,7 +63,7 @@ public class WorldTests : Game
     public void BackGoesToTheCharacters()
     {
         Start("world", ("catacombs", 1));
-        host.Do("press ButtonBack");
+        Do("press ButtonBack");
         host.Do("wait 2.2");
         Assert.Contains("scene: characters", host.Do("screen"));
     }
@@ -74,9 +74,9 @@ public class WorldTests : Game
         Start("world", ("catacombs", 1), ("tutorialComplete", 1));
         Assert.DoesNotContain("TutButtonLabel", host.Do("screen"));
         Start("world", ("catacombs", 1));
-        host.Do("press TutButton");
+        Do("press TutButton");
         Assert.Contains("TutorialWarningText: Play the tutorial first?", host.Do("screen"));
-        host.Do("press ButtonStartTutorial");
+        Do("press ButtonStartTutorial");
         host.Do("wait 3");
         Assert.Contains("scene: _tutorial_light", host.Do("screen"));
     }
@@ -88,7 +88,7 @@ public class WorldTests : Game
         PlayerPrefs.SetString("radiantToday", "2~catacombs*1~undead");
         host = new Host("world");
         Assert.DoesNotContain("Descent", host.Do("screen"));
-        host.Do("press TabQuests");
+        Do("press TabQuests");
         var screen = host.Do("screen");
         Assert.Contains("Quests: Descent: Catacombs (2/5) / <color=green>Extermination: Undead (3/3)</color>", screen);
         Assert.DoesNotContain("LocationTitle", screen);
