@@ -33,7 +33,8 @@ public static partial class Scenes
         var m = go.GetComponent<Mob>();
         (m.creatureID, m.mobClass, m.mobPriority, m.faction, m.HP_max, m.ST_max) = (go.name, global::Mob.MobClassess.undead, global::Mob.MobPriority.boss, C.Factions.Monster, 120, 10);
         (m.attackDamage, m.attackCD, m.attackDistance, m.attackRange, m.mobPrice, m.XP_price) = (4, 1.2f, 0.6f, 0.8f, 150, 200);
-        (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5, m.drop, m.dropTrash, m.dropItems) = (skeleton.Coin1, skeleton.Coin2, skeleton.Coin3, skeleton.Coin4, skeleton.Coin5, skeleton.drop, skeleton.dropTrash, skeleton.dropItems.ToList());
+        // The skeleton's loot, with the big coin piles from the second tier on.
+        (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5, m.drop, m.dropTrash, m.dropItems) = (skeleton.Coin1, skeleton.Coin3, skeleton.Coin3, skeleton.Coin4, skeleton.Coin5, skeleton.drop, skeleton.dropTrash, skeleton.dropItems.ToList());
         (m.bloodGo, m.stuning) = (skeleton.bloodGo, skeleton.stuning);
         var boss = go.GetComponent<BossAI>();
         (boss.speed_move, boss.targets, boss.obstaclesLayer, boss.arrowGo) = (1.4f, 1 << PlayerLayer, 1 << WallLayer, FloorShot("BossShot", 0.8f));

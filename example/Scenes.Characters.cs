@@ -192,7 +192,8 @@ public static partial class Scenes
             Usable("Potion", 300, ItemsClasses.Usable, BuffTypes.HP_add, false, true), Usable("Elixir", 600, ItemsClasses.Usable, BuffTypes.HP_reg, false, false),
             Usable("Forget", 50, ItemsClasses._OBLIVION, null, false, true), Usable("ForgetGreat", 150, ItemsClasses._OBLIVIONGREAT, null, false, true),
             Usable("Insight", 30, ItemsClasses._ADD_XP, null, false, true), Usable("InsightGreat", 250, ItemsClasses._ADD_XP_GREAT, null, false, true) };
-        db.passiveItems = new[] { Usable("Charm", 500, ItemsClasses.Usable, BuffTypes.HP_mod, true, true), Usable("Talisman", 800, ItemsClasses.Usable, BuffTypes.damageMod, true, false) };
+        db.passiveItems = new[] { Usable("Charm", 500, ItemsClasses.Usable, BuffTypes.HP_mod, true, true), Usable("Talisman", 800, ItemsClasses.Usable, BuffTypes.damageMod, true, false),
+            Usable("Phoenix", 500, ItemsClasses.Usable, BuffTypes.Ressurection, true, true) };
         db.defaultItems = found.ToArray();
         Resources.Register("ItemsDB", go);
         return go;

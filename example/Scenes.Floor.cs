@@ -223,6 +223,8 @@ public static partial class Scenes
         var d = go.GetComponent<ItemDrop>();
         (d.effect, d.Value, d.PricePerUnit) = (effect, value, effect == ItemDrop.dropEffect.ADD_GOLD ? 1 : 5);
         (d.equipItem, d.trashItem, d.usableItem) = (item as ItemEquip, item as ItemTrash, item as ItemUsable);
+        // The shop sells no rings or amulets, so their drops never turn into recipes (ItemDrop.Init).
+        d.isPlayerDrop = item is ItemRing;
         d.RecipeBackground = Prefab("Recipe");
         if (item) item.dropObj ??= go;
         Obj("Icon", Obj("Frame", d.RecipeBackground), typeof(SpriteRenderer));
@@ -241,7 +243,7 @@ public static partial class Scenes
     static ItemRing FloorJewel(string name, ItemsClasses cls, EquipmentSlots slot)
     {
         var j = Prefab(name, typeof(ItemRing)).GetComponent<ItemRing>();
-        (j.Name, j.Price, j.itemClass, j.EquipSlot, j.maxDurability) = (name, 700, cls, slot, 20);
+        (j.Name, j.Price, j.itemClass, j.EquipSlot, j.maxDurability) = (name, 200, cls, slot, 20);
         Saved(j.gameObject, "Items/" + name);
         return j;
     }
@@ -254,6 +256,7 @@ public static partial class Scenes
         ["potion"] = FloorDrop("PotionDrop", ItemDrop.dropEffect.ADD_ITEM, 1, db.usableItems[0]), ["bone"] = FloorDrop("Bone", ItemDrop.dropEffect.ADD_ITEM, 1, FloorTrash("Bone", 20)),
         ["ring"] = FloorDrop("RingDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorJewel("Ring", ItemsClasses.Ring, EquipmentSlots.Ring1)),
         ["amulet"] = FloorDrop("AmuletDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorJewel("Amulet", ItemsClasses.Amulet, EquipmentSlots.Amulet)),
+        ["axe"] = FloorDrop("AxeDrop", ItemDrop.dropEffect.ADD_ITEM, 1, db.equipmentWeapon_BERSERKER[0]),
         ["relic"] = FloorDrop("RelicDrop", ItemDrop.dropEffect.EVENT, 1, FloorTrash("Relic", 500)), ["torch"] = FloorDrop("TorchDrop", ItemDrop.dropEffect.ADD_ITEM, 1, FloorTrash("Torch", 5)),
     };
 
@@ -261,7 +264,10 @@ public static partial class Scenes
     {
         var go = Prefab("Crate", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Container));
         go.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
-        go.GetComponent<Container>().drop = new[] { drops["coin"], drops["coins"], drops["hp"], drops["st"], drops["bone"] };
+        // A crate picks one of its drops at random: the common ones twice, so about one crate in eight holds a ring and
+        // one in eight an amulet.
+        var common = new[] { drops["coin"], drops["coins"], drops["hp"], drops["st"], drops["bone"] };
+        go.GetComponent<Container>().drop = common.Concat(common).Concat(new[] { drops["ring"], drops["amulet"] }).ToArray();
         return Saved(go, "Objects/Crate");
     }
 
@@ -295,7 +301,8 @@ public static partial class Scenes
         return go;
     }
 
-    // The mobs: a skeleton and a rat (trash: no loot) who fight close, a skeleton archer who shoots.
+    // The mobs: a skeleton and a rat (trash: no loot) who fight close, a skeleton archer who shoots. A mob may carry gear
+    // of up to four times its price (Mob.GenerateLoot), three drops at most, and below a price of 240 small coin piles.
     static GameObject[] FloorMobs(Dictionary<string, GameObject> drops)
     {
         GameObject MobPrefab(string id, Mob.MobClassess cls, float hp, float dmg, int price, int xp, float speed, GameObject arrow, params AIController.BEHAVIORS[] ai)
@@ -306,10 +313,10 @@ public static partial class Scenes
             Saved(go, "Mobs/" + id);
             var m = go.GetComponent<Mob>();
             (m.creatureID, m.mobClass, m.mobPriority, m.faction, m.normalLvl) = (id, cls, price > 0 ? global::Mob.MobPriority.normal : global::Mob.MobPriority.trash, C.Factions.Monster, 1);
-            (m.HP_max, m.ST_max, m.attackDamage, m.attackCD, m.mobPrice, m.XP_price) = (hp, 10, dmg, 1.2f, price, xp);
+            (m.HP_max, m.ST_max, m.attackDamage, m.attackCD, m.mobPrice, m.XP_price, m.maxLoot) = (hp, 10, dmg, 1.2f, price, xp, 3);
             (m.attackDistance, m.attackRange, m.stuning, m.bloodGo) = (0.4f, 0.5f, FloorStun(), FloorBlood());
-            (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5) = (drops["coin"], drops["coins"], drops["coins"], drops["coins"], drops["coins"]);
-            (m.drop, m.dropTrash, m.dropItems) = (new[] { drops["hp"], drops["st"], drops["potion"] }, new[] { drops["bone"] }, new List<GameObject> { drops["cap"], drops["ring"], drops["amulet"] });
+            (m.Coin1, m.Coin2, m.Coin3, m.Coin4, m.Coin5) = (drops["coin"], drops["coin"], drops["coins"], drops["coins"], drops["coins"]);
+            (m.drop, m.dropTrash, m.dropItems) = (new[] { drops["hp"], drops["st"], drops["potion"] }, new[] { drops["bone"] }, new List<GameObject> { drops["cap"], drops["ring"], drops["amulet"], drops["axe"] });
             var c = go.GetComponent<AIController>();
             (c.behaviorsList, c.speed_move, c.arrowGo) = (ai.ToList(), speed, arrow);
             (c.targets, c.obstaclesLayer, c.NotMovementZone) = (1 << PlayerLayer, 1 << WallLayer, 1 << NoMoveLayer);
@@ -317,9 +324,9 @@ public static partial class Scenes
         }
         var melee = new[] { AIController.BEHAVIORS.COMBAT_MELEE, AIController.BEHAVIORS.WALKABLE };
         return new[] {
-            MobPrefab("skeleton", global::Mob.MobClassess.undead, 20, 2, 12, 40, 1.5f, null, melee),
+            MobPrefab("skeleton", global::Mob.MobClassess.undead, 20, 2, 150, 40, 1.5f, null, melee),
             MobPrefab("rat", global::Mob.MobClassess.animal, 10, 1, 0, 20, 2.2f, null, melee),
-            MobPrefab("skeletonArcher", global::Mob.MobClassess.undead, 15, 2, 14, 45, 1.4f, FloorShot("MobArrow", 1), AIController.BEHAVIORS.COMBAT_DISTANCE, AIController.BEHAVIORS.WALKABLE) };
+            MobPrefab("skeletonArcher", global::Mob.MobClassess.undead, 15, 2, 160, 45, 1.4f, FloorShot("MobArrow", 1), AIController.BEHAVIORS.COMBAT_DISTANCE, AIController.BEHAVIORS.WALKABLE) };
     }
 
     // The hero of each class (GenerationManager.players, by "curChar"): warrior, archer, wizard, hunter, berserker.

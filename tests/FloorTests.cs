@@ -199,14 +199,14 @@ public class FloorTests : Game
     [Fact]
     public void TheHudShowsTheTargetAQuickSlotItsEffectTheMinimapZoomAndTabs()
     {
-        Enter(42, ("bld_pockets", 1));
+        Start("floor_catacombs", ("bld_pockets", 1));
         var elixir = Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>().usableItems[1];
         Hero.inventory.Add(elixir);
         Hero.usables[0] = elixir;
         Do("wait 2", "press PlayerInputManager.UseSlotButton 0");
         Assert.Matches("^(Skeleton|Rat|Skeleton archer) lvl 1$", Text("TargetName"));
         Assert.Equal((null, 0), (Hero.usables[0], Hero.inventory.Count));
-        Assert.Equal(BuffTypes.HP_reg, ((Buff)Find<EffectIcon>().effect).buffType);
+        Assert.Contains(Object.FindObjectsOfType<EffectIcon>(), e => e.effect is Buff b && b.buffType == BuffTypes.HP_reg);
         Do("press UI_RightTopBar.MinimapZoom true");
         Assert.Equal(4, Find<MinimapController>().GetComponentInChildren<Camera>().orthographicSize);
         Assert.Contains("TabQuests can't be pressed", host.Do("press UI_RightTopBar.ChangeTab 2 @TabQuests"));

@@ -76,11 +76,8 @@ public class ProgressionTests : Game
     [Fact]
     public void AResurrectionInTheBagIsSpentToReviveAndBlastTheMobsAround()
     {
-        Start("floor_catacombs");
-        var phoenix = new GameObject("Phoenix").AddComponent<ItemUsable>();
-        phoenix.effect = ScriptableObject.CreateInstance<Buff>();
-        phoenix.effect.buffType = BuffTypes.Ressurection;
-        Hero.inventory.Add(phoenix);
+        Start("floor_catacombs", ("Phoenix", 2));
+        Assert.Equal("Phoenix", Hero.inventory.Single().Name);
         var mob = Object.FindObjectsOfType<Mob>().First(m => m.creatureID != "skeletonArcher");
         mob.transform.position = Hero.transform.position + 0.7f * Vector3.right;
         var hero = Hero;
