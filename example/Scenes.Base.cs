@@ -144,6 +144,7 @@ public static partial class Scenes
         foreach (var (name, handler) in new (string, UnityAction)[] { ("LocalSave", bm.LocalSave), ("LocalLoad", bm.LocalLoad), ("CloudSave", bm.CloudSave), ("CloudLoad", bm.CloudLoad), ("CommunityButton", bm.Comunity) })
             Button(name, main).On(handler);
         Button("ResetAll", main).On(bm.ButResetWarning, true);
+        bm.brightnessSlider = Add<Slider>("Brightness", main);
         bm.togVibr = SetToggle("Vibration", main, true, bm.OnChangeVibration);
         bm.toggleShowFPS = SetToggle("ShowFPS", main, false, bm.ChangeFPS);
         bm.toggleImEffects = SetToggle("ImageEffects", main, true, bm.ChangeImEffects);
