@@ -140,7 +140,7 @@ public static partial class Scenes
         bm.settinsButtons = tabs.Select((t, i) => Add<Button>("Tab" + t, bm.SettingsGO).On(bm.ChangeSetState, i).gameObject.AddComponent<Animator>()).ToArray();
         bm.settinsScreens = tabs.Select(t => Obj(t + "Screen", set)).ToArray();
         GameObject main = bm.settinsScreens[0], input = bm.settinsScreens[1], sound = bm.settinsScreens[2];
-        (bm.ButENGLISH, bm.ButRUSSIAN) = (Add<Button>("English", main).On(bm.ChangeLang, 0).gameObject.AddComponent<Image>(), Add<Button>("Russian", main).On(bm.ChangeLang, 1).gameObject.AddComponent<Image>());
+        (bm.ButENGLISH, bm.ButRUSSIAN) = (ImageButton("English", main, bm.ChangeLang, 0), ImageButton("Russian", main, bm.ChangeLang, 1));
         foreach (var (name, handler) in new (string, UnityAction)[] { ("LocalSave", bm.LocalSave), ("LocalLoad", bm.LocalLoad), ("CloudSave", bm.CloudSave), ("CloudLoad", bm.CloudLoad), ("CommunityButton", bm.Comunity) })
             Button(name, main).On(handler);
         Button("ResetAll", main).On(bm.ButResetWarning, true);
@@ -154,7 +154,7 @@ public static partial class Scenes
         bm.loadAdsWarning = Panel("LoadAdsWarning", canvas, "base_loadAdsOff", Yes("LoadAds").On(bm.LoadAdsDisableConfirm), No("LoadAds").On(bm.LoadAdsDisableCancel));
         bm.togAutosave = SetToggle("Autosave", main, true, bm.OnChangeAutosave);
         string[] inputs = { "Stick", "Arrows", "Gamepad" };
-        bm.inputTypesButtons = inputs.Select((i, n) => { var b = Add<Button>("Input" + i, input).On(bm.ChangeInputType, n).gameObject.AddComponent<Image>(); Label(i + "Label", b.gameObject); return b; }).ToArray();
+        bm.inputTypesButtons = inputs.Select((i, n) => { var b = ImageButton("Input" + i, input, bm.ChangeInputType, n); Label(i + "Label", b.gameObject); return b; }).ToArray();
         bm.inputTypesScreens = inputs.Select(i => Obj(i + "Screen", input)).ToArray();
         bm.togStick = SetToggle("StickFloating", bm.inputTypesScreens[0], true, bm.OnChangeMoveVJ);
         bm.togStickRun = SetToggle("StickRun", bm.inputTypesScreens[0], false, bm.OnChangeStickRun);
