@@ -56,6 +56,7 @@ public class Quest : ScriptableObject
             case QuestTypes.KILLING_MONSTERS_CLASS: prefix = "mobClass_"; break;
             case QuestTypes.MOVE_TO_FLOOR: prefix = "locations_"; break;
         }
+        if (prefix == "item_" && !LanguageManager.Instance.HasKey(prefix + conditionString)) prefix = "trash_";
         baseDescr = LanguageManager.Instance.GetTextValue("questType_" + QType) + ": " + LanguageManager.Instance.GetTextValue(prefix + conditionString);
     }
 

@@ -92,9 +92,9 @@ public class ProgressionTests : Game
     [Fact]
     public void KillsAndFoundItemsCompleteTheDaysQuestsWhichTheBaseThenShowsReady()
     {
-        Start("mainMenu", ("maxRaids", 6), ("radiantQuest_DAY", System.DateTime.Now.DayOfYear), ("skeleton", 3), ("Cap", 1),
-            ("0~skeleton", 1), ("0~skeleton_reward", 10), ("3~Cap", 1), ("3~Cap_reward", 20));
-        PlayerPrefs.SetString("radiantToday", "0~skeleton*3~Cap*");
+        Start("mainMenu", ("maxRaids", 6), ("radiantQuest_DAY", System.DateTime.Now.DayOfYear), ("skeleton", 3), ("Potion", 1),
+            ("0~skeleton", 1), ("0~skeleton_reward", 10), ("3~Potion", 1), ("3~Potion_reward", 20));
+        PlayerPrefs.SetString("radiantToday", "0~skeleton*3~Potion*");
         PlayerPrefs.SetString("SeedJSON", "{\"seed\":42,\"sizeX\":28,\"sizeY\":28}");
         host = new Host("floor_catacombs");
         Do("press TabQuests");
@@ -103,15 +103,15 @@ public class ProgressionTests : Game
         Do("wait 0.2");
         Assert.Equal("Quest \"Hunt\" complete!", Text("Message"));
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+100XP");
-        Assert.Equal("<color=green>Hunt: Skeleton (1/1)</color>\nSearch: Cap (0/1)", Text("FollowedQuests"));
-        Object.Instantiate(skeleton.dropItems[0], Hero.transform.position + Vector3.right, Quaternion.identity);
+        Assert.Equal("<color=green>Hunt: Skeleton (1/1)</color>\nSearch: Health potion (0/1)", Text("FollowedQuests"));
+        Object.Instantiate(skeleton.drop[2], Hero.transform.position + Vector3.right, Quaternion.identity);
         Do("axis 1 0", "wait 0.4", "axis 0 0", "wait 0.5");
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+200XP");
         Assert.Equal((2, 1), (PlayerPrefs.GetInt("todayCompleted"), PlayerPrefs.GetInt("consecutive")));
         Do("press PauseButton", "press ButtonLeave", "press LeaveYes", "wait 3");
         host = new Host("base");
         Assert.All(Object.FindObjectsOfType<QuestBaseMenuButton>(), q => Assert.True(q.checkmark.activeSelf && q.getRewardButton.activeSelf));
-        Assert.Contains("QuestDescription: Search: Cap (1/1)", host.Do("screen"));
+        Assert.Contains("QuestDescription: Search: Health potion (1/1)", host.Do("screen"));
     }
 
     [Fact]
