@@ -32,7 +32,10 @@ public static partial class Scenes
         Add<QuestList>("QuestList");
         var map = Obj("Map", canvas);
         var wm = Add<WorldManager>("WorldManager", canvas);
-        wm.locationsList = new[] { Location(map, Locations.catacombs, false, 10), Location(map, Locations.crypt, true, 0), Location(map, Locations.prison, false, 20) };
+        // Every entry the code opens, in the order a hero gets on (the ghost, the paladin, the slime, the ruins' end).
+        wm.locationsList = new[] { Location(map, Locations.catacombs, false, 10), Location(map, Locations.crypt, true, 0), Location(map, Locations.prison, false, 20),
+            Location(map, Locations.catacombs, true, 0), Location(map, Locations.tomb, false, 30), Location(map, Locations.prison, true, 0), Location(map, Locations.tomb, true, 0),
+            Location(map, Locations.waterDung, true, 0), Location(map, Locations.ruins, false, 40), Location(map, Locations.ruins, true, 0) };
         wm.worldButtons = Array.ConvertAll(wm.locationsList, l => l.GetComponent<Image>());
         for (int i = 0; i < wm.locationsList.Length; i++) wm.locationsList[i].GetComponent<Button>().On(wm.ButtonLocation, i);
 

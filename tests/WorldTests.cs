@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The world map: catacombs (10% fee), the crypt's endless entry, and the prison (20%).
+// The world map: catacombs (10% fee), the crypt's endless entry, the prison (20%), the tomb (30%) and the later entries.
 public class WorldTests : Game
 {
     [Fact]
@@ -12,7 +12,7 @@ public class WorldTests : Game
         Assert.Contains("LocationTitle: Catacombs", screen);
         Assert.Contains("LocationDesc: Old burial tunnels full of the restless dead.", screen);
         Assert.Contains("LocationPrice: 300", screen);
-        Assert.Contains("LocationsCounter: Locations open: 2 of 2", screen);
+        Assert.Contains("LocationsCounter: Locations open: 2 of 9", screen);
         var found = host.Do("find LocationsClass");
         Assert.Contains("Location_cryptEndless", found);
         Assert.DoesNotContain("Location_prison", found);
@@ -40,10 +40,12 @@ public class WorldTests : Game
     [Fact]
     public void ASmallFeeEntersAtOnce()
     {
-        Start("world", ("catacombs", 1), ("money", 4990));
-        Do("press ButtonNext");
+        Start("world", ("catacombs", 1), ("prison", 1), ("tomb", 1), ("money", 1000));
+        Do("press Location_tomb", "press ButtonNext");
         Assert.False(Find<WorldManager>().WarningGo.activeSelf);
-        Assert.Equal(4491, PlayerPrefs.GetInt("money"));
+        Assert.Equal(700, PlayerPrefs.GetInt("money"));
+        host.Do("wait 3");
+        Assert.Contains("scene: floor_tomb", host.Do("screen"));
     }
 
     [Fact]
