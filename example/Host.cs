@@ -39,10 +39,15 @@ public class Host
                 case "press": Press(w, o); Engine.Step(); break;
                 case "wait": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
                 case "key":
-                    // A key, or one of the virtual buttons ("Cancel", "Jump") the code reads with Input.GetButtonDown.
-                    if (Enum.TryParse<KeyCode>(w[1], out var k)) { Input.SetKey(k, true); Engine.Step(); Input.SetKey(k, false); }
-                    else { Input.SetButton(w[1], true); Engine.Step(); Input.SetButton(w[1], false); }
-                    Engine.Step(); break;
+                    // A key, or one of the virtual buttons ("Cancel", "Jump") the code reads with Input.GetButtonDown:
+                    // "down" holds it until "up", none taps it.
+                    bool isKey = Enum.TryParse<KeyCode>(w[1], out var k);
+                    foreach (bool down in w.Length > 2 ? new[] { w[2] == "down" } : new[] { true, false })
+                    {
+                        if (isKey) Input.SetKey(k, down); else Input.SetButton(w[1], down);
+                        Engine.Step();
+                    }
+                    break;
                 case "axis":
                     Input.SetAxis("Horizontal", float.Parse(w[1], CultureInfo.InvariantCulture));
                     Input.SetAxis("Vertical", float.Parse(w[2], CultureInfo.InvariantCulture));

@@ -98,12 +98,12 @@ public class FloorTests : Game
         var mob = Mobs[0];
         Put(Hero, 7, 14, 0);
         mob.transform.position = new Vector3(8, 14);
-        // The block button held down while the hit lands (a press is a tap: down and up at once).
-        Find<PlayerInputManager>().Block(true);
+        // The block button (the gamepad's) held down while the hit lands.
+        Do("key Joystick1Button1 down");
         var (hp, st) = (Hero.HP_cur, Hero.ST_cur);
         Hero.SetDamage(10, 0, true, mob.GetComponent<AIController>());
         Assert.Equal((hp - 10 * 0.7f * 0.75f * 0.5f, st - 10), (Hero.HP_cur, Hero.ST_cur));
-        Find<PlayerInputManager>().Block(false);
+        Do("key Joystick1Button1 up");
         hp = Hero.HP_cur;
         Hero.SetDamage(10, 0, true, mob.GetComponent<AIController>());
         Assert.Equal(hp - 10, Hero.HP_cur);
