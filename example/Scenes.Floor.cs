@@ -325,7 +325,8 @@ public static partial class Scenes
     }
 
     // The mobs: a skeleton and a rat (trash: no loot) who fight close, a skeleton archer who shoots. A mob may carry gear
-    // of up to four times its price (Mob.GenerateLoot), three drops at most, and below a price of 240 small coin piles.
+    // of up to four times its price (Mob.GenerateLoot), three drops at most, and small or large coin piles (the large ones
+    // the likelier, the higher its price).
     static GameObject[] FloorMobs(Dictionary<string, GameObject> drops)
     {
         GameObject MobPrefab(string id, Mob.MobClassess cls, float hp, float dmg, int price, int xp, float speed, GameObject arrow, params AIController.BEHAVIORS[] ai)

@@ -185,7 +185,7 @@ public class AIController : Controller {
         float distance = (_player.position - myTransform.position).sqrMagnitude;
         // Beyond 8 units of the player (64 squared) with no target, the trigger is switched off
         // and the mob idles. The next step turns it back on once the player is within range.
-        if (distance > 8 * 8 && target == null && trigger.enabled){
+        if (distance > 8 * 8 && target == null){
 			trigger.enabled = false;
 			return;
 		}		
@@ -691,7 +691,7 @@ public class AIController : Controller {
 			}
 			
 			if(colls.Count > 0){				
-				for(int i = colls.Count-1; i > 0; i -=1){
+				for(int i = colls.Count-1; i >= 0; i -=1){
 					if(!ObstacleToTarget(colls[i].transform.position)){
 						if(CA_setDamage && colls[i].GetComponent<Container>()){
 							colls[i].GetComponent<Container>().SetDamage(1, true);
@@ -814,8 +814,9 @@ public class AIController : Controller {
 		while(runAttack){						
 			
 			bool hasObstacle = Physics2D.Raycast(transform.position, myTransform.right, 1f, obstaclesLayer);			
-			// The charge ends on a wall within 1 unit ahead, on RA_maxTime, or when the mob did
-			// not move since the last physics step. Only the wall case stuns this mob.
+			// The charge ends on a wall within 1 unit ahead, on RA_maxTime (a static object hit
+			// ends that time at once), or when the mob did not move since the last physics step.
+			// Only the wall case stuns this mob.
 			if(hasObstacle || Time.time > RA_timer || (Vector2)transform.position == oldPosition){
 				runAttack = false;
 				run = false;
@@ -855,7 +856,7 @@ public class AIController : Controller {
 				collision.gameObject.GetComponent<Container>().SetDamage(10, true);
 			}
 			else if(collision.gameObject.isStatic){
-				runAttack = false;
+				RA_timer = 0;
 			}
 		}
 	}	

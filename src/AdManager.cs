@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using static GooglePlayGames.PlayGamesPlatform;
 /// <summary>
-/// Keeps one live instance across scene loads; Instance is reassigned by every Start, so the last
-/// object started wins.
+/// Keeps one live instance across scene loads: the first one started stays, and a later copy
+/// removes itself before it subscribes.
 /// </summary>
 public class AdManager : MonoBehaviour
 {
@@ -14,6 +14,11 @@ public class AdManager : MonoBehaviour
     public static AdManager Instance { get ; set; }
     void Start()
     {
+      if (Instance != null && Instance != this)
+      {
+          Destroy(gameObject);
+          return;
+      }
 	  Instance = this;
       // Without this the rewarded-video event handler is removed with the scene on OnDestroy and
       // rewards stop arriving.

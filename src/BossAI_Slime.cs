@@ -159,9 +159,9 @@ public class BossAI_Slime : BossAI
             Destroy(Instantiate(mob.bloodGo, transform.position - transform.right * Random.Range(-0.5f, 0.5f), transform.rotation), 15f);
         }
 
-        // A nonzero targetPosition also forces this branch, so a wander point only survives until
-        // the next step.
-        if (Time.time > nextAttack || targetPosition != Vector2.zero)
+        // Without a wander point the boss decides at once; with one, it walks there until the
+        // attack cooldown has passed.
+        if (Time.time > nextAttack || targetPosition == Vector2.zero)
         {
             float tempTargetDistance = (transform.position - target.position).sqrMagnitude;
             targetPosition = Vector2.zero;

@@ -103,8 +103,9 @@ public class Building : MonoBehaviour {
         {
             for (int i = 0; i < corridor.Length; i++)
             {
-                GetComponent<Image>().enabled = true;
+                corridor[i].SetActive(true);
             }
+            GetComponent<Image>().enabled = true;
             GetComponent<Button>().enabled = true;
             GetComponent<Image>().sprite = BM.butImageClosed;
         }

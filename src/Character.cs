@@ -434,14 +434,14 @@ public class Character : Creature{
 				lvl++;
 				if (Social.localUser.authenticated){
 					if (lvl >= 50 && !PlayerPrefs.HasKey("achievement_devourer_of_hearts")) {
-						// These achievement callbacks save the key even when the report fails.
-						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_HEARTS",100f, (bool success)=>{PlayerPrefs.SetInt("achievement_devourer_of_hearts",1);});
+						// Each key is saved only when its report succeeds, so a failed one is retried.
+						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_HEARTS",100f, (bool success)=>{if (success) PlayerPrefs.SetInt("achievement_devourer_of_hearts",1);});
 					}
 					if (lvl >= 100 && !PlayerPrefs.HasKey("achievement_devourer_of_souls")) {
-						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_SOULS",100f, (bool success)=>{PlayerPrefs.SetInt("achievement_devourer_of_souls",1);});
+						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_SOULS",100f, (bool success)=>{if (success) PlayerPrefs.SetInt("achievement_devourer_of_souls",1);});
 					}
 					if (lvl >= 200 && !PlayerPrefs.HasKey("achievement_devourer_of_worlds")) {
-						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_WORLDS",100f, (bool success)=>{PlayerPrefs.SetInt("achievement_devourer_of_worlds",1);});
+						Social.ReportProgress("YOUR_ACHIEVEMENT_ID_DEVOURER_OF_WORLDS",100f, (bool success)=>{if (success) PlayerPrefs.SetInt("achievement_devourer_of_worlds",1);});
 					}
 				}
 				Popup.CreatePopupText(Camera.main.WorldToScreenPoint (transform.position),

@@ -601,9 +601,11 @@ public class ChoseCharsManager : MonoBehaviour
 				skill.SaveSkill();
 			}
 
-		// These lines reset the three saved choices for this class to the first skill of each
-		// group. The in-memory enum fields are then reread from these keys when AwakeLoad calls
-		// LoadDefault.
+		// Every class's choices are saved first, so the reread below keeps the other classes'
+		// selections. These lines then reset the three saved choices for this class to the first
+		// skill of each group. The in-memory enum fields are then reread from these keys when
+		// AwakeLoad calls LoadDefault.
+		SaveAll();
 		PlayerPrefs.SetInt("curSkill" + classIndex + "_spd", 0);
 		PlayerPrefs.SetInt("curSkill" + classIndex + "_str", 0);
 		PlayerPrefs.SetInt("curSkill" + classIndex + "_spc", 0);

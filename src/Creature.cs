@@ -252,15 +252,16 @@ public class Creature : MonoBehaviour
 
         if (this is Character && (this as Character).ArmorDefence > 0)
         {
-            // Armour uses tiered divisors so that higher armour brings smaller returns. For
-            // example, armour 150 gives x0.5, armour 250 gives x0.375, armour 400 gives x0.2, and
+            // Armour uses tiered divisors so that higher armour brings smaller returns: each tier's
+            // divisor takes the armour above its floor, on what the tiers below let through. For
+            // example, armour 150 gives x0.5, armour 250 gives x0.29, armour 400 gives x0.2, and
             // 450 or more is fixed at x0.1.
             if ((this as Character).ArmorDefence < 200)
                 dmg *= 1 - ((this as Character).ArmorDefence / 300);
             else if ((this as Character).ArmorDefence < 300)
-                dmg *= 1 - ((this as Character).ArmorDefence / 400);
+                dmg *= (1 - 200f / 300) * (1 - ((this as Character).ArmorDefence - 200) / 400);
             else if ((this as Character).ArmorDefence < 450)
-                dmg *= 1 - ((this as Character).ArmorDefence / 500);
+                dmg *= (1 - 200f / 300) * (1 - 100f / 400) * (1 - ((this as Character).ArmorDefence - 300) / 500);
             else
                 dmg *= 0.1f;
         }
@@ -740,17 +741,17 @@ public class Creature : MonoBehaviour
                     damageMod += 0.1f + effect.value;
                     // Rage, BattleMad and RaptureOfBattle lower base maximum stamina. RemoveEffect
                     // has to add back exactly the same amount.
-                    ST_max -= 15f;
+                    stMax -= 15f;
                     break;
                 case BuffTypes.BattleMad:
                     combatMadness = true;
                     debuffGetDamageMod += 0.2f;
                     damageMod += 0.2f + effect.value;
-                    ST_max -= 15f;
+                    stMax -= 15f;
                     break;
                 case BuffTypes.RaptureOfBattle:
                     battleHPonKill = true;
-                    ST_max -= 20f;
+                    stMax -= 20f;
                     break;
                 default:
                     break;
@@ -841,18 +842,18 @@ public class Creature : MonoBehaviour
                     defenceMod = 0f;
                     damageMod = 0f;
                     rageKilledCount = 0;
-                    ST_max += 15f;
+                    stMax += 15f;
                     break;
                 case BuffTypes.BattleMad:
                     combatMadness = false;
                     damageMod = 0f;
                     debuffGetDamageMod = 0f;
                     combatMadKilledCount = 0;
-                    ST_max += 15f;
+                    stMax += 15f;
                     break;
                 case BuffTypes.RaptureOfBattle:
                     battleHPonKill = false;
-                    ST_max += 20f;
+                    stMax += 20f;
                     break;
                 default:
                     break;
@@ -1026,8 +1027,9 @@ public class Creature : MonoBehaviour
             return;
 
         // Once the threshold is reached, petrification also costs a third of the current HP at
-        // once. Elementals are immune, as they are to poison.
-        if (!buffsList.Contains(effect))
+        // once. Elementals are immune, as they are to poison. The list holds copies, so an active
+        // petrification is found by its type.
+        if (!buffsList.Exists(e => e is Debuff && (e as Debuff).debuffType == effect.debuffType))
         {
             PertificationCur += effect.value;
             if (PertificationCur >= PertificationMax + ((lvl - 1) * 0.1f))

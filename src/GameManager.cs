@@ -262,7 +262,7 @@ public class GameManager : MonoBehaviour {
             timeleft -= Time.deltaTime;
             // Each frame adds its instantaneous FPS weighted by timeScale, so a paused game
             // (timeScale 0) contributes 0. The average over updateInterval is accum / frames.
-            accum += Time.timeScale / Time.deltaTime;
+            accum += Time.timeScale / Time.unscaledDeltaTime;
             ++frames;
 
             if (!fpsText.gameObject.activeInHierarchy) {
@@ -1061,14 +1061,14 @@ public class GameManager : MonoBehaviour {
                 yield return new WaitForEndOfFrame();
             }
             index++;
-            AdManager.PlayGamesSendEvent("EVENT_GEMS_EARNED_ID", (uint)value);
+            AdManager.PlayGamesSendEvent("EVENT_GEMS_EARNED_ID", (uint)curGems);
         }
         int all = PlayerPrefs.GetInt("realDeep") + 1;
         int clears = PlayerPrefs.GetInt("clearFloors", 0);
         // all counts the floors reached (realDeep is zero-based). While the current floor still
         // has mobs it cannot count as cleared. For example, realDeep 4 gives all 5, and clears is
-        // capped at 4 if mobsCount > 0.
-        clears = Mathf.Clamp(clears, 0, mobsCount > 0 ? all - 1 : all);
+        // capped at 4 while mobs are left.
+        clears = Mathf.Clamp(clears, 0, mobsGo.Count > 0 ? all - 1 : all);
         if (clears > 0) {
             yield return new WaitForSecondsRealtime(0.2f);
             deathResults[index].text = string.Empty;

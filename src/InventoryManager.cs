@@ -823,6 +823,8 @@ public class InventoryManager : MonoBehaviour {
                     }
                     break;
                 case EquipmentSlots.Weapon:
+                case EquipmentSlots.Bow:
+                case EquipmentSlots.Staff:
                     if (character.Weapon) {
                         // A berserker equipping a second weapon puts it in the shield slot.
                         // ShieldTemp is initialised from that weapon, and ShieldWeapon keeps the
@@ -830,7 +832,8 @@ public class InventoryManager : MonoBehaviour {
                         if (character.charClass == CharacterClasses.BERSERKER) {
                             print("Если Берсерк пытается взять оружие, когда в правой руке уже есть одно");
                             if (character.Shield) {
-                                ItemWeapon itemOld = character.ShieldWeapon;
+                                // An ordinary shield in that hand goes back to the bag as it is.
+                                ItemEquip itemOld = character.ShieldWeapon ? (ItemEquip)character.ShieldWeapon : character.Shield;
                                 character.ShieldWeapon = (ItemWeapon)character.inventory[selectedIndex];
                                 character.ShieldTemp.Init((ItemWeapon)character.inventory[selectedIndex]);
 
@@ -887,7 +890,9 @@ public class InventoryManager : MonoBehaviour {
                 case EquipmentSlots.Arrows:
                 case EquipmentSlots.Book:
                     if (character.Shield) {
-                        ItemShield itemOld = character.Shield;
+                        // A berserker's second weapon goes back to the bag as the weapon it is.
+                        ItemEquip itemOld = character.ShieldWeapon ? (ItemEquip)character.ShieldWeapon : character.Shield;
+                        character.ShieldWeapon = null;
                         character.Shield = (ItemShield)character.inventory[selectedIndex];
                         character.equiped.Add((ItemEquip)character.inventory[selectedIndex]);
                         character.inventory[selectedIndex] = itemOld;
@@ -936,9 +941,9 @@ public class InventoryManager : MonoBehaviour {
                     break;
                 case -4:
                     if (character.inventory.Count < (int)character.invSize) {
-                        // For a berserker the real weapon in ShieldWeapon goes back to the bag,
-                        // not ShieldTemp. Both fields are then cleared.
-                        if (character.charClass == CharacterClasses.BERSERKER) {
+                        // For a berserker's second weapon the real weapon in ShieldWeapon goes back
+                        // to the bag, not ShieldTemp. Both fields are then cleared.
+                        if (character.charClass == CharacterClasses.BERSERKER && character.ShieldWeapon) {
                             character.inventory.Add(character.ShieldWeapon);
                             character.equiped.Remove(character.Shield);
                             character.ShieldWeapon = null;

@@ -76,11 +76,14 @@ public class Item : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity does not support creating a MonoBehaviour with new.
+    /// Unity does not support creating a MonoBehaviour with new, so the copy (name, stored price
+    /// and icon) is added to an object of its own.
     /// </summary>
     public Item Copy(Item item)
     {
-        return new Item() { Name = item.Name, Price = item.Price, Icon = item.Icon };
+        Item copy = new GameObject(item.Name).AddComponent<Item>();
+        (copy.Name, copy.Price, copy.Icon) = (item.Name, item.PriceNormal, item.Icon);
+        return copy;
     }
 
     /// <summary>

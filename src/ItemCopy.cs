@@ -9,7 +9,7 @@ public static class ItemCopy
         {
             Name = item.Name,
             Icon = item.Icon,
-            Price = item.Price,
+            Price = item.PriceNormal,
             Quality = item.Quality,
             EquipSlot = item.EquipSlot
         };
@@ -21,7 +21,7 @@ public static class ItemCopy
         {
             Name = item.Name,
             Icon = item.Icon,
-            Price = item.Price,
+            Price = item.PriceNormal,
             Quality = item.Quality,
             EquipSlot = item.EquipSlot
         };

@@ -238,7 +238,7 @@ public class ItemDrop : MonoBehaviour
                                     PlayerPrefs.SetInt("NewBody", 1);
                                 else if (equipItem is ItemWeapon)
                                     PlayerPrefs.SetInt("NewWeapon" + (int)(equipItem as ItemWeapon).characterClass, 1);
-                                else
+                                else if (equipItem is ItemShield)
                                     PlayerPrefs.SetInt("NewShield" + (int)(equipItem as ItemShield).characterClass, 1);
 
 

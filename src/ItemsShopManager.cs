@@ -1705,6 +1705,7 @@ public class ItemsShopManager : MonoBehaviour
 	{
 		if(AdManager.Instance.RewardedReady)
 		{
+			rewardViewedCounter++;
 			AdManager.Instance.ShowRewardBasedVideo();
 		}
 	}

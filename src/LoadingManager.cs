@@ -39,6 +39,8 @@ public class LoadingManager : MonoBehaviour {
     }
 
     void Update(){
+        if (Time.time > timeNextTip)
+            NextTip();
         if (TipsArrayText.color.a < 1)
             TipsArrayText.color = Color.Lerp(TipsArrayText.color, Color.white, 0.05f);
 

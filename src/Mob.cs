@@ -123,24 +123,24 @@ public class Mob : Creature
                 {
                     // Generate money 
                     float dropCoins = Random.value;
-                    // mobPrice is an int, so these divisions truncate; below 115 every threshold
-                    // is 0 and only Coin1 can drop.
-                    if (dropCoins < mobPrice/600 && Coin5 != null)
+                    // The higher the price, the likelier the larger piles: a price of 150 gives
+                    // Coin5 25%, Coin4 12.5%, Coin3 25% and Coin2 the rest.
+                    if (dropCoins < mobPrice/600f && Coin5 != null)
                     {
                         currPrice += (Coin5.GetComponent<ItemDrop>().PricePerUnit * Coin5.GetComponent<ItemDrop>().Value);
                         dropedGo.Add((GameObject)Instantiate(Coin5, transform.position, Quaternion.identity));
                     }
-                    else if (dropCoins < mobPrice/400 && Coin4 != null)
+                    else if (dropCoins < mobPrice/400f && Coin4 != null)
                     {
                         currPrice += (Coin4.GetComponent<ItemDrop>().PricePerUnit * Coin4.GetComponent<ItemDrop>().Value);
                         dropedGo.Add((GameObject)Instantiate(Coin4, transform.position, Quaternion.identity));
                     }
-                    else if (dropCoins < mobPrice/240 && Coin3 != null)
+                    else if (dropCoins < mobPrice/240f && Coin3 != null)
                     {
                         currPrice += (Coin3.GetComponent<ItemDrop>().PricePerUnit * Coin3.GetComponent<ItemDrop>().Value);
                         dropedGo.Add((GameObject)Instantiate(Coin3, transform.position, Quaternion.identity));
                     }
-                    else if (dropCoins < mobPrice/115 && Coin2 != null)
+                    else if (dropCoins < mobPrice/115f && Coin2 != null)
                     {
                         currPrice += (Coin2.GetComponent<ItemDrop>().PricePerUnit * Coin2.GetComponent<ItemDrop>().Value);
                         dropedGo.Add((GameObject)Instantiate(Coin2, transform.position, Quaternion.identity));

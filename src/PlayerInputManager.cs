@@ -372,7 +372,7 @@ public class PlayerInputManager : MonoBehaviour
         {
             Init();
         }
-        if (GM.screenState == GameManager.ScreenStates.DEATHSCREEN)
+        if (GM.screenState == GameManager.ScreenStates.DEATHSCREEN || player == null)
         {
             return;
         }

@@ -9,6 +9,7 @@ public class PopupTextManager : MonoBehaviour {
     public Transform canvas;
 
     List<GameObject> popupPool;
+    Coroutine[] popupTimers;
     int poolIndex = 0;
 
     public bool showPopup = true;
@@ -25,6 +26,7 @@ public class PopupTextManager : MonoBehaviour {
 
     void CreatePool(int size) {
         popupPool = new List<GameObject>();
+        popupTimers = new Coroutine[size];
 
         // With no prefab assigned, the prefab is loaded from Resources and the first Canvas found
         // becomes the parent, overriding any assigned canvas.
@@ -64,9 +66,11 @@ public class PopupTextManager : MonoBehaviour {
             popupPool[poolIndex].GetComponentInChildren<Text>().fontSize = (int)(25 * size);
 
 
-            // Each use starts its own two-second timer, so a reused slot can be hidden early by
-            // the timer from its earlier use.
-            StartCoroutine(DeactevePopup(poolIndex));
+            // Each use starts its own two-second timer; a reused slot's earlier timer is stopped
+            // first, so it cannot hide the new text early.
+            if (popupTimers[poolIndex] != null)
+                StopCoroutine(popupTimers[poolIndex]);
+            popupTimers[poolIndex] = StartCoroutine(DeactevePopup(poolIndex));
 
             if (poolIndex < popupPool.Count - 1)
                 poolIndex++;

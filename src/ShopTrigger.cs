@@ -4,8 +4,15 @@ using UnityEngine;
 public class ShopTrigger : MonoBehaviour {
 
 	public GameObject ShopButton;
+	bool playerInside;
 	
 	void FixedUpdate () {
+	}
+
+	// The gamepad's shop key is read once a frame, as keys are, while the player is inside.
+	void Update () {
+		if(playerInside && Input.GetKeyDown(KeyCode.JoystickButton3))
+			FindObjectOfType<GameManager>().DisplaySell();
 	}
 	
 	/// <summary>
@@ -16,8 +23,7 @@ public class ShopTrigger : MonoBehaviour {
 		if (coll.tag == "Player") {
 			ShopButton.SetActive(true);
             GetComponentInParent<Controller>().Rotate(coll.transform.position - transform.parent.position, false);
-			if(Input.GetKeyDown(KeyCode.JoystickButton3))
-				FindObjectOfType<GameManager>().DisplaySell();
+			playerInside = true;
 		}
 	}
 
@@ -27,6 +33,7 @@ public class ShopTrigger : MonoBehaviour {
 	public void OnTriggerExit2D (Collider2D coll) {
 		if (coll.tag == "Player") {
 			ShopButton.SetActive(false);
+			playerInside = false;
 		}
 	}
 

@@ -164,6 +164,8 @@ public class UO_Stairs : IUO {
 
                 } else { //В случае, если мы переходим на локацию с боссом
 
+                    FindObjectOfType<MusicController>().ChangeState(MusicController.MUSIC_STATE.BOSS);
+
                     PlayerPrefs.SetInt("curDeep", 1); // Переходим на следующий этаж данжа и попадаем на его 1 уровень
 
                     if (PlayerPrefs.GetInt("waterDungBoss") == 0) { //Выдаём достижение, что игрок добрался до водного данжа с боссом

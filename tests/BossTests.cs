@@ -63,6 +63,21 @@ public class BossTests : Game
     }
 
     [Fact]
+    public void AfterABiteTheSlimeWalksOffToAWanderPoint()
+    {
+        Start("floor_waterDungBoss");
+        Random.InitState(5);
+        var slime = Find<BossAI_Slime>();
+        Do("wait 2");
+        Hero.transform.position = slime.transform.position + Vector3.down * 0.4f;
+        Do("wait 0.1");
+        Assert.True(Hero.HP_cur < Hero.HP_max);
+        var bitten = slime.transform.position;
+        Do("wait 1");
+        Assert.True((slime.transform.position - bitten).magnitude > 0.5f);
+    }
+
+    [Fact]
     public void ThePaladinThrowsItsHammerAtAHeroAfarAndBlocksUntilItIsBack()
     {
         Start("floor_prisonBoss");

@@ -98,6 +98,8 @@ public class FloorTests : Game
         var mob = Mobs[0];
         Put(Hero, 7, 14, 0);
         mob.transform.position = new Vector3(8, 14);
+        // The other mobs far off, so the hero keeps facing this one.
+        foreach (var m in Mobs) if (m != mob) m.transform.position = new Vector3(25, 25);
         // The block button (the gamepad's) held down while the hit lands.
         Do("key Joystick1Button1 down");
         var (hp, st) = (Hero.HP_cur, Hero.ST_cur);
@@ -135,6 +137,79 @@ public class FloorTests : Game
         Assert.True(Hero.HP_cur < Hero.HP_max);
         Assert.True(Find<PlayerInputManager>().HP_bar.fillAmount < 1);
         Assert.Equal(Mathf.CeilToInt(Hero.HP_cur) + "/120", Text("HPText"));
+    }
+
+    // A mob given the beam (its skill in a scene that has one), the others far off.
+    AIController Caster(params AIController.BEHAVIORS[] ai)
+    {
+        var c = Mobs[0].GetComponent<AIController>();
+        foreach (var m in Mobs) if (m.gameObject != c.gameObject) m.transform.position = new Vector3(25, 25);
+        c.behaviorsList = ai.ToList();
+        return c;
+    }
+
+    [Fact]
+    public void APetrifyingBeamTurnsAHeroAloneInFrontOfItToStoneOnceForAThirdOfItsHP()
+    {
+        Enter(42);
+        var c = Caster(AIController.BEHAVIORS.CONTINUS_FIRE_COROUTINE);
+        var stone = ScriptableObject.CreateInstance<Debuff>();
+        (stone.debuffType, stone.value, stone.time) = (DebuffTypes.Pertification, 10, 10);
+        (c.CA_distance, c.CA_setDamage, c.CA_Debuffs, c.CA_effectGO) = (3, false, new System.Collections.Generic.List<Debuff> { stone }, new GameObject("Beam"));
+        Put(Hero, 7, 14, 0);
+        Put(c, 9.2f, 14, 180);
+        c.target = Hero.transform;
+        Do("wait 3");
+        // Two thirds left, and the little the hero regenerates since.
+        Assert.InRange(Hero.HP_cur, Hero.HP_max * (1 - 0.33334f), Hero.HP_max * 0.68f);
+        Assert.Contains(Hero.buffsList, e => e is Debuff d && d.debuffType == DebuffTypes.Pertification);
+    }
+
+    [Fact]
+    public void AChargeIntoAStaticObjectEndsItAndTheMobSlowsDown()
+    {
+        Enter(42);
+        var c = Caster(AIController.BEHAVIORS.COMBAT_MELEE);
+        var pillar = new GameObject("Pillar", typeof(BoxCollider2D));
+        (pillar.isStatic, pillar.transform.position) = (true, new Vector3(8.5f, 14));
+        Put(c, 7, 14, 0);
+        // The charge's clip calls its event.
+        c.RunAttackEvent();
+        Do("wait 1");
+        Assert.Equal((false, 1f), (c.run, c.animSpeed));
+        Assert.InRange(c.transform.position.x, 7.2f, 8);
+    }
+
+    [Fact]
+    public void TheBerserkersRageTakesStaminaWhileItLastsAndGivesItAllBackBesideAStaminaBuff()
+    {
+        Start("_shop", ("curChar", 4));
+        var more = ScriptableObject.CreateInstance<Buff>();
+        (more.buffType, more.value) = (BuffTypes.ST_mod, 20);
+        Hero.AddEffect(more);
+        var st = Hero.ST_max;
+        Do("press SpecialAttackButton");
+        Assert.Equal(st - 15, Hero.ST_max);
+        Do("wait 16");
+        Assert.Equal(st, Hero.ST_max);
+    }
+
+    [Fact]
+    public void MoreArmourNeverLetsMoreOfAHitThrough()
+    {
+        Enter(42);
+        var mail = Object.Instantiate(Resources.Load<GameObject>("ItemsDB").GetComponent<ItemsDataBase>().equipmentBody[0]);
+        Hero.Body = mail;
+        float Taken(int armour)
+        {
+            (mail.Armor, Hero.HP_cur) = (armour - Hero.lvl, Hero.HP_max);
+            Hero.SetDamage(100, 0, true);
+            var hp = Hero.HP_cur;
+            Do("wait 0.5");
+            return Hero.HP_max - hp;
+        }
+        var taken = new[] { 150, 199, 200, 250, 299, 300, 400, 449, 450 }.Select(Taken).ToArray();
+        Assert.Equal(new[] { 50, 33.67f, 33.33f, 29.17f, 25.08f, 25, 20, 17.55f, 10 }, taken.Select(t => Mathf.Round(t * 100) / 100));
     }
 
     [Fact]
@@ -195,6 +270,29 @@ public class FloorTests : Game
         Do("axis -1 0", "wait 0.4", "axis 0 0", "wait 0.5");
         Assert.True(bone);
         Assert.Equal(8, Hero.inventory.Count);
+    }
+
+    [Fact]
+    public void MobsDropSmallAndLargeCoinPilesAndAnAmuletFoundAsARecipeIsUnlocked()
+    {
+        Enter(42);
+        var amulet = Mobs[0].dropItems[2];
+        foreach (var m in Mobs) m.SetDamage(m.HP_max * 10);
+        Do("wait 1.5");
+        var coins = Object.FindObjectsOfType<ItemDrop>().Where(d => d.effect == ItemDrop.dropEffect.ADD_GOLD).Select(d => d.name).ToList();
+        Assert.Contains("Coin(Clone)", coins);
+        Assert.Contains("Coins(Clone)", coins);
+
+        // Found in the world (not dropped by the hero), about one amulet in twelve is a recipe.
+        var drops = Enumerable.Range(0, 40).Select(i => Object.Instantiate(amulet, new Vector3(20, 20), Quaternion.identity).GetComponent<ItemDrop>()).ToList();
+        foreach (var d in drops) d.isPlayerDrop = false;
+        Do("wait 0.1");
+        var recipe = drops.First(d => d.GetComponentsInChildren<Transform>().Any(t => t.name == "Recipe(Clone)"));
+        recipe.transform.position = Hero.transform.position + Vector3.right;
+        Do("axis 1 0", "wait 0.4", "axis 0 0");
+        Assert.False(recipe);
+        Assert.Equal(1, PlayerPrefs.GetInt("Amulet"));
+        Assert.Empty(Hero.inventory);
     }
 
     [Fact]

@@ -63,9 +63,9 @@ public class InventoryTests : Game
     }
 
     [Fact]
-    public void RingsAndAmuletsAreEquippedFromTheBagAndUnequippedBack()
+    public void RingsAmuletsAndBowsAreEquippedFromTheBagAndUnequippedBack()
     {
-        Enter();
+        Enter(("curChar", 1));
         ItemRing Jewel(EquipmentSlots slot, ItemsClasses cls)
         {
             var j = new GameObject(cls.ToString()).AddComponent<ItemRing>();
@@ -79,6 +79,11 @@ public class InventoryTests : Game
         Assert.Equal(ring.Icon, GameObject.Find("EquipRing").transform.GetChild(0).GetComponent<Image>().sprite);
         Press("EquipAmulet", "ItemEquip");
         Assert.Equal((null, amulet), (Hero.Amulet, Hero.inventory.Single()));
+        var bow = Object.Instantiate(DB.equipmentWeapon_ARCHER[1]);
+        bow.EquipSlot = EquipmentSlots.Bow;
+        Hero.inventory.Add(bow);
+        Press("BagSlot1", "ItemEquip");
+        Assert.Equal((bow, amulet), (Hero.Weapon, Hero.inventory.Single()));
     }
 
     [Fact]
@@ -101,6 +106,24 @@ public class InventoryTests : Game
         Hero.transform.position = drop.transform.position;
         Do("wait 0.1");
         Assert.Equal(great, Hero.inventory.Single());
+    }
+
+    [Fact]
+    public void ABerserkersOrdinaryShieldAndSecondWeaponSwapThroughTheBagAsTheyAre()
+    {
+        Enter(("curChar", 4), ("Axe", 101));
+        var (buckler, great) = (DB.equipmentSecondWeapon_WARRIOR[0], DB.equipmentWeapon_BERSERKER[1]);
+        Hero.inventory.Add(buckler);
+        Press("InventoryButton", "BagSlot0", "ItemEquip");
+        Assert.Equal((buckler, 0), (Hero.Shield, Hero.inventory.Count));
+        Hero.inventory.Add(great);
+        Press("BagSlot0", "ItemEquip");
+        Assert.Equal((Hero.ShieldTemp, great, buckler), (Hero.Shield, Hero.ShieldWeapon, Hero.inventory.Single()));
+        Press("BagSlot0", "ItemEquip");
+        Assert.Equal((buckler, null, great), (Hero.Shield, Hero.ShieldWeapon, Hero.inventory.Single()));
+        Press("EquipShield", "ItemEquip");
+        Assert.Null(Hero.Shield);
+        Assert.Equal(new Item[] { great, buckler }, Hero.inventory);
     }
 
     [Fact]

@@ -130,6 +130,13 @@ public class TutorialTests : Game
         Press("ShopButton");
         Assert.True(Find<InventoryManager>().sell);
         Press("InventoryClose");
+        // The gamepad's key opens it at every tap, on frames with or without a physics step.
+        for (int i = 0; i < 6; i++)
+        {
+            Do("key JoystickButton3");
+            Assert.True(Find<InventoryManager>().sell);
+            Do("press InventoryClose", "wait 0.04");
+        }
         Walk("-1 0", 1.4f);
         Assert.False(GameObject.Find("ShopButton"));
     }
