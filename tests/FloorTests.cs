@@ -95,11 +95,9 @@ public class FloorTests : Game
         Enter(42);
         Do("press StrengthAttackButton");
         Assert.InRange(Hero.ST_cur, 32, 32.2f);
-        var mob = Mobs[0];
+        var mob = Alone();
         Put(Hero, 7, 14, 0);
         mob.transform.position = new Vector3(8, 14);
-        // The other mobs far off, so the hero keeps facing this one.
-        foreach (var m in Mobs) if (m != mob) m.transform.position = new Vector3(25, 25);
         // The block button (the gamepad's) held down while the hit lands.
         Do("key Joystick1Button1 down");
         var (hp, st) = (Hero.HP_cur, Hero.ST_cur);
@@ -139,11 +137,18 @@ public class FloorTests : Game
         Assert.Equal(Mathf.CeilToInt(Hero.HP_cur) + "/120", Text("HPText"));
     }
 
-    // A mob given the beam (its skill in a scene that has one), the others far off.
-    AIController Caster(params AIController.BEHAVIORS[] ai)
+    // The first mob, the others far off, so the hero faces it and it alone reaches the hero.
+    static Mob Alone()
     {
-        var c = Mobs[0].GetComponent<AIController>();
-        foreach (var m in Mobs) if (m.gameObject != c.gameObject) m.transform.position = new Vector3(25, 25);
+        var mob = Mobs[0];
+        foreach (var m in Mobs) if (m != mob) m.transform.position = new Vector3(25, 25);
+        return mob;
+    }
+
+    // The first mob, alone, with the behaviours (a beam, a charge) a scene that has them gives it.
+    static AIController Caster(params AIController.BEHAVIORS[] ai)
+    {
+        var c = Alone().GetComponent<AIController>();
         c.behaviorsList = ai.ToList();
         return c;
     }
