@@ -16,7 +16,7 @@ public class CameraController : MonoBehaviour
     public Vector2 minPosition;
     private Vector2 maxPosition;
     Vector2 targetPosition;
-    GenerationManager GM;
+    GenerationManager generationManager;
     private bool clampFounded;
     public bool smartCamera = true;
     private GameManager gameManager;
@@ -81,7 +81,7 @@ public class CameraController : MonoBehaviour
             }
 
             PIM = FindObjectOfType<PlayerInputManager>();
-            GM = FindObjectOfType<GenerationManager>();
+            generationManager = FindObjectOfType<GenerationManager>();
 
             if (gameManager.BossArena)
             {
@@ -119,8 +119,8 @@ public class CameraController : MonoBehaviour
         {
             minPosition.x = cam.orthographicSize * 1.5f + 1;
             minPosition.y = cam.orthographicSize + 1;
-            maxPosition.x = GM.GEN.sizeX - 1 - cam.orthographicSize * 1.5f - 1;
-            maxPosition.y = GM.GEN.sizeY - 1 - cam.orthographicSize - 1;
+            maxPosition.x = generationManager.GEN.sizeX - 1 - cam.orthographicSize * 1.5f - 1;
+            maxPosition.y = generationManager.GEN.sizeY - 1 - cam.orthographicSize - 1;
         }
 
         if (gameManager.screenState == GameManager.ScreenStates.DEATHSCREEN)
@@ -137,7 +137,7 @@ public class CameraController : MonoBehaviour
                 target = GameObject.FindGameObjectWithTag("Player").transform;
 
                 gameManager = FindObjectOfType<GameManager>();
-                GM = FindObjectOfType<GenerationManager>();
+                generationManager = FindObjectOfType<GenerationManager>();
                 PC = target.GetComponent<PlayerController>();
 
                 if (!gameManager.BossArena || !useBossArenaOffset)
