@@ -12,7 +12,7 @@ public class ActiveIfGamepad : MonoBehaviour
 
 	void OnEnable () 
 	{
-		show = PlayerPrefs.GetInt ("input") == 2;
+		show = PlayerPrefs.GetInt ("input") == (int)GameManager.InputTypes.GAMEPAD;
 		image = GetComponent<Image> ();
 		if (show && !image.enabled)image.enabled = true;
 		else if (!show && image.enabled)image.enabled = false;

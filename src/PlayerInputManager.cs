@@ -522,7 +522,7 @@ public class PlayerInputManager : MonoBehaviour
         {
             // On release only the berserker's first strength variant gets a call, which ends its
             // rotating loop. Every other release is ignored.
-            if (player.charClass == CharacterClasses.BERSERKER && (int)PC.bersSkill_Strength == 0)
+            if (player.charClass == CharacterClasses.BERSERKER && PC.bersSkill_Strength == BerserkerSkillsStrength.bersStrRotate)
             {
                 PC.BersRotateAttackLoop(press);
             }

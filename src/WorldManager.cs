@@ -149,7 +149,7 @@ public class WorldManager : MonoBehaviour {
     {
         locationIndex = index;
         // Switches to the location tab so the new details are visible.
-        FindObjectOfType<WorldMap_Tabs>().SelectTab(0);
+        FindObjectOfType<WorldMap_Tabs>().SelectTab((int)WorldMap_Tabs.tabs.location);
 
         DrawDetails();
 
