@@ -40,11 +40,11 @@ public class DialogueNode : ScriptableObject
 		var useURL = Application.streamingAssetsPath;
 
         string filePath = useURL + "/DialoguesData/" + path;
-        WWW j2 = new WWW (filePath);
-        while (!j2.isDone){}
+        WWW www = new WWW (filePath);
+        while (!www.isDone){}
 		
 		XmlSerializer serializer = new XmlSerializer(typeof(DialogueNode) );
-		MemoryStream stream = new MemoryStream (j2.bytes);
+		MemoryStream stream = new MemoryStream (www.bytes);
 		// DTDs are prohibited and no resolver is set, so the file cannot pull in external
 		// entities.
 		XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
