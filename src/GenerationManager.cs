@@ -66,7 +66,7 @@ public class GenerationManager : MonoBehaviour
         if (!Generated)
         {
             GEN.sizeX = GEN.sizeY = (int)mapSize;
-            PlacePlayer(playerStart ? (Vector2)playerStart.position : (Vector2)transform.position);
+            PlacePlayer(playerStart ? playerStart.position : transform.position);
             // Arenas build their own grid in GameManager.
             if (!GM.BossArena)
                 GenerateGrid();
