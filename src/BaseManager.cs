@@ -903,12 +903,12 @@ public class BaseManager : MonoBehaviour
     {
         switch (i)
         {
-            case 2: return 120;
-            case 3: return 150;
-            case 4: return 170;
-            case 5: return 200;
+            case 2: return (int)DAILY_XP_BONUSES.DAY2;
+            case 3: return (int)DAILY_XP_BONUSES.DAY3;
+            case 4: return (int)DAILY_XP_BONUSES.DAY4;
+            case 5: return (int)DAILY_XP_BONUSES.DAY5;
         }
-        return 100;
+        return (int)DAILY_XP_BONUSES.DAY1;
     }
     public void DailyClose()
     {
@@ -1553,7 +1553,7 @@ public class BaseManager : MonoBehaviour
         }
         PlayerPrefs.SetInt("input", index);
         // Choosing gamepad stores the hide and minimize prefs again from their toggles.
-        if (index == 2)
+        if (index == (int)InputTypes.GAMEPAD)
         {
             GamepadUI_hide();
             GamepadUI_min();
@@ -1562,7 +1562,7 @@ public class BaseManager : MonoBehaviour
         ActiveIfGamepad[] gams = FindObjectsOfType<ActiveIfGamepad>();
         foreach (ActiveIfGamepad a in gams)
         {
-            a.show = index == 2;
+            a.show = index == (int)InputTypes.GAMEPAD;
         }
         UpdateTranslation();
         if (SFX)

@@ -50,7 +50,7 @@ public class InventoryTabs : MonoBehaviour {
             SFX.PlaySFX(IM.InvCloseSound, SFX.transform.position);
 
         // The inventory tab scrolls back to the top when selected.
-        if (index == 0)
+        if (index == (int)Tabs.INVENTORY)
             IM.invSizeRect.localPosition = Vector2.zero;
     }
 

@@ -411,7 +411,7 @@ public class ItemsShopManager : MonoBehaviour
 		bool t = false;
 		if(tab == (shopTabs)index ||
 			(tab == shopTabs.Usables || tab == shopTabs.Passives || tab == shopTabs.Crystals) &&
-			(index == 1 || index == 2 || index == 4))
+			(index == (int)shopTabs.Usables || index == (int)shopTabs.Passives || index == (int)shopTabs.Crystals))
 		{
 			t = true;
 		}
@@ -473,7 +473,7 @@ public class ItemsShopManager : MonoBehaviour
 		Title.text = LanguageManager.Instance.GetTextValue("ui_shopEquipment");
 		BuyGemsAdsWarn.transform.parent.gameObject.SetActive(Shop.activeInHierarchy);
 
-		if(index == 0)
+		if(index == (int)equipmentTypes.Head)
 		{
 			equipmentTab = equipmentTypes.Head;
 			PlayerPrefs.SetInt("NewHead", 0);
@@ -534,7 +534,7 @@ public class ItemsShopManager : MonoBehaviour
 			}
 			BuyGemsAdsWarn.text = LanguageManager.Instance.GetTextValue("ui_itemFoundedAll") + ": " + ItemsDB.itemsHead.Count + " " + LanguageManager.Instance.GetTextValue("_outOf_CAPS") + " " + ItemsDB.equipmentHead.Length;
 		}
-		if(index == 1)
+		if(index == (int)equipmentTypes.Body)
 		{
 			equipmentTab = equipmentTypes.Body;
 			PlayerPrefs.SetInt("NewBody", 0);
@@ -595,7 +595,7 @@ public class ItemsShopManager : MonoBehaviour
 			}
 			BuyGemsAdsWarn.text = LanguageManager.Instance.GetTextValue("ui_itemFoundedAll") + ": " + ItemsDB.itemsBody.Count + " " + LanguageManager.Instance.GetTextValue("_outOf_CAPS") + " " + ItemsDB.equipmentBody.Length;
 		}
-		if(index == 2)
+		if(index == (int)equipmentTypes.Weapon)
 		{
 			equipmentTab = equipmentTypes.Weapon;
 			PlayerPrefs.SetInt("NewWeapon" + type, 0);
@@ -659,7 +659,7 @@ public class ItemsShopManager : MonoBehaviour
 			}
 			BuyGemsAdsWarn.text = LanguageManager.Instance.GetTextValue("ui_itemFoundedAll") + ": " + (type == 0 ? ItemsDB.itemsWeapon_WARRIOR.Count : type == 1 ? ItemsDB.itemsWeapon_ARCHER.Count : type == 2 ? ItemsDB.itemsWeapon_WIZARD.Count : type == 3 ? ItemsDB.itemsWeapon_HUNTER.Count : ItemsDB.itemsWeapon_BERSERKER.Count) + " " + LanguageManager.Instance.GetTextValue("_outOf_CAPS") + " " + (type == 0 ? ItemsDB.equipmentWeapon_WARRIOR.Length : type == 1 ? ItemsDB.equipmentWeapon_ARCHER.Length : type == 2 ? ItemsDB.equipmentWeapon_WIZARD.Length : type == 3 ? ItemsDB.equipmentWeapon_HUNTER.Length : ItemsDB.equipmentWeapon_BERSERKER.Length);
 		}
-		if(index == 3)
+		if(index == (int)equipmentTypes.SecondWeapon)
 		{
 			equipmentTab = equipmentTypes.SecondWeapon;
 			PlayerPrefs.SetInt("NewShield" + type, 0);

@@ -37,14 +37,14 @@ public class UI_RightTopBar : MonoBehaviour
         }
 
         if (canShowMapIndex == 0) {     //check if the map is unlocked at all, if not, then disable button and tells never to get it to tabs
-            buttons[0].interactable = false;
+            buttons[(int)States.minimap].interactable = false;
             FOW_go.SetActive(false);
             cur_state = States.disabled;
         }
 
         // Quest tab needs maxRaids above 5; a saved quests tab falls back to disabled.
         if (PlayerPrefs.GetInt("maxRaids") <= 5) {    //if the raid was not even available
-            buttons[2].interactable = false;
+            buttons[(int)States.quests].interactable = false;
             if (cur_state == States.quests) {
                 cur_state = States.disabled;
             }
@@ -58,7 +58,7 @@ public class UI_RightTopBar : MonoBehaviour
     {
         // A locked map makes the minimap button act as disabled, and with this, pressing it only
         // hides the bars.
-        if (index == 0 && canShowMapIndex == 0) {
+        if (index == (int)States.minimap && canShowMapIndex == 0) {
             index = (int)States.disabled;
         }
 
