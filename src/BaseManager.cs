@@ -323,8 +323,7 @@ public class BaseManager : MonoBehaviour
     /// </summary>
     public void CompleteQuests(bool all)
     {
-        List<Quest> tempQuests = new List<Quest>();
-        tempQuests = FindObjectOfType<QuestManager>().GetRadiantQuestsList();
+        List<Quest> tempQuests = FindObjectOfType<QuestManager>().GetRadiantQuestsList();
         foreach (Quest q in tempQuests)
         {
             if (!q.IsReady)
@@ -804,7 +803,6 @@ public class BaseManager : MonoBehaviour
         SD.LoadDataCloud(true);
         LockScreen.SetActive(true);
         LoadGameWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadProcess");
-        int counter = 0;
         // The same one-time 150-gem grant as in LoadComplete, for Ultimate players only.
         if(PlayerPrefs.GetInt("Ultimate")==1&&PlayerPrefs.GetInt("CheckUltimateBonus")==0)
         {
@@ -816,7 +814,6 @@ public class BaseManager : MonoBehaviour
         }
         while (!SD.isCloudDataLoaded)
         {
-            counter++;
             yield return new WaitForSecondsRealtime(0.05f);
         }
         Fading.LoadScene("mainMenu");
@@ -969,7 +966,7 @@ public class BaseManager : MonoBehaviour
         txtGold.text=(curGold > 0 ? "+" : string.Empty) + curGold.ToString();
         // The store caps at maxGoldTime hours. Example: 4 hours at 200 per hour gives 800 / 1600 =
         // 0.5 fill.
-        imgGold.fillAmount = (float)curGold / (float)(maxGoldTime * perHGold);
+        imgGold.fillAmount = (float)curGold / (maxGoldTime * perHGold);
         btnGold.interactable = curGold > 0;
         btnGold.GetComponent<Animator>().SetBool("Ready", btnGold.interactable);
         // Coins are pooled only here, one per half-hour's worth of gold, so GetCurGold can show
@@ -990,7 +987,7 @@ public class BaseManager : MonoBehaviour
         curGold = 0;
         SM.UpdateMoneyText();
         txtGold.text = (curGold > 0 ? "+" : string.Empty) + curGold.ToString();
-        imgGold.fillAmount = (float)(curGold / (maxGoldTime * perHGold));
+        imgGold.fillAmount = curGold / (maxGoldTime * perHGold);
         btnGold.interactable = false;
         // Stores the current hour as the new starting point for needCount. Minutes are dropped, so
         // collecting at 10:59 and checking at 11:00 already counts one hour.

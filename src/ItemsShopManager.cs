@@ -1014,10 +1014,8 @@ public class ItemsShopManager : MonoBehaviour
 	//Pokupka franimixsa
 	public void BuyItemButton()
 	{
-		char[] baseArray = EventSystem.current.currentSelectedGameObject.name.ToCharArray();														//Konvertiruet stroky v masiv
-		string newParentName = new string(baseArray);
-		string[] parentSplit = newParentName.Split('~');
-		int ind = int.Parse(parentSplit[parentSplit.Length - 1].ToString());
+		string[] parentSplit = EventSystem.current.currentSelectedGameObject.name.Split('~');
+		int ind = int.Parse(parentSplit[parentSplit.Length - 1]);
 		index = ind;
 		if(tab == shopTabs.Usables)
 		{
@@ -1050,10 +1048,8 @@ public class ItemsShopManager : MonoBehaviour
 	//Pokupka ekipirovki
 	public void BuyEquipmentButton()
 	{
-		char[] baseArray = EventSystem.current.currentSelectedGameObject.name.ToCharArray();														//Konvertiruet stroky v masiv
-		string newParentName = new string(baseArray);
-		string[] parentSplit = newParentName.Split('~');
-		int ind = int.Parse(parentSplit[parentSplit.Length - 1].ToString());
+		string[] parentSplit = EventSystem.current.currentSelectedGameObject.name.Split('~');
+		int ind = int.Parse(parentSplit[parentSplit.Length - 1]);
 		this.index = ind;
 
 		switch (equipmentTab)

@@ -190,7 +190,7 @@ public class QuestManager : MonoBehaviour {
                     string[] questParams = quest.Split('~');
                     Quest tempQuest = ScriptableObject.CreateInstance<Quest>();
                     tempQuest.questID = quest;
-                    tempQuest.QType = (QuestTypes)int.Parse(questParams[0].ToString());
+                    tempQuest.QType = (QuestTypes)int.Parse(questParams[0]);
                     tempQuest.conditionString = questParams[1];
                     tempQuest.conditionValue = PlayerPrefs.GetInt(quest);
 
