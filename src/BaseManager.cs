@@ -555,14 +555,14 @@ public class BaseManager : MonoBehaviour
         cloud = false;
         try
         {
-            SavingDataClass temper = SavingData.GetDATA;
+            SavingDataClass data = SavingData.GetDATA;
             LoadGameWarning.SetActive(true);
             // The date reads day/month/year hour:minute, with minutes padded, e.g. 9:05. A missing
             // or unreadable save lands in the catch and shows the not-found dialog.
             LoadGameWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning1") + " "
-                + temper.date_day + "/" + temper.date_month + "/" + temper.date_year + " " + temper.date_hour + ":" +
-                (temper.date_minute < 10 ? "0" + temper.date_minute.ToString() : temper.date_minute.ToString()) + "\n" +
-                " (" + LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning2") + ": " + temper.guildLvl + ")?\n" +
+                + data.date_day + "/" + data.date_month + "/" + data.date_year + " " + data.date_hour + ":" +
+                (data.date_minute < 10 ? "0" + data.date_minute.ToString() : data.date_minute.ToString()) + "\n" +
+                " (" + LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning2") + ": " + data.guildLvl + ")?\n" +
                 LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning3");
             foreach (Button b in LoadGameWarning.GetComponentsInChildren<Button>())
                 b.interactable = true;
@@ -1219,7 +1219,7 @@ public class BaseManager : MonoBehaviour
         {
             if (temp.updType == Building.UpdTypes.auto)
             {
-                // calc buildings gain 3 per level. The first purchase shows +3, and at lvl 2 the
+                // auto buildings gain 3 per level. The first purchase shows +3, and at lvl 2 the
                 // next upgrade shows +9.
                 updText.text = " +" + 3 + LanguageManager.Instance.GetTextValue("bld_dsc_" + temp.nameID + "_value");
             }
