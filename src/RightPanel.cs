@@ -38,7 +38,7 @@ public class RightPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // && binds before ||: panel touches count in ARROWS mode, or in JOYSTICK mode without
+        // && binds before ||: panel touches count in ARROWS mode, or in STICK mode without
         // stick running.
         if (GM.inputType == GameManager.InputTypes.STICK && SJ.stickRun == false || GM.inputType == GameManager.InputTypes.ARROWS)
         {
