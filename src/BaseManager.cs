@@ -323,8 +323,7 @@ public class BaseManager : MonoBehaviour
     /// </summary>
     public void CompleteQuests(bool all)
     {
-        List<Quest> tempQuests = new List<Quest>();
-        tempQuests = FindObjectOfType<QuestManager>().GetRadiantQuestsList();
+        List<Quest> tempQuests = FindObjectOfType<QuestManager>().GetRadiantQuestsList();
         foreach (Quest q in tempQuests)
         {
             if (!q.IsReady)
@@ -556,14 +555,14 @@ public class BaseManager : MonoBehaviour
         cloud = false;
         try
         {
-            SavingDataClass temper = SavingData.GetDATA;
+            SavingDataClass data = SavingData.GetDATA;
             LoadGameWarning.SetActive(true);
             // The date reads day/month/year hour:minute, with minutes padded, e.g. 9:05. A missing
             // or unreadable save lands in the catch and shows the not-found dialog.
             LoadGameWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning1") + " "
-                + temper.date_day + "/" + temper.date_month + "/" + temper.date_year + " " + temper.date_hour + ":" +
-                (temper.date_minute < 10 ? "0" + temper.date_minute.ToString() : temper.date_minute.ToString()) + "\n" +
-                " (" + LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning2") + ": " + temper.guildLvl + ")?\n" +
+                + data.date_day + "/" + data.date_month + "/" + data.date_year + " " + data.date_hour + ":" +
+                (data.date_minute < 10 ? "0" + data.date_minute.ToString() : data.date_minute.ToString()) + "\n" +
+                " (" + LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning2") + ": " + data.guildLvl + ")?\n" +
                 LanguageManager.Instance.GetTextValue("cloudSave_LoadWarning3");
             foreach (Button b in LoadGameWarning.GetComponentsInChildren<Button>())
                 b.interactable = true;
@@ -804,7 +803,6 @@ public class BaseManager : MonoBehaviour
         SD.LoadDataCloud(true);
         LockScreen.SetActive(true);
         LoadGameWarning.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("cloudSave_LoadProcess");
-        int counter = 0;
         // The same one-time 150-gem grant as in LoadComplete, for Ultimate players only.
         if(PlayerPrefs.GetInt("Ultimate")==1&&PlayerPrefs.GetInt("CheckUltimateBonus")==0)
         {
@@ -816,7 +814,6 @@ public class BaseManager : MonoBehaviour
         }
         while (!SD.isCloudDataLoaded)
         {
-            counter++;
             yield return new WaitForSecondsRealtime(0.05f);
         }
         Fading.LoadScene("mainMenu");
@@ -903,12 +900,12 @@ public class BaseManager : MonoBehaviour
     {
         switch (i)
         {
-            case 2: return 120;
-            case 3: return 150;
-            case 4: return 170;
-            case 5: return 200;
+            case 2: return (int)DAILY_XP_BONUSES.DAY2;
+            case 3: return (int)DAILY_XP_BONUSES.DAY3;
+            case 4: return (int)DAILY_XP_BONUSES.DAY4;
+            case 5: return (int)DAILY_XP_BONUSES.DAY5;
         }
-        return 100;
+        return (int)DAILY_XP_BONUSES.DAY1;
     }
     public void DailyClose()
     {
@@ -969,7 +966,7 @@ public class BaseManager : MonoBehaviour
         txtGold.text=(curGold > 0 ? "+" : string.Empty) + curGold.ToString();
         // The store caps at maxGoldTime hours. Example: 4 hours at 200 per hour gives 800 / 1600 =
         // 0.5 fill.
-        imgGold.fillAmount = (float)curGold / (float)(maxGoldTime * perHGold);
+        imgGold.fillAmount = (float)curGold / (maxGoldTime * perHGold);
         btnGold.interactable = curGold > 0;
         btnGold.GetComponent<Animator>().SetBool("Ready", btnGold.interactable);
         // Coins are pooled only here, one per half-hour's worth of gold, so GetCurGold can show
@@ -990,7 +987,7 @@ public class BaseManager : MonoBehaviour
         curGold = 0;
         SM.UpdateMoneyText();
         txtGold.text = (curGold > 0 ? "+" : string.Empty) + curGold.ToString();
-        imgGold.fillAmount = (float)(curGold / (maxGoldTime * perHGold));
+        imgGold.fillAmount = curGold / (maxGoldTime * perHGold);
         btnGold.interactable = false;
         // Stores the current hour as the new starting point for needCount. Minutes are dropped, so
         // collecting at 10:59 and checking at 11:00 already counts one hour.
@@ -1222,7 +1219,7 @@ public class BaseManager : MonoBehaviour
         {
             if (temp.updType == Building.UpdTypes.auto)
             {
-                // calc buildings gain 3 per level. The first purchase shows +3, and at lvl 2 the
+                // auto buildings gain 3 per level. The first purchase shows +3, and at lvl 2 the
                 // next upgrade shows +9.
                 updText.text = " +" + 3 + LanguageManager.Instance.GetTextValue("bld_dsc_" + temp.nameID + "_value");
             }
@@ -1553,7 +1550,7 @@ public class BaseManager : MonoBehaviour
         }
         PlayerPrefs.SetInt("input", index);
         // Choosing gamepad stores the hide and minimize prefs again from their toggles.
-        if (index == 2)
+        if (index == (int)InputTypes.GAMEPAD)
         {
             GamepadUI_hide();
             GamepadUI_min();
@@ -1562,7 +1559,7 @@ public class BaseManager : MonoBehaviour
         ActiveIfGamepad[] gams = FindObjectsOfType<ActiveIfGamepad>();
         foreach (ActiveIfGamepad a in gams)
         {
-            a.show = index == 2;
+            a.show = index == (int)InputTypes.GAMEPAD;
         }
         UpdateTranslation();
         if (SFX)
