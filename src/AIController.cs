@@ -121,7 +121,7 @@ public class AIController : Controller {
 		CA = ContinusAttackCoroutine();
 		RA_timer = Time.time + RA_maxTime;
 
-		startPosition = (Vector2) transform.position;
+		startPosition = transform.position;
 		startRotation = transform.rotation;
 
 		// The beam effect is turned on only long enough to cache its LineRenderer, and it always
@@ -234,7 +234,7 @@ public class AIController : Controller {
 		
 		// The beam's end point is clipped to the first obstacle hit, so the drawn beam never
 		// passes through walls.
-		if(continusAttack && CA_effectGO.activeInHierarchy && (bool)LR){			
+		if(continusAttack && CA_effectGO.activeInHierarchy && LR){			
 			LR.SetPosition(0, CA_effectGO.transform.position);
 			Vector2 t = myTransform.position + myTransform.right * CA_distance;
 			if(Physics2D.Raycast(transform.position, myTransform.right, CA_distance, obstaclesLayer)){

@@ -151,7 +151,7 @@ public class ArrowController : MonoBehaviour
                 // destroyed right after.
                 if (target != null && maxNeightbours > 0)
                 {
-                    GameObject go = (GameObject)Instantiate(gameObject, transform.position, Quaternion.identity);
+                    GameObject go = Instantiate(gameObject, transform.position, Quaternion.identity);
                     // The normalized direction times 3 makes the clone fly three times faster than
                     // a unit direction; each jump deals 80% of the previous damage, e.g. 10 then 8
                     // then 6.4.

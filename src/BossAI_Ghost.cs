@@ -86,7 +86,7 @@ public class BossAI_Ghost : BossAI
             return;
 
         UpdateStatsUI();
-        Rotate((Vector2)(target.position - transform.position));
+        Rotate(target.position - transform.position);
 
         // Keeps the orb ring centred on the boss; it is not parented, so it must follow by hand.
         circleParent.position = transform.position;

@@ -97,7 +97,7 @@ public class BossAI_Slime : BossAI
         if (target == null)
             return;
 
-        Rotate((Vector2)(target.position - transform.position));
+        Rotate(target.position - transform.position);
 
         if (_creature.HP_cur < _creature.HP_max * 0.6f && spawnersActive == false)
             ActivateSpawners(true);

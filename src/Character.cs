@@ -393,7 +393,7 @@ public class Character : Creature{
 	public void AddXP(int value){
 		// xpMod is a percentage bonus; 100 XP with xpMod 20 gives 120. The cast back to int drops
 		// any fraction.
-		value = (int)((float)value * (1 + xpMod / 100f));
+		value = (int)(value * (1 + xpMod / 100f));
 
 		Popup.CreatePopupText(Camera.main.WorldToScreenPoint(transform.position), 
 			"+" + value.ToString() + "XP", Color.yellow, 2f);

@@ -373,13 +373,13 @@ public class GameManager : MonoBehaviour {
         // Escape pauses from gameplay. From any other state, including inventory, settings and the
         // death screen, it returns to GAME.
         if (Input.GetKeyDown(KeyCode.Escape)) {
-            int state;
+            ScreenStates state;
             if (screenState == ScreenStates.GAME) {
-                state = (int)ScreenStates.PAUSE;
+                state = ScreenStates.PAUSE;
             } else {
-                state = (int)ScreenStates.GAME;
+                state = ScreenStates.GAME;
             }
-            ChangeState((ScreenStates)state);
+            ChangeState(state);
         }
         if (Input.GetAxis("Arrows Y") == 1 || Input.GetButtonDown("Jump")) {
             if (HealButton.activeInHierarchy) {
@@ -881,7 +881,7 @@ public class GameManager : MonoBehaviour {
                         // Removing from the list being enumerated would throw on the next
                         // iteration, so the loop must break right after the removal.
                         playerChar.inventory.Remove(i);
-                        playerChar.RemoveEffect((IEffect)((ItemUsable)i).effect);
+                        playerChar.RemoveEffect(((ItemUsable)i).effect);
                         break;
                     }
                 }

@@ -128,27 +128,27 @@ public class Mob : Creature
                     if (dropCoins < mobPrice/600f && Coin5 != null)
                     {
                         currPrice += (Coin5.GetComponent<ItemDrop>().PricePerUnit * Coin5.GetComponent<ItemDrop>().Value);
-                        dropedGo.Add((GameObject)Instantiate(Coin5, transform.position, Quaternion.identity));
+                        dropedGo.Add(Instantiate(Coin5, transform.position, Quaternion.identity));
                     }
                     else if (dropCoins < mobPrice/400f && Coin4 != null)
                     {
                         currPrice += (Coin4.GetComponent<ItemDrop>().PricePerUnit * Coin4.GetComponent<ItemDrop>().Value);
-                        dropedGo.Add((GameObject)Instantiate(Coin4, transform.position, Quaternion.identity));
+                        dropedGo.Add(Instantiate(Coin4, transform.position, Quaternion.identity));
                     }
                     else if (dropCoins < mobPrice/240f && Coin3 != null)
                     {
                         currPrice += (Coin3.GetComponent<ItemDrop>().PricePerUnit * Coin3.GetComponent<ItemDrop>().Value);
-                        dropedGo.Add((GameObject)Instantiate(Coin3, transform.position, Quaternion.identity));
+                        dropedGo.Add(Instantiate(Coin3, transform.position, Quaternion.identity));
                     }
                     else if (dropCoins < mobPrice/115f && Coin2 != null)
                     {
                         currPrice += (Coin2.GetComponent<ItemDrop>().PricePerUnit * Coin2.GetComponent<ItemDrop>().Value);
-                        dropedGo.Add((GameObject)Instantiate(Coin2, transform.position, Quaternion.identity));
+                        dropedGo.Add(Instantiate(Coin2, transform.position, Quaternion.identity));
                     }
                     else if (Coin1 != null)
                     {
                         currPrice += (Coin1.GetComponent<ItemDrop>().PricePerUnit * Coin1.GetComponent<ItemDrop>().Value);
-                        dropedGo.Add((GameObject)Instantiate(Coin1, transform.position, Quaternion.identity));
+                        dropedGo.Add(Instantiate(Coin1, transform.position, Quaternion.identity));
                     }
                     else continue;
 
@@ -159,7 +159,7 @@ public class Mob : Creature
                 {
                     int rand = Random.Range(0, drop.Length);
                     currPrice += (drop[rand].GetComponent<ItemDrop>().PricePerUnit * drop[rand].GetComponent<ItemDrop>().Value);
-                    dropedGo.Add((GameObject)Instantiate(drop[rand], transform.position, Quaternion.identity));
+                    dropedGo.Add(Instantiate(drop[rand], transform.position, Quaternion.identity));
                     dropedGo[dropedGo.Count-1].SetActive(false);
                 }
                 else continue;
@@ -171,7 +171,7 @@ public class Mob : Creature
             {
                 int rand = Random.Range(0, dropTrash.Length);
                 currPrice += (dropTrash[rand].GetComponent<ItemDrop>().PricePerUnit * dropTrash[rand].GetComponent<ItemDrop>().Value);
-                dropedGo.Add((GameObject)Instantiate(dropTrash[rand], transform.position, Quaternion.identity));
+                dropedGo.Add(Instantiate(dropTrash[rand], transform.position, Quaternion.identity));
                 dropedGo[dropedGo.Count - 1].SetActive(false);
                 count++;
             }
@@ -200,7 +200,7 @@ public class Mob : Creature
                 if (dropItems[rand].GetComponent<ItemDrop>().equipItem.CanGenerateItem())
                 {
                     currPrice += dropItems[rand].GetComponent<ItemDrop>().equipItem.Price/3 * (int)dropItems[rand].GetComponent<ItemDrop>().equipItem.Quality;
-                    dropedGo.Add((GameObject)Instantiate(dropItems[rand], transform.position, Quaternion.identity));
+                    dropedGo.Add(Instantiate(dropItems[rand], transform.position, Quaternion.identity));
                     dropedGo[dropedGo.Count - 1].SetActive(false);
                     // Removed so the same rare item cannot drop twice, and it counts as two loot
                     // slots.
@@ -260,7 +260,7 @@ public class Mob : Creature
         {
             for (int i = 0; i < dead.Length; i++) 
             {
-                GameObject deadGO =  (GameObject)Instantiate(dead[i], transform.position, transform.rotation);
+                GameObject deadGO =  Instantiate(dead[i], transform.position, transform.rotation);
                 deadGO.GetComponent<Rigidbody2D>().AddForce(
                                 new Vector2(Random.Range(-15, 15), Random.Range(-15, 15)).normalized * 28, ForceMode2D.Impulse);
                 Destroy(deadGO, 25);

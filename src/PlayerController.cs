@@ -117,7 +117,7 @@ public class PlayerController : Controller {
 
 			// Casts along the facing direction for as far as the cursor is from the hero, and
 			// keeps the nearest enemy that is not behind an obstacle.
-			foreach (RaycastHit2D hit in Physics2D.RaycastAll(transform.position,transform.right,(mousePos-(Vector2)transform.position).magnitude,(int)targets)) {
+			foreach (RaycastHit2D hit in Physics2D.RaycastAll(transform.position,transform.right,(mousePos-(Vector2)transform.position).magnitude,targets)) {
 				if (hit.transform.GetComponent<Creature>() && hit.transform.GetComponent<Creature>().faction != _creature.faction){
 					if ((transform.position - hit.transform.position).sqrMagnitude < minTargetDist && 
                     !ObstacleToTarget(hit.transform.position))
