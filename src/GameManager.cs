@@ -1427,7 +1427,7 @@ public class GameManager : MonoBehaviour {
         PlayerPrefs.SetInt("input", index);
         // Outside gamepad mode the full overlay (inputGO[2]) is on and the minimal one off. In
         // gamepad mode the hide/min toggles decide instead.
-        if (index != 2) {
+        if (index != (int)InputTypes.GAMEPAD) {
             inputGO[2].SetActive(true);
             inputGO[3].SetActive(false);
         } else {
@@ -1435,7 +1435,7 @@ public class GameManager : MonoBehaviour {
             GamepadUI_min();
         }
         foreach (ActiveIfGamepad go in FindObjectsOfType<ActiveIfGamepad>()) {
-            go.show = index == 2;
+            go.show = index == (int)InputTypes.GAMEPAD;
         }
         UpdateTranslation();
     }
