@@ -473,19 +473,19 @@ public class Creature : MonoBehaviour
                 for (int i = 0; i < bloodCount; i++)
                 {
                         GameObject Blood = Instantiate(bloodGo, (Vector2)transform.position + new Vector2(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f)) * ratio, Quaternion.Euler(0, 0, Random.Range(0, 360)));
-                        float rndrm = Random.Range(0f, 0.5f);
-                        float rndrm2 = Random.Range(0f, 0.2f);
+                        float greenFade = Random.Range(0f, 0.5f);
+                        float shade = Random.Range(0f, 0.2f);
                         Color c = Blood.GetComponent<SpriteRenderer>().color;
                         if (this is Mob && (this as Mob).mobClass == Mob.MobClassess.mutant)
                         {
                             // Mutant blood is tinted green and gets its collider enabled. Other
                             // blood is darkened from the prefab colour.
-                            Blood.GetComponent<SpriteRenderer>().color = new Color(rndrm2, 1 - rndrm, rndrm2, Random.Range(0.75f, 1));
+                            Blood.GetComponent<SpriteRenderer>().color = new Color(shade, 1 - greenFade, shade, Random.Range(0.75f, 1));
                             Blood.GetComponent<CircleCollider2D>().enabled = true;
                         }
                         else
                         {
-                            Blood.GetComponent<SpriteRenderer>().color = new Color(c.r - rndrm2, c.g - rndrm2, c.b - rndrm2, Random.Range(0.6f, 1));
+                            Blood.GetComponent<SpriteRenderer>().color = new Color(c.r - shade, c.g - shade, c.b - shade, Random.Range(0.6f, 1));
                         }
                         // Pools expire after 45 to 60 seconds. GM.UpdateBloodList runs before the
                         // new pool is added to bloodsGo.
